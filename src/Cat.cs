@@ -281,7 +281,7 @@ public class Cat : MonoBehaviour {
 				times);
 			TrackUtil.CustomEvent("cat_up", Level.ToString(), string.Empty, param);
 		}
-		SingletonMono<PageClick>.Instance.ChangeShopState(PlayerPrefsManager.MaxLevel >= 5);
+		SingletonMono<PageClick>.Instance.ChangeShopState(PlayerPrefsManager.MaxLevel >= 6);
 		PlayerPrefsManager.FuseTimes++;
 		PopupAchievement.Instance.AddFuseTimes();
 		if (Level != 7 && Level != 11) {
@@ -302,7 +302,7 @@ public class Cat : MonoBehaviour {
 			SingletonMono<GameInfo>.Instance.Money += totalGet *
 			((PlayerPrefsManager.DoubleMoneyTime > 0) ? 2 : 1) * (Singleton<HFloatingManager>.Instance.GetDurationCoinMultiply());
 			if (SingletonMono<HCatSceneManager>.Instance != null
-				&& SingletonMono<HCatSceneManager>.Instance.mode == GameMode.Normal) {
+				&& SingletonMono<HCatSceneManager>.Instance.mode == HCatSceneManager.Mode.Board) {
 				Instantiate(MoneyEarnPrefab).GetComponent<MoneyEarn>().SetMoenyEarn(
 					UIPosition.WorldToUI(SingletonMono<GameSystem>.Instance.Canvas1RectTransform,
 					CatTransform.position), totalGet);

@@ -230,7 +230,7 @@ public class CatObjectGroup : SingletonMono<CatObjectGroup>
 			// 改變 照相機 大小
             MainCamera.DOOrthoSize(Singleton<PlaceManager>.Instance.CameraSize("Level_" + level), 1.0f);
         }
-        if (ThisTransform.position != Singleton<PlaceManager>.Instance.MoveTarget("Level_" + level))
+        if (ThisTransform.position != (Vector3)Singleton<PlaceManager>.Instance.MoveTarget("Level_" + level))
         {
 			// 改變 象間 位置 
             ThisTransform.DOMove(Singleton<PlaceManager>.Instance.MoveTarget("Level_" + level), 1.0f);

@@ -90,7 +90,7 @@ public class GameSystem : SingletonMono<GameSystem>
         set
         {
             upgradeSpawnVideoTime = value;
-            PlayerPrefsManager.UpgradeSpawnTimeTime = UpgradeSpawnVideoTime;
+            PlayerPrefsManager.UpgradeSpawnTimeVideoTime = UpgradeSpawnVideoTime;
             PopupUpgradeBoxScript.SetFreeSpawnLevelTime(UpgradeSpawnVideoTime);
         }
     }
@@ -110,7 +110,7 @@ public class GameSystem : SingletonMono<GameSystem>
         set
         {
             upgradeCatLevelVideoTime = value;
-            PlayerPrefsManager.UpgradeCatLevelTime = UpgradeCatLevelVideoTime;
+            PlayerPrefsManager.UpgradeSpawnLevelVideoTime = UpgradeCatLevelVideoTime;
             PopupUpgradeBoxScript.SetUpgradeCatLevelTime(UpgradeCatLevelVideoTime);
         }
     }
@@ -183,6 +183,8 @@ public class GameSystem : SingletonMono<GameSystem>
 
         CheckRecoverVideoGiftTime();
         CheckRecoverFreeGiftTime();
+        CheckRecoverShopDiscountTime();
+        CheckRecoverShopDiscountVideoTime();
 
         CheckUpgradeCatLevelTime();
         CheckUpgradeCatLevelVideoTime();
@@ -319,6 +321,8 @@ public class GameSystem : SingletonMono<GameSystem>
         MathAutoCombineTime();
         MathVideoGiftTime();
         MathFreeGiftTime();
+        MathShopDicountTime();
+        MathShopDiscountVideoTime();
         MathUpgradeCatLevelTime();
         MathUpgradeCatLevelVideoTime();
         MathUpgradeSpawnTime();

@@ -152,7 +152,7 @@ public class HAdShareStateManager : Singleton<HAdShareStateManager> {
     /// </summary>
     public bool IsDailyShareEnable() {
         // The share entry is gated by HSwitchManager instead of by player level.
-        if (!Singleton<HSwitchManager>.instance.isShareEnable) {
+        if (!Singleton<HSwitchManager>.Instance.isShareEnable) {
             return false;
         }
         if (_state.watchedDailyShare) {

@@ -300,6 +300,6 @@ public class HApartmentHomeUI : MonoBehaviour {
 
     public void OnClickBtnQuitFurniture() {
         SingletonMono<MusicManager>.Instance.PlaySound(SoundName.Buttons);
-        SingletonMono<HCatSceneManager>.Instance.ChangeMode(HCatSceneManager.Mode.Apartment);
+        SingletonMono<HCatSceneManager>.Instance.ChangeMode(HCatSceneManager.Mode.Board);
     }
 }

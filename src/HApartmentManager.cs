@@ -325,7 +325,7 @@ public class HApartmentManager : Singleton<HApartmentManager> {
     /// price is subtracted from heart with no balance check here, and the piece is added with no
     /// cat.
     /// </summary>
-    public void EquipFurniture(int id, int ace, int price) {
+    public void EquipFurniture(int id, int ace, int price = 0) {
         HFurnitureStateItem item = _states.furnitures.Find(it => it.id == id);
         if (item != null) {
             item.ace = ace;

@@ -165,7 +165,7 @@ public class HPopupApartmentCatBook : HPopup
 					else
 					{
 						_furnitureTipIndex = _furnitureIndex;
-						_pageIndex = (index + 1) / _elements.Count;
+						_pageIndex = index / _elements.Count;
 					}
 					return;
 				}

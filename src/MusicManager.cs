@@ -59,14 +59,14 @@ public class MusicManager : SingletonMono<MusicManager>
        
         BGM.loop = loop;
 
-        if (BGMClip[bgm - 1] != null)
+        if (BGMClip[(int)bgm - 1] != null)
         {
             // Asking for the clip already assigned does not restart it, though volume and loop
             // have already been applied.
-            if (BGM.clip == BGMClip[bgm - 1])
+            if (BGM.clip == BGMClip[(int)bgm - 1])
                 return;
 
-            BGM.clip = BGMClip[bgm - 1];
+            BGM.clip = BGMClip[(int)bgm - 1];
 
             // While muted the clip is only assigned; SetBGMMute starts it once the player unmutes.
             if (!BGM.mute)
@@ -79,8 +79,8 @@ public class MusicManager : SingletonMono<MusicManager>
         if (sound - 1 < 0)
             return;
 
-        if (SoundClip[sound - 1] != null)
-            Sound.PlayOneShot(SoundClip[sound - 1]);
+        if (SoundClip[(int)sound - 1] != null)
+            Sound.PlayOneShot(SoundClip[(int)sound - 1]);
     }
 
     public void SetBGMMute(bool mute, bool store = true)

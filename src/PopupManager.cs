@@ -254,11 +254,9 @@ public class PopupManager : SingletonMono<PopupManager>
     }
 
 
-    /// <summary>
-    /// The body is empty, so calls from PopupNewCat currently show nothing.
-    /// </summary>
     public void ShowPopupRateUs()
     {
+        this.PopupRateUsScript.ShowRateUs();
     }
 
     public void ShowPopupQuitGame()

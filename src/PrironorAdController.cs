@@ -69,8 +69,8 @@ public class PrironorAdController {
     /// back.
     /// </summary>
     public void ShowVideoAd(int idIndex, AdRequestDelegate del, string dlogID) {
-        SingletonMono<MusicManager>.Instance.SetBGMMute(true);
-        SingletonMono<MusicManager>.Instance.SetSoundMute(true);
+        SingletonMono<MusicManager>.Instance.SetBGMMute(true, false);
+        SingletonMono<MusicManager>.Instance.SetSoundMute(true, false);
 
         TrackUtil.CustomEvent("watch_reward", dlogID);
         float timeS = Time.realtimeSinceStartup;

@@ -15,6 +15,8 @@ public class Title : MonoBehaviour
 
     void Start()
     {
+        TrackUtil.InitDlog();
+        PrironorAdController.GetInstance().InitSDK();
         PlayerPrefsManager.NowLanguage = "ZH_CH";
         PlayerPrefsManager.IsRunTitle = true;
         SceneManager.LoadScene(PlayerPrefsManager.CurrentStage);

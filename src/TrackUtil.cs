@@ -34,9 +34,9 @@ public class TrackUtil
 
     /// <summary>
     /// All four strings go to the native "EventFlow" method in this order; callers pass
-    /// string.Empty for unused slots.
+    /// empty strings for unused slots, the default of the last two.
     /// </summary>
-    public static void CustomEvent(string id, string param, string value, string ext)
+    public static void CustomEvent(string id, string param, string value = "", string ext = "")
     {
         if (_DlogUtil != null)
         {

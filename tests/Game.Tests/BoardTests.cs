@@ -1,0 +1,200 @@
+// The title and the board (issues 2 and 6): each job from the start, through the Player's scene.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+	public class BoardTests : GameTest
+	{
+		static PlayerPrefsManager.StandStateStruct Piece(int level) => new PlayerPrefsManager.StandStateStruct { State = 2, Level = level };
+		static PlayerPrefsManager.StandStateStruct BoxOf(int level) => new PlayerPrefsManager.StandStateStruct { State = 1, Level = level };
+		static PlayerPrefsManager.StandStateStruct Empty => new PlayerPrefsManager.StandStateStruct();
+		static Cat[] Cats() => Object.FindObjectsOfType<Cat>();
+		static Box[] Boxes() => Object.FindObjectsOfType<Box>();
+		static Cat CatOn(int stand) => CatObjectGroup.Instance.CatStandList[stand].CatSit.GetComponentInChildren<Cat>();
+		static string StandPath(int stand) => "CatStand_" + (stand < 6 ? "Default_" + (stand + 1) : "Level_" + (stand - 4));
+
+		void SavedBoard(params PlayerPrefsManager.StandStateStruct[] stands) => FinishedTutorial(() =>
+		{
+			PlayerPrefsManager.StandState = stands.ToList();
+			PlayerPrefsManager.LeaveTime = DateTime.Now;
+			PlayerPrefsManager.CloseTime = DateTime.Now;
+		});
+
+		[Fact]
+		public void TitleWipesUnfinishedProgressKeepsFinishedAndLoadsTheSavedStage()
+		{
+			Prefs(() => { PlayerPrefsManager.Money = 500; PlayerPrefs.SetInt("Other", 7); });
+			Start();
+			Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
+			Assert.False(PlayerPrefs.HasKey("Other"));
+			Assert.Equal("ZH_CH", PlayerPrefsManager.NowLanguage);
+			Assert.True(PlayerPrefsManager.IsRunTitle);
+
+			Host.Quit();
+			ResetStatics();
+			Host = new Player.Host();
+			FinishedTutorial(() => { PlayerPrefs.SetInt("Other", 7); PlayerPrefsManager.CurrentStage = 1; });
+			Start();
+			Assert.Equal(7, PlayerPrefs.GetInt("Other"));
+			Assert.Equal(PlayerPrefsManager.CurrentStage, SceneManager.GetActiveScene().buildIndex);
+		}
+
+		[Fact]
+		public void FirstPlayTutorialRunsItsFiveStepsByTaps()
+		{
+			Start();
+			Assert.True(Shown("PopupTutorial/MainGroup"));
+			Assert.False(Shown("Canvas/PageClick"));
+			Tap("ButtonNext", 1);
+			Tap("ImageClickStep2", 1);
+			Tap("ImageClickStep3", 1);
+			Assert.Equal(2, Cats().Length);
+			Host.Drag(StandPath(4) + "/CatSit/CatPrefab(Clone)", StandPath(5) + "/CatSit");
+			Host.Run(1.5f);
+			Assert.Equal(2, CatOn(5).Level);
+			Tap("ImageClickStep5", 0.5f);
+			Assert.True(PlayerPrefsManager.IsFinishTutorial);
+			Assert.False(Shown("PopupTutorial/MainGroup"));
+			Assert.True(Shown("Canvas/PageClick") && Shown("Canvas/MenuButton") && Shown("Canvas/GameInfo") && Shown("ButtonSpawnBox"));
+		}
+
+		[Fact]
+		public void SpawnerDropsBoxesAndTapsTakeSecondsOff()
+		{
+			SavedBoard(Empty, Empty, Empty, Empty, Empty, Piece(1));
+			Start();
+			var spawner = SpawnBox.Instance;
+			float before = spawner.SpawnTimer;
+			Tap("ButtonSpawnBox", 0);
+			Assert.Equal(before - 1, spawner.SpawnTimer, 1);
+			Assert.Equal(1, PlayerPrefsManager.TapBox);
+			Host.Run(PlayerPrefsManager.SpawnTime + 0.5f);
+			Assert.True(Boxes().Length >= 1);
+			Host.Run(PlayerPrefsManager.SpawnTime * 6);
+			Assert.Equal(5, Boxes().Length);
+			Assert.Equal(Vector2.zero, Field<RectTransform>(spawner, "FullRectTransform").anchoredPosition);
+		}
+
+		[Fact]
+		public void TappingABoxOpensItIntoAPieceOfItsLevel()
+		{
+			SavedBoard(BoxOf(3), Piece(1));
+			Start();
+			Tap(StandPath(0) + "/BoxSit/BoxPrefab(Clone)", 0.5f);
+			Assert.Empty(Boxes());
+			Assert.Equal(3, CatOn(0).Level);
+			Assert.Equal(1, PlayerPrefsManager.OpenBoxTimes);
+		}
+
+		[Fact]
+		public void DraggingMergesEqualPiecesSwapsUnequalOnesAndMovesToEmptyStands()
+		{
+			SavedBoard(Piece(1), Piece(1), Piece(3), Empty, Piece(2), Piece(5));
+			Start();
+			Host.Drag(StandPath(0) + "/CatSit/CatPrefab(Clone)", StandPath(1) + "/CatSit");
+			Host.Run(1.5f);
+			Assert.Null(CatOn(0));
+			Assert.Equal(2, CatOn(1).Level);
+			Assert.Equal(1, PlayerPrefsManager.FuseTimes);
+
+			Host.Drag(StandPath(2) + "/CatSit/CatPrefab(Clone)", StandPath(1) + "/CatSit");
+			Host.Run(0.5f);
+			Assert.Equal(3, CatOn(1).Level);
+			Assert.Equal(2, CatOn(2).Level);
+
+			Host.Drag(StandPath(1) + "/CatSit/CatPrefab(Clone)", StandPath(3) + "/CatSit");
+			Host.Run(0.5f);
+			Assert.Null(CatOn(1));
+			Assert.Equal(3, CatOn(3).Level);
+
+			Host.Drag(StandPath(5) + "/CatSit/CatPrefab(Clone)", StandPath(3) + "/CatSit");
+			Host.Drag(StandPath(3) + "/CatSit/CatPrefab(Clone)", StandPath(5) + "/CatSit");
+			Host.Run(0.5f);
+			Host.Drag(StandPath(4) + "/CatSit/CatPrefab(Clone)", StandPath(2) + "/CatSit");
+			Host.Run(1.5f);
+			Assert.Equal(3, CatOn(2).Level);
+		}
+
+		[Fact]
+		public void MergingToANewTopLevelShowsTheNewPiece()
+		{
+			SavedBoard(Piece(2), Piece(2));
+			Prefs(() => PlayerPrefsManager.MaxLevel = 2);
+			Start();
+			Host.Drag(StandPath(0) + "/CatSit/CatPrefab(Clone)", StandPath(1) + "/CatSit");
+			Host.Run(1.5f);
+			Assert.Equal(3, PlayerPrefsManager.MaxLevel);
+			Assert.True(PopupManager.Instance.IsPopupShown("PopupNewCat") || Shown("PopupNewCat/MainGroup"));
+		}
+
+		[Fact]
+		public void PiecesEarnEveryThreeSecondsIntoMoney()
+		{
+			SavedBoard(Piece(3), Piece(1));
+			Start();
+			var before = PlayerPrefsManager.Money;
+			Host.Run(3.5f);
+			Assert.Equal(before + Singleton<CatManager>.Instance.Earn(3, 1) + Singleton<CatManager>.Instance.Earn(1, 1), PlayerPrefsManager.Money, 1);
+			Assert.Equal(SystemTools.ToUnitString(PlayerPrefsManager.Money), Find("TextMoney").GetComponent<UnityEngine.UI.Text>().text);
+		}
+
+		[Fact]
+		public void EnoughExpRaisesTheLevelAndAddsTheNextFloor()
+		{
+			SavedBoard(Piece(1), Piece(1));
+			Prefs(() => PlayerPrefsManager.Exp = Singleton<LevelManager>.Instance.Exp(1, 1) - 1);
+			Start();
+			Host.Drag(StandPath(0) + "/CatSit/CatPrefab(Clone)", StandPath(1) + "/CatSit");
+			Host.Run(3);
+			Assert.Equal(2, PlayerPrefsManager.Level);
+			Assert.Equal(7, CatObjectGroup.Instance.CatStandList.Count);
+			Assert.True(Shown("PopupNewLand/MainGroup"));
+		}
+
+		[Fact]
+		public void AFullBoardWithNoPairShowsTheTipThatRemovesTheFiveLowest()
+		{
+			SavedBoard(Piece(1), Piece(2), Piece(3), Piece(4), Piece(5), BoxOf(9));
+			Start();
+			Tap(StandPath(5) + "/BoxSit/BoxPrefab(Clone)", 1);
+			Assert.True(Shown("PopupNoMoreMove/MainGroup"));
+			var close = Find("PopupNoMoreMove/MainGroup").GetComponentsInChildren<EventTriggerListener>().First();
+			Tap(close.gameObject.name, 1);
+			Assert.Equal(new[] { 9 }, Cats().Select(c => c.Level).ToArray());
+		}
+
+		[Fact]
+		public void QuitAndReturnRestoresTheBoardAndPaysForTimeAway()
+		{
+			SavedBoard(Piece(4), Empty, Empty, Empty, Empty, Empty);
+			Prefs(() => { PlayerPrefsManager.Money = 100; PlayerPrefsManager.Exp = 3; });
+			Start();
+			Host.Quit();
+			Prefs(() => { PlayerPrefsManager.LeaveTime = DateTime.Now.AddSeconds(-95); PlayerPrefsManager.CloseTime = DateTime.Now.AddSeconds(-95); });
+			Restart();
+			Assert.Equal(4, CatOn(0).Level);
+			Assert.Equal(3, PlayerPrefsManager.Exp);
+			Assert.Equal(5, Boxes().Length);
+			Assert.True(Shown("PopupBackEarn/MainGroup"));
+		}
+
+		[Fact]
+		public void EscapeOpensAndClosesTheQuitPopup()
+		{
+			SavedBoard(Piece(1));
+			Start();
+			Host.Execute("key escape", out _);
+			Host.Run(0.2f);
+			Assert.True(Shown("PopupQuitGame/MainGroup"));
+			Host.Execute("key escape", out _);
+			Host.Run(0.2f);
+			Assert.False(Shown("PopupQuitGame/MainGroup"));
+		}
+	}
+}
