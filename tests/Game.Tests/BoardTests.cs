@@ -58,6 +58,7 @@ namespace Game.Tests
 			Host.Drag(StandPath(4) + "/CatSit/CatPrefab(Clone)", StandPath(5) + "/CatSit");
 			Host.Run(1.5f);
 			Assert.Equal(2, CatOn(5).Level);
+			Tap("PopupNewCat/MainGroup/ButtonClose", 1);
 			Tap("ImageClickStep5", 0.5f);
 			Assert.True(PlayerPrefsManager.IsFinishTutorial);
 			Assert.False(Shown("PopupTutorial/MainGroup"));
@@ -96,6 +97,7 @@ namespace Game.Tests
 		public void DraggingMergesEqualPiecesSwapsUnequalOnesAndMovesToEmptyStands()
 		{
 			SavedBoard(Piece(1), Piece(1), Piece(3), Empty, Piece(2), Piece(5));
+			Prefs(() => PlayerPrefsManager.MaxLevel = 5);
 			Start();
 			Host.Drag(StandPath(0) + "/CatSit/CatPrefab(Clone)", StandPath(1) + "/CatSit");
 			Host.Run(1.5f);
@@ -140,7 +142,7 @@ namespace Game.Tests
 			Start();
 			var before = PlayerPrefsManager.Money;
 			Host.Run(3.5f);
-			Assert.Equal(before + Singleton<CatManager>.Instance.Earn(3, 1) + Singleton<CatManager>.Instance.Earn(1, 1), PlayerPrefsManager.Money, 1);
+			Assert.Equal(before + 3 * (Singleton<CatManager>.Instance.Earn(3, 1) + Singleton<CatManager>.Instance.Earn(1, 1)), PlayerPrefsManager.Money, 1);
 			Assert.Equal(SystemTools.ToUnitString(PlayerPrefsManager.Money), Find("TextMoney").GetComponent<UnityEngine.UI.Text>().text);
 		}
 

@@ -20,7 +20,8 @@ namespace Game.Tests
 
 		protected GameTest()
 		{
-			Debug.logEnabled = Environment.GetEnvironmentVariable("GAME_LOG") == "1";
+			Debug.logEnabled = Environment.GetEnvironmentVariable("GAME_LOG") != null;
+			if (Debug.logEnabled) { var log = new StreamWriter(Environment.GetEnvironmentVariable("GAME_LOG"), true) { AutoFlush = true }; Console.SetOut(log); Console.SetError(log); }
 			ResetStatics();
 			UnityEngine.Random.InitState(1);
 			Host = new Host();
@@ -41,6 +42,8 @@ namespace Game.Tests
 			foreach (var name in new[] { "IsSetValue", "IsRunTitle", "IsLoading", "IsRunTutorial", "IsDelete" })
 				typeof(PlayerPrefsManager).GetField(name).SetValue(null, false);
 			typeof(PlayerPrefsManager).GetField("onUserDataUpdated", BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, null);
+			var table = typeof(LocaliztionManager).GetField("LocalizationTable", BindingFlags.NonPublic | BindingFlags.Static);
+			table.SetValue(null, Activator.CreateInstance(table.FieldType));
 			typeof(LocaliztionManager).GetField("TextLocalizationList", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new System.Collections.Generic.List<TextLocalization>());
 			typeof(PrironorAdController).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new PrironorAdController());
 		}
