@@ -1,0 +1,111 @@
+// The board popups (issue 5): each job from the start, through the Player's scene.
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+	public class PopupTests : GameTest
+	{
+		static PlayerPrefsManager.StandStateStruct Piece(int level) => new PlayerPrefsManager.StandStateStruct { State = 2, Level = level };
+		static PlayerPrefsManager.StandStateStruct BoxOf(int level, int type = 0) => new PlayerPrefsManager.StandStateStruct { State = 1, BoxType = type, Level = level };
+		static PlayerPrefsManager.StandStateStruct Empty => new PlayerPrefsManager.StandStateStruct();
+		static Box[] Boxes() => Object.FindObjectsOfType<Box>();
+		static Cat CatOn(int stand) => CatObjectGroup.Instance.CatStandList[stand].CatSit.GetComponentInChildren<Cat>();
+		static string StandPath(int stand) => "CatStand_" + (stand < 6 ? "Default_" + (stand + 1) : "Level_" + (stand - 4));
+
+		void SavedBoard(int maxLevel, float money, params PlayerPrefsManager.StandStateStruct[] stands) => FinishedTutorial(() =>
+		{
+			PlayerPrefsManager.StandState = stands.ToList();
+			PlayerPrefsManager.MaxLevel = maxLevel;
+			PlayerPrefsManager.Money = money;
+			PlayerPrefsManager.LeaveTime = DateTime.Now;
+			PlayerPrefsManager.CloseTime = DateTime.Now;
+		});
+
+		[Fact]
+		public void ShopBuyPaysCountsAndPutsABoxOnAnEmptyStand()
+		{
+			SavedBoard(6, 1000, Piece(1), Empty);
+			Start();
+			Tap("Canvas/PageClick/ButtonShop", 0.5f);
+			float price = Singleton<CatManager>.Instance.Cost(3, 1);
+			Tap("PopupShop/MainGroup/ElementParent/ShopElement_3", 0.5f);
+			Assert.Equal(1000 - price, PlayerPrefsManager.Money, 1);
+			Assert.Equal(1, PlayerPrefsManager.BuyCatsTimes);
+			Assert.Equal(1, PlayerPrefsManager.BuyTimes[2]);
+			Assert.Equal(3, Assert.Single(Boxes()).SpawnLevel);
+		}
+
+		[Fact]
+		public void UpgradeRaisesBoxLevelAndLowersSpawnTime()
+		{
+			SavedBoard(8, 0, Piece(1), Piece(3));
+			Start();
+			int spawnTime = PlayerPrefsManager.SpawnTime;
+			Tap("Canvas/PageClick/ButtonUpgrade", 0.5f);
+			Tap("PopupUpgradeBox/MainGroup/ButtonBoxFree", 0.5f);
+			Assert.Equal(2, PlayerPrefsManager.MinLevel);
+			Assert.Equal(2, CatOn(0).Level);
+			Assert.True(SingletonMono<GameSystem>.Instance.UpgradeCatLevelVideoTime > 0);
+			Tap("PopupUpgradeBox/MainGroup/ButtonSpawnVideo", 0.2f);
+			Assert.Equal(spawnTime - 1, PlayerPrefsManager.SpawnTime);
+			Assert.True(SingletonMono<GameSystem>.Instance.UpgradeSpawnTime > 0);
+		}
+
+		[Fact]
+		public void FirstLotterySpinPaysTheOrnament()
+		{
+			SavedBoard(8, 0, Piece(1), Empty);
+			Prefs(() => { PlayerPrefsManager.GainDialFirstReward = true; PlayerPrefsManager.DialButtonFreeActive = true; });
+			Start();
+			Tap("Canvas/PageClick/ButtonLuckyDraw", 0.5f);
+			int ornament = PlayerPrefsManager.LastLotteryOrnamentID;
+			Assert.True(ornament > 0);
+			Tap("PopupLuckyDraw/MainGroup/ButtonFree", 2.5f);
+			Assert.True(Singleton<OrnamentManager>.Instance.IsOwned(ornament));
+			Assert.Equal(1, PlayerPrefsManager.LuckyDrawNumber);
+			Assert.False(PlayerPrefsManager.DialButtonFreeActive);
+		}
+
+		[Fact]
+		public void SlotBoxOpensATypeOneBoxIntoItsPiece()
+		{
+			SavedBoard(6, 0, BoxOf(4, 1), Piece(1));
+			Start();
+			Tap(StandPath(0) + "/BoxSit/BoxPrefab(Clone)", 2.5f);
+			Assert.Empty(Boxes());
+			Assert.Equal(4, CatOn(0).Level);
+			Assert.Equal(1, PlayerPrefsManager.OpenBoxTimes);
+			Assert.Equal(2, PlayerPrefsManager.StandState[0].State);
+		}
+
+		[Fact]
+		public void BackgroundUnlocksForAVideoAndSwitches()
+		{
+			SavedBoard(6, 0, Piece(1));
+			Start();
+			Tap("Canvas/PageClick/btnReplaceBG", 0.5f);
+			Tap("Background_Summer", 0.2f);
+			Assert.True(Singleton<HBGManager>.Instance.IsBackgroundEnable(1));
+			Tap("Background_Summer", 0.2f);
+			Assert.Equal(1, Singleton<HBGManager>.Instance.GetCurrentBackground());
+			Assert.True(Shown("Background_Summer/Selected"));
+		}
+
+		[Fact]
+		public void AutoCombineTimeIsRestoredOnRestart()
+		{
+			SavedBoard(6, 0, Piece(1));
+			Start();
+			Tap("Canvas/PageClick/btnCombine", 0.5f);
+			Tap("PopupAutoCombine/MainGroup/ButtonDoIt", 0.2f);
+			int time = SingletonMono<GameSystem>.Instance.AutoCombineTime;
+			Assert.True(time > 0);
+			Restart();
+			Assert.InRange(SingletonMono<GameSystem>.Instance.AutoCombineTime, time - 3, time);
+		}
+	}
+}
