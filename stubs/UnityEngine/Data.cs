@@ -57,7 +57,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text { get; }
-		public byte[] bytes => Encoding.UTF8.GetBytes(text);
 		public TextAsset(string text) { this.text = text; }
 	}
 
@@ -82,7 +81,6 @@ namespace UnityEngine
 			if (type == typeof(Material)) return new Material((Shader)null) { name = name };
 			return null;
 		}
-		public static void UnloadUnusedAssets() { }
 	}
 
 	public static class JsonUtility
@@ -188,25 +186,18 @@ namespace UnityEngine
 
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-	public enum SystemLanguage { Chinese = 6, English = 10, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
 
 	public static class Application
 	{
 		public static int targetFrameRate { get; set; } = -1;
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
-		public static bool isEditor => false;
-		public static bool isMobilePlatform => false;
-		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.ChineseSimplified;
-		public static string version => "1.0";
-		public static string identifier => "game";
 		static string _persistent;
 		public static string persistentDataPath
 		{
 			get { if (_persistent == null) { _persistent = Path.Combine(Path.GetTempPath(), "game-persistent"); Directory.CreateDirectory(_persistent); } return _persistent; }
 			set => _persistent = value;
 		}
-		public static string dataPath => AppContext.BaseDirectory;
 		/// <summary>What the host does on Quit (the Player stops).</summary>
 		public static Action onQuit;
 		public static bool isQuitting { get; private set; }
@@ -219,23 +210,15 @@ namespace UnityEngine
 		public static int width { get; set; } = 1080;
 		public static int height { get; set; } = 1920;
 		public static float dpi { get; set; } = 440;
-		public static bool fullScreen { get; set; } = true;
-		public static int sleepTimeout { get; set; }
 	}
-	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
 	public static class Debug
 	{
 		/// <summary>Whether Log prints (warnings and errors always do).</summary>
 		public static bool logEnabled = true;
 		public static void Log(object m) { if (logEnabled) Console.WriteLine(m); }
-		public static void LogFormat(string f, params object[] a) => Log(string.Format(f, a));
-		public static void LogWarning(object m) { if (logEnabled) Console.WriteLine("Warning: " + m); }
 		public static void LogError(object m) => Console.Error.WriteLine("Error: " + m);
-		public static void LogErrorFormat(string f, params object[] a) => LogError(string.Format(f, a));
 		public static void LogException(Exception e) => Console.Error.WriteLine("Exception: " + e);
-		public static void DrawLine(Vector3 a, Vector3 b, Color c = default, float d = 0) { }
-		public static void Assert(bool condition) { }
 	}
 
 	/// <summary>This machine has no Android: each static call is logged and answers the default.</summary>
@@ -243,11 +226,7 @@ namespace UnityEngine
 	{
 		protected readonly string className;
 		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
-		public void Call(string method, params object[] args) => Debug.Log("Android " + className + "." + method + "(" + string.Join(", ", args) + ")");
-		public T Call<T>(string method, params object[] args) { Call(method, args); return default; }
 		public void CallStatic(string method, params object[] args) => Debug.Log("Android " + className + "." + method + "(" + string.Join(", ", args) + ")");
-		public T CallStatic<T>(string method, params object[] args) { CallStatic(method, args); return default; }
-		public T GetStatic<T>(string field) => default;
 		public void Dispose() { }
 	}
 	public class AndroidJavaClass : AndroidJavaObject { public AndroidJavaClass(string className) : base(className) { } }
@@ -262,7 +241,6 @@ namespace UnityEngine
 		public string error { get; private set; }
 		public byte[] bytes { get; private set; } = new byte[0];
 		public string text => Encoding.UTF8.GetString(bytes ?? new byte[0]);
-		public float progress => isDone ? 1 : 0;
 		public Texture2D texture => new Texture2D(2, 2);
 		public WWW(string url) : this(url, null, null) { }
 		public WWW(string url, byte[] postData) : this(url, postData, null) { }

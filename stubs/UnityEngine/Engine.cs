@@ -69,10 +69,6 @@ namespace UnityEngine
 			try { return m.Invoke(b, p.Length == 0 ? null : args.Length > 0 ? args : new object[] { null }); }
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
 		}
-		internal static void SendMessage(GameObject go, string method, object arg)
-		{
-			foreach (var b in go._components.OfType<MonoBehaviour>().ToArray()) Call(b, method, arg);
-		}
 
 		/// <summary>Scene building: Awake and OnEnable wait until the whole scene stands.</summary>
 		public static void DeferAwake(Action build)
@@ -250,7 +246,7 @@ namespace UnityEngine
 				catch (Exception e) { Debug.LogException(e); moved = false; c.stack.Clear(); break; }
 				if (!moved) { c.stack.Pop(); continue; }
 				var cur = top.Current;
-				if (cur is IEnumerator e2 && !(cur is CustomYieldInstruction)) { c.stack.Push(e2); continue; }
+				if (cur is IEnumerator e2) { c.stack.Push(e2); continue; }
 				c.waitFor = cur;
 				c.resumeFrame = Time.frameCount + 1;
 				if (cur is WaitForSeconds w) c.resumeTime = Time.time + w.seconds;
@@ -270,9 +266,7 @@ namespace UnityEngine
 				case WaitForSeconds _: return Time.time >= c.resumeTime;
 				case WaitForSecondsRealtime _: return Time.realtimeSinceStartup >= c.resumeRealtime;
 				case Coroutine other: return other.done;
-				case CustomYieldInstruction y: return !y.keepWaiting;
 				case WWW www: return www.isDone;
-				case AsyncOperation op: return op.isDone;
 				default: return true;
 			}
 		}
@@ -293,7 +287,6 @@ namespace UnityEngine
 		}
 		internal static void Invoke(MonoBehaviour owner, string method, float time, float rate) => _invokes.Add((owner, method, Time.time + time, rate));
 		internal static void CancelInvoke(MonoBehaviour owner, string method) => _invokes.RemoveAll(x => x.owner == owner && (method == null || x.method == method));
-		internal static bool IsInvoking(MonoBehaviour owner, string method) => _invokes.Any(x => x.owner == owner && x.method == method);
 		static void RunInvokes()
 		{
 			foreach (var inv in _invokes.ToArray())
@@ -424,25 +417,20 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
 		public static float time { get; private set; }
 		public static float unscaledTime { get; private set; }
 		public static float realtimeSinceStartup => unscaledTime;
-		public static float timeSinceLevelLoad => time;
 		public static int frameCount { get; private set; }
 		public static float timeScale { get; set; } = 1f;
-		public static float fixedDeltaTime { get; set; } = 0.02f;
 		internal static void Advance(float dt)
 		{
-			unscaledDeltaTime = dt; deltaTime = dt * timeScale;
+			deltaTime = dt * timeScale;
 			time += deltaTime; unscaledTime += dt; frameCount++;
 		}
-		internal static void Reset() { deltaTime = unscaledDeltaTime = time = unscaledTime = 0; frameCount = 0; timeScale = 1; }
+		internal static void Reset() { deltaTime = time = unscaledTime = 0; frameCount = 0; timeScale = 1; }
 	}
 
 	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z }
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-	public struct Touch { public Vector2 position; public TouchPhase phase; public int fingerId; }
 
 	public static class Input
 	{
@@ -450,13 +438,11 @@ namespace UnityEngine
 		static bool _pressed, _pressedThisFrame, _releasedThisFrame;
 		public static Vector3 mousePosition { get; set; }
 		public static int touchCount => 0;
-		public static Touch GetTouch(int i) => throw new ArgumentOutOfRangeException(nameof(i));
 		public static bool GetMouseButton(int b) => b == 0 && _pressed;
 		public static bool GetMouseButtonDown(int b) => b == 0 && _pressedThisFrame;
 		public static bool GetMouseButtonUp(int b) => b == 0 && _releasedThisFrame;
 		public static bool GetKeyDown(KeyCode k) => _down.Contains(k);
 		public static bool GetKey(KeyCode k) => _down.Contains(k);
-		public static bool GetKeyUp(KeyCode k) => false;
 		/// <summary>A key down for the next frame (host input).</summary>
 		public static void PressKey(KeyCode k) => _down.Add(k);
 		internal static void Press(Vector3 at) { mousePosition = at; _pressed = _pressedThisFrame = true; }
@@ -469,10 +455,4 @@ namespace UnityEngine
 		}
 	}
 
-	public class AsyncOperation : YieldInstruction
-	{
-		public bool isDone { get; internal set; } = true;
-		public float progress => isDone ? 1 : 0;
-		public bool allowSceneActivation { get; set; } = true;
-	}
 }

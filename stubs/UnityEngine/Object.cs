@@ -8,15 +8,7 @@ using System.Linq;
 namespace UnityEngine
 {
 	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string h) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string t) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : Attribute { public SpaceAttribute(float h = 8) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string menu, int order = 0) { } }
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
-	[AttributeUsage(AttributeTargets.Class)] public class DisallowMultipleComponent : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
 
 	public class Object
 	{
@@ -26,7 +18,6 @@ namespace UnityEngine
 		[NonSerialized] readonly int _id = ++_nextId;
 
 		public virtual string name { get => _name; set => _name = value; }
-		public int GetInstanceID() => _id;
 		public override string ToString() => name + " (" + GetType().Name + ")";
 		public override bool Equals(object o) => o is Object other ? this == other : o == null && _destroyed;
 		public override int GetHashCode() => _id;
@@ -42,7 +33,6 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) => Engine.Destroy(obj, 0);
 		public static void Destroy(Object obj, float t) => Engine.Destroy(obj, t);
-		public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
 		public static void DontDestroyOnLoad(Object obj)
 		{
 			var go = obj as GameObject ?? (obj as Component)?.gameObject;
@@ -107,7 +97,6 @@ namespace UnityEngine
 		public GameObject gameObject => this;
 		public bool activeSelf => _activeSelf;
 		public bool activeInHierarchy => _activeSelf && !_destroyed && (_transform._parent == null || _transform._parent.gameObject.activeInHierarchy);
-		public bool CompareTag(string t) => tag == t;
 		public SceneManagement.Scene scene => new SceneManagement.Scene(_sceneHandle);
 
 		public void SetActive(bool value)
@@ -135,7 +124,6 @@ namespace UnityEngine
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 		public Component GetComponent(Type type) => _components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c._destroyed);
 		public Component GetComponent(string type) => _components.FirstOrDefault(c => c.GetType().Name == type && !c._destroyed);
-		public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
 		public T[] GetComponents<T>() => _components.Where(c => c is T && !c._destroyed).Cast<T>().ToArray();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -166,9 +154,6 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public void SendMessage(string method) => Engine.SendMessage(this, method, null);
-		public void SendMessage(string method, object arg) => Engine.SendMessage(this, method, arg);
-
 		/// <summary>Finds an active object by name, or by a path of names from a root.</summary>
 		public static GameObject Find(string name)
 		{
@@ -185,8 +170,6 @@ namespace UnityEngine
 			}
 			return Engine.AllGameObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 		}
-		public static GameObject FindWithTag(string tag) => Engine.AllGameObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-		public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
 	}
 
 	public class Component : Object
@@ -196,18 +179,14 @@ namespace UnityEngine
 		public Transform transform => _gameObject?._transform;
 		public override string name { get => _gameObject?.name; set { if (_gameObject != null) _gameObject.name = value; } }
 		public string tag { get => _gameObject.tag; set => _gameObject.tag = value; }
-		public bool CompareTag(string t) => _gameObject.tag == t;
 		public T GetComponent<T>() => _gameObject.GetComponent<T>();
 		public Component GetComponent(Type type) => _gameObject.GetComponent(type);
 		public Component GetComponent(string type) => _gameObject.GetComponent(type);
-		public bool TryGetComponent<T>(out T component) => _gameObject.TryGetComponent(out component);
 		public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentsInChildren<T>(includeInactive);
 		public T GetComponentInParent<T>() => _gameObject.GetComponentInParent<T>();
 		public T[] GetComponentsInParent<T>(bool includeInactive = false) => _gameObject.GetComponentsInParent<T>(includeInactive);
-		public void SendMessage(string method) => _gameObject.SendMessage(method);
-		public void SendMessage(string method, object arg) => _gameObject.SendMessage(method, arg);
 	}
 
 	public class Behaviour : Component
@@ -225,16 +204,6 @@ namespace UnityEngine
 	public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
 	public class WaitForSecondsRealtime : YieldInstruction { internal float seconds; public WaitForSecondsRealtime(float seconds) { this.seconds = seconds; } }
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current => null;
-		public bool MoveNext() => keepWaiting;
-		public void Reset() { }
-	}
-	public class WaitUntil : CustomYieldInstruction { readonly Func<bool> _p; public WaitUntil(Func<bool> p) { _p = p; } public override bool keepWaiting => !_p(); }
-	public class WaitWhile : CustomYieldInstruction { readonly Func<bool> _p; public WaitWhile(Func<bool> p) { _p = p; } public override bool keepWaiting => _p(); }
 
 	public sealed class Coroutine : YieldInstruction
 	{
@@ -264,7 +233,6 @@ namespace UnityEngine
 		public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.Invoke(this, methodName, time, repeatRate);
 		public void CancelInvoke() => Engine.CancelInvoke(this, null);
 		public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
-		public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
 		public static void print(object message) => Debug.Log(message);
 	}
 }

@@ -33,8 +33,6 @@ namespace UnityEngine.SceneManagement
 		public static void LoadScene(string name) => LoadScene(_scenes.First(s => s.Value.name == name).Key);
 		public static void LoadScene(int buildIndex, LoadSceneMode mode) => LoadScene(buildIndex);
 		public static void LoadScene(string name, LoadSceneMode mode) => LoadScene(name);
-		public static AsyncOperation LoadSceneAsync(int buildIndex) { LoadScene(buildIndex); return new AsyncOperation(); }
-		public static AsyncOperation LoadSceneAsync(string name) { LoadScene(name); return new AsyncOperation(); }
 
 		/// <summary>Switches now: old roots go (but DontDestroyOnLoad ones), the new scene is built.</summary>
 		public static void SwitchNow(int buildIndex)

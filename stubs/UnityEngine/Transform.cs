@@ -25,7 +25,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get => _localPosition; set => _localPosition = value; }
 		public Quaternion localRotation { get => _localRotation; set => _localRotation = value; }
 		public Vector3 localScale { get => _localScale; set => _localScale = value; }
-		public Vector3 localEulerAngles { get => _localRotation.eulerAngles; set => _localRotation = Quaternion.Euler(value); }
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 lossyScale => _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
 		public Quaternion rotation
@@ -38,9 +37,6 @@ namespace UnityEngine
 			get => _parent == null ? _localPosition : _parent.TransformPoint(_localPosition);
 			set => _localPosition = _parent == null ? value : _parent.InverseTransformPoint(value);
 		}
-		public Vector3 right => rotation * Vector3.right;
-		public Vector3 up => rotation * Vector3.up;
-		public Vector3 forward => rotation * Vector3.forward;
 
 		public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
 		public Vector3 InverseTransformPoint(Vector3 p)
@@ -49,13 +45,7 @@ namespace UnityEngine
 			var v = Quaternion.Inverse(rotation) * (p - position);
 			return new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
 		}
-		public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
-		public void Translate(Vector3 d) => position += rotation * d;
-		public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-		public void Rotate(Vector3 euler) => _localRotation = _localRotation * Quaternion.Euler(euler);
-		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-		public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
 
 		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays)
@@ -89,7 +79,6 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		public Transform FindChild(string path) => Find(path);
 		public int GetSiblingIndex() => _parent == null ? 0 : _parent._children.IndexOf(this);
 		public void SetSiblingIndex(int index)
 		{
@@ -99,14 +88,11 @@ namespace UnityEngine
 		}
 		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 		public void SetAsFirstSibling() => SetSiblingIndex(0);
-		public void DetachChildren() { foreach (var c in _children.ToArray()) c.SetParent(null); }
 	}
 
 	public sealed class RectTransform : Transform
 	{
 		internal Vector2 _sizeDelta = new Vector2(100, 100);
-		public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-		public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
 		public Vector2 pivot = new Vector2(0.5f, 0.5f);
 
 		internal RectTransform() { }
@@ -117,20 +103,9 @@ namespace UnityEngine
 			get => new Vector2(localPosition.x, localPosition.y);
 			set => localPosition = new Vector3(value.x, value.y, localPosition.z);
 		}
-		public Vector3 anchoredPosition3D { get => localPosition; set => localPosition = value; }
 		public Vector2 sizeDelta { get => _sizeDelta; set => _sizeDelta = value; }
 		public Rect rect => new Rect(-pivot.x * _sizeDelta.x, -pivot.y * _sizeDelta.y, _sizeDelta.x, _sizeDelta.y);
-		public Vector2 offsetMin { get => anchoredPosition - Vector2.Scale(_sizeDelta, pivot); set { } }
-		public Vector2 offsetMax { get => anchoredPosition + Vector2.Scale(_sizeDelta, Vector2.one - pivot); set { } }
 		public void SetSizeWithCurrentAnchors(Axis axis, float size) { if (axis == Axis.Horizontal) _sizeDelta.x = size; else _sizeDelta.y = size; }
-		public void GetWorldCorners(Vector3[] corners)
-		{
-			var r = rect;
-			corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin));
-			corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
-			corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
-			corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
-		}
 		public enum Axis { Horizontal, Vertical }
 	}
 }

@@ -22,7 +22,6 @@ namespace UnityEngine.Events
 			var m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).First(x => x.Name == methodName);
 			_persistent.Add((target, m));
 		}
-		public int GetPersistentEventCount() => _persistent.Count;
 		protected void InvokePersistent(object[] args)
 		{
 			foreach (var (target, m) in _persistent.ToArray())
@@ -39,16 +38,12 @@ namespace UnityEngine.Events
 	{
 		UnityAction _calls;
 		public void AddListener(UnityAction call) => _calls += call;
-		public void RemoveListener(UnityAction call) => _calls -= call;
-		public void RemoveAllListeners() => _calls = null;
 		public void Invoke() { InvokePersistent(null); _calls?.Invoke(); }
 	}
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		UnityAction<T0> _calls;
 		public void AddListener(UnityAction<T0> call) => _calls += call;
-		public void RemoveListener(UnityAction<T0> call) => _calls -= call;
-		public void RemoveAllListeners() => _calls = null;
 		public void Invoke(T0 arg) { InvokePersistent(new object[] { arg }); _calls?.Invoke(arg); }
 	}
 }
@@ -59,30 +54,14 @@ namespace UnityEngine.EventSystems
 	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
 	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
 	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-	public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-	public class BaseEventData { public GameObject selectedObject; }
-	public class PointerEventData : BaseEventData
+	public class PointerEventData
 	{
-		public enum InputButton { Left, Right, Middle }
-		public Vector2 position, pressPosition, delta;
-		public GameObject pointerPress, pointerEnter;
-		public InputButton button;
-		public int clickCount = 1;
+		public Vector2 position;
+		public GameObject pointerPress;
 	}
 	public class UIBehaviour : MonoBehaviour
 	{
 		public virtual bool IsActive() => isActiveAndEnabled;
-	}
-	public class EventSystem : UIBehaviour
-	{
-		public static EventSystem current => FindObjectOfType<EventSystem>();
-		public bool IsPointerOverGameObject() => false;
-		public GameObject currentSelectedGameObject { get; private set; }
-		public void SetSelectedGameObject(GameObject go) => currentSelectedGameObject = go;
 	}
 }
 
@@ -93,8 +72,7 @@ namespace UnityEngine.UI
 		public Vector3 position, normal;
 		public Vector4 tangent;
 		public Color32 color;
-		public Vector2 uv0, uv1;
-		public static UIVertex simpleVert => new UIVertex { color = new Color32(255, 255, 255, 255), normal = Vector3.back };
+		public Vector2 uv0;
 	}
 	public class VertexHelper : IDisposable
 	{
@@ -127,14 +105,13 @@ namespace UnityEngine.UI
 		public Graphic graphic => GetComponent<Graphic>();
 		public abstract void ModifyMesh(VertexHelper vh);
 	}
-	public class Shadow : BaseMeshEffect
+	public class Outline : BaseMeshEffect
 	{
 		public Color effectColor = new Color(0, 0, 0, 0.5f);
 		public Vector2 effectDistance = new Vector2(1, -1);
 		public bool useGraphicAlpha = true;
 		public override void ModifyMesh(VertexHelper vh) { }
 	}
-	public class Outline : Shadow { }
 
 	/// <summary>Holds colour and material; builds a simple mesh for its mesh effects when it changes.</summary>
 	public class Graphic : UIBehaviour
@@ -154,7 +131,6 @@ namespace UnityEngine.UI
 			OnPopulateMesh(vh);
 			foreach (var e in effects) if (e.enabled) e.ModifyMesh(vh);
 		}
-		public void SetAllDirty() => SetVerticesDirty();
 		protected virtual void OnPopulateMesh(VertexHelper vh) => AddQuad(vh, rectTransform != null ? rectTransform.rect : new Rect(-50, -50, 100, 100));
 		protected void AddQuad(VertexHelper vh, Rect r)
 		{
@@ -166,21 +142,15 @@ namespace UnityEngine.UI
 			vh.AddTriangle(b, b + 1, b + 2);
 			vh.AddTriangle(b + 2, b + 3, b);
 		}
-		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { var c = m_Color; c.a = alpha; color = c; }
 	}
 	public class MaskableGraphic : Graphic { public bool maskable = true; }
 
 	public class Image : MaskableGraphic
 	{
 		public enum Type { Simple, Sliced, Tiled, Filled }
-		public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 		[SerializeField] Sprite m_Sprite;
 		public Sprite sprite { get => m_Sprite; set { m_Sprite = value; SetVerticesDirty(); } }
-		public Sprite overrideSprite { get => m_Sprite; set => sprite = value; }
 		public Type type;
-		public FillMethod fillMethod;
-		public int fillOrigin;
-		public bool fillClockwise = true, preserveAspect;
 		public float alphaHitTestMinimumThreshold;
 		[SerializeField] float m_FillAmount = 1;
 		public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
@@ -189,22 +159,15 @@ namespace UnityEngine.UI
 	public class RawImage : MaskableGraphic
 	{
 		public Texture texture;
-		public Rect uvRect = new Rect(0, 0, 1, 1);
 	}
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 	public class Text : MaskableGraphic
 	{
 		[SerializeField] string m_Text = "";
 		public virtual string text { get => m_Text; set { m_Text = value ?? ""; SetVerticesDirty(); } }
 		public int fontSize = 14;
-		public Font font;
-		public TextAnchor alignment;
-		public FontStyle fontStyle;
 		public float lineSpacing = 1;
-		public bool supportRichText = true, resizeTextForBestFit;
 		/// <summary>Half the font size a character, widest line.</summary>
 		public float preferredWidth => (m_Text ?? "").Split('\n').Max(l => l.Length) * fontSize * 0.5f;
-		public float preferredHeight => (m_Text ?? "").Split('\n').Length * fontSize * lineSpacing;
 		protected override void OnPopulateMesh(VertexHelper vh)
 		{
 			// One quad a character, as the text mesh has, newlines included.
@@ -224,8 +187,6 @@ namespace UnityEngine.UI
 		public bool interactable { get => m_Interactable; set => m_Interactable = value; }
 		public Transition transition = Transition.ColorTint;
 		public SpriteState spriteState;
-		public Graphic targetGraphic;
-		public Image image { get => targetGraphic as Image ?? GetComponent<Image>(); set => targetGraphic = value; }
 		public bool IsInteractable() => m_Interactable && GetComponentsInParent<CanvasGroup>().All(g => g.interactable);
 	}
 	public class Button : Selectable, IPointerClickHandler
@@ -250,8 +211,6 @@ namespace UnityEngine.UI
 	{
 		public class SliderEvent : UnityEvent<float> { }
 		[SerializeField] float m_Value, m_MinValue, m_MaxValue = 1;
-		public bool wholeNumbers;
-		public RectTransform fillRect, handleRect;
 		public SliderEvent onValueChanged = new SliderEvent();
 		public float minValue { get => m_MinValue; set { m_MinValue = value; this.value = m_Value; } }
 		public float maxValue { get => m_MaxValue; set { m_MaxValue = value; this.value = m_Value; } }
@@ -261,53 +220,25 @@ namespace UnityEngine.UI
 			set
 			{
 				var v = Mathf.Clamp(value, m_MinValue, m_MaxValue);
-				if (wholeNumbers) v = Mathf.Round(v);
 				if (v == m_Value) return;
 				m_Value = v;
 				onValueChanged.Invoke(v);
 			}
 		}
-		public float normalizedValue { get => m_MaxValue == m_MinValue ? 0 : (m_Value - m_MinValue) / (m_MaxValue - m_MinValue); set => this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
 	}
 	public class ScrollRect : UIBehaviour
 	{
-		public class ScrollRectEvent : UnityEvent<Vector2> { }
 		public RectTransform content, viewport;
-		public bool horizontal = true, vertical = true, inertia = true;
-		public Vector2 velocity;
 		public Vector2 normalizedPosition;
-		public ScrollRectEvent onValueChanged = new ScrollRectEvent();
-		public float horizontalNormalizedPosition { get => normalizedPosition.x; set => normalizedPosition.x = value; }
 		public float verticalNormalizedPosition { get => normalizedPosition.y; set => normalizedPosition.y = value; }
-		public void StopMovement() => velocity = Vector2.zero;
 	}
 	public class CanvasScaler : UIBehaviour
 	{
-		public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
-		public enum ScreenMatchMode { MatchWidthOrHeight, Expand, Shrink }
-		public ScaleMode uiScaleMode;
-		public ScreenMatchMode screenMatchMode;
 		public Vector2 referenceResolution = new Vector2(1080, 1920);
 		public float matchWidthOrHeight;
 	}
 	public class AspectRatioFitter : UIBehaviour
 	{
-		public enum AspectMode { None, WidthControlsHeight, HeightControlsWidth, FitInParent, EnvelopeParent }
-		public AspectMode aspectMode;
 		public float aspectRatio = 1;
 	}
-	public class Mask : UIBehaviour { public bool showMaskGraphic = true; }
-	public class RectMask2D : UIBehaviour { }
-	public class LayoutElement : UIBehaviour { public float preferredWidth = -1, preferredHeight = -1; }
-	public class ContentSizeFitter : UIBehaviour { }
-	public class LayoutGroup : UIBehaviour { }
-	public class GridLayoutGroup : LayoutGroup { public Vector2 cellSize = new Vector2(100, 100), spacing; }
-	public class HorizontalLayoutGroup : LayoutGroup { public float spacing; }
-	public class VerticalLayoutGroup : LayoutGroup { public float spacing; }
-	public static class LayoutRebuilder { public static void ForceRebuildLayoutImmediate(RectTransform rt) { } }
-}
-
-namespace UnityEngine
-{
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 }
