@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Player;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -187,7 +188,27 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void EscapeOpensAndClosesTheQuitPopup()
+		public void PauseAndResumeCatchUpBoxesAndEarnings()
+		{
+			SavedBoard(Piece(4), Empty, Empty, Empty, Empty, Empty);
+			Start();
+			Host.Pause();
+			var away = DateTime.Now.AddSeconds(-35);
+			Scenes.Set(Object.FindObjectOfType<SpawnBox>(), "PauseTime", away);
+			PlayerPrefsManager.LeaveTime = PlayerPrefsManager.CloseTime = away;
+			Host.Resume();
+			Host.Run(0.5f);
+			Assert.Equal(3, Boxes().Length);
+			Assert.False(Shown("PopupBackEarn/MainGroup"));
+			Host.Pause();
+			PlayerPrefsManager.LeaveTime = DateTime.Now.AddSeconds(-95);
+			Host.Resume();
+			Host.Run(0.5f);
+			Assert.True(Shown("PopupBackEarn/MainGroup"));
+		}
+
+		[Fact]
+		public void EscapeOpensAndClosesTheQuitPopupWhoseYesQuits()
 		{
 			SavedBoard(Piece(1));
 			Start();
@@ -197,6 +218,10 @@ namespace Game.Tests
 			Host.Execute("key escape", out _);
 			Host.Run(0.2f);
 			Assert.False(Shown("PopupQuitGame/MainGroup"));
+			Host.Execute("key escape", out _);
+			Host.Run(0.2f);
+			Tap("PopupQuitGame/MainGroup/ButtonYes");
+			Assert.True(Host.Quitting);
 		}
 	}
 }
