@@ -47,5 +47,37 @@ namespace Game.Tests
 			Assert.False(Interactable("PopupDailySign/MainGroup/btnReceive"));
 			Assert.False(Enabled<Image>("Canvas/MenuButton/imgDailySignTip"));
 		}
+
+		[Fact]
+		public void DailyTasksResetOnANewDayAdvanceAndPayDoubleForTheAd()
+		{
+			SavedBoard(8, Piece(8), Piece(8), BoxOf(2));
+			Prefs(() =>
+			{
+				PlayerPrefsManager.Exp = Singleton<LevelManager>.Instance.Exp(1, 1) - 1;
+				PlayerPrefsManager.DailyTask = JsonUtility.ToJson(new HAllDailyTaskState { time = Yesterday, all = new List<HDailyTaskState> {
+					new HDailyTaskState { type = HDailyTaskManager.Type.OpenBox, level = 1, conditionValue = 10, isComplete = true } } });
+			});
+			Start();
+			Assert.False(Enabled<Image>("Canvas/MenuButton/imgDailyTaskTip"));
+			Tap(StandPath(2) + "/BoxSit/BoxPrefab(Clone)", 0.5f);
+			Host.Drag(StandPath(0) + "/CatSit/CatPrefab(Clone)", StandPath(1) + "/CatSit");
+			Host.Run(3);
+			Assert.Equal(2, PlayerPrefsManager.Level);
+			Assert.True(Enabled<Image>("Canvas/MenuButton/imgDailyTaskTip"));
+			Tap("Canvas/MenuButton/btnDailyTask", 0.5f);
+			Assert.Equal(new[] { "1/10", "1/1", "1/1" }, Enumerable.Range(0, 3).Select(i => TextOf("PopupDailyTask/MainGroup/elements_" + i + "/txtProgress")));
+			float reward = Singleton<HDailyTaskManager>.Instance.GetState(HDailyTaskManager.Type.UnlockAdvanceCat).reward, money = PlayerPrefsManager.Money;
+			Tap("PopupDailyTask/MainGroup/elements_2/btnReceive");
+			Tap("PopupDoubleReward/MainGroup/btnVideo");
+			Assert.InRange(PlayerPrefsManager.Money - money, 2 * reward, 2.5f * reward);
+			Assert.True(Enabled<Image>("PopupDailyTask/MainGroup/elements_2/imgReceived"));
+			Assert.False(Interactable("PopupDailyTask/MainGroup/elements_2/btnReceive"));
+			reward = Singleton<HDailyTaskManager>.Instance.GetState(HDailyTaskManager.Type.UnlockBoard).reward; money = PlayerPrefsManager.Money;
+			Tap("PopupDailyTask/MainGroup/elements_1/btnReceive");
+			Tap("PopupDoubleReward/MainGroup/BtnClose");
+			Assert.InRange(PlayerPrefsManager.Money - money, reward, 1.5f * reward);
+			Assert.False(Enabled<Image>("Canvas/MenuButton/imgDailyTaskTip"));
+		}
 	}
 }
