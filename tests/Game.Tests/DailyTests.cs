@@ -79,5 +79,36 @@ namespace Game.Tests
 			Assert.InRange(PlayerPrefsManager.Money - money, reward, 1.5f * reward);
 			Assert.False(Enabled<Image>("Canvas/MenuButton/imgDailyTaskTip"));
 		}
+
+		[Fact]
+		public void AchievementRowsAdvanceAndATierPaysItsOrnamentTwiceForTheAd()
+		{
+			SavedBoard(6, Piece(6), Piece(6), BoxOf(1));
+			Prefs(() => { PlayerPrefsManager.Money = 1e6f; PlayerPrefsManager.Exp = Singleton<LevelManager>.Instance.Exp(1, 1) - 1; });
+			Start();
+			var mark = Find("ImageExclamationAchievement").GetComponent<RectTransform>();
+			Tap("ButtonSpawnBox");
+			Tap(StandPath(2) + "/BoxSit/BoxPrefab(Clone)", 0.5f);
+			Host.Drag(StandPath(0) + "/CatSit/CatPrefab(Clone)", StandPath(1) + "/CatSit");
+			Host.Run(3);
+			Tap("Canvas/PageClick/ButtonShop", 0.5f);
+			Tap("PopupShop/MainGroup/ElementParent/ShopElement_1", 0.5f);
+			Tap("ButtonAlbum", 0.5f);
+			Tap("PopupPhotoBook/MainGroup/AchievementButton", 0.5f);
+			Assert.Equal(new[] { "1/10", "2/3", "1/1", "1/10", "1/10", "5/5" },
+				Enumerable.Range(0, 6).Select(i => TextOf("PopupAchievement/MainGroup/AchievementElementArray_" + i + "/TextProgress")));
+			Assert.True(mark.anchoredPosition.x < 10000);
+			int award = Singleton<AchievementManager>.Instance.Award1(3, 1);
+			Tap("AchievementElementArray_2/ButtonReward");
+			Tap("PopupDoubleReward/MainGroup/btnVideo");
+			Assert.Equal(2, Singleton<OrnamentManager>.Instance.GetOwnedOrnament(award).totalCount);
+			Assert.False(Shown("AchievementElementArray_2/ButtonReward"));
+			Assert.Equal("1/10", TextOf("AchievementElementArray_2/TextProgress"));
+			Tap("AchievementElementArray_5/ButtonReward");
+			Tap("PopupDoubleReward/MainGroup/BtnClose");
+			Assert.Equal(1, Singleton<OrnamentManager>.Instance.GetOwnedOrnament(Singleton<AchievementManager>.Instance.Award1(6, 1)).totalCount);
+			Tap("PopupAchievement/MainGroup/ButtonClose");
+			Assert.Equal(10000, mark.anchoredPosition.x);
+		}
 	}
 }
