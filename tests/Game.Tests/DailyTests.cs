@@ -110,5 +110,26 @@ namespace Game.Tests
 			Tap("PopupAchievement/MainGroup/ButtonClose");
 			Assert.Equal(10000, mark.anchoredPosition.x);
 		}
+
+		[Fact]
+		public void DailySharePaysOnceAfterTheShare()
+		{
+			SavedBoard(8, Piece(3));
+			Singleton<HSwitchManager>.Instance.isShareEnable = true;
+			Start();
+			Assert.False(Shown("Canvas/MenuButton/btnNormalShare"));
+			Tap("Canvas/MenuButton/btnDailyShare", 0.5f);
+			Assert.False(Shown("PopupDailyShare/MainGroup/btnReceive"));
+			var shot = Application.persistentDataPath + "/ScreenShot.png";
+			System.IO.File.Delete(shot);
+			Tap("PopupDailyShare/MainGroup/btnShare", 1);
+			Assert.True(System.IO.File.Exists(shot));
+			float money = PlayerPrefsManager.Money;
+			Tap("PopupDailyShare/MainGroup/btnReceive", 0.5f);
+			Assert.InRange(PlayerPrefsManager.Money - money, PlayerPrefsManager.MoneyEarn * 1200, PlayerPrefsManager.MoneyEarn * 3000 + 1);
+			Assert.False(Shown("PopupDailyShare/MainGroup"));
+			Assert.False(Shown("Canvas/MenuButton/btnDailyShare"));
+			Assert.True(Shown("Canvas/MenuButton/btnNormalShare"));
+		}
 	}
 }
