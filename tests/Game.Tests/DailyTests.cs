@@ -131,5 +131,99 @@ namespace Game.Tests
 			Assert.False(Shown("Canvas/MenuButton/btnDailyShare"));
 			Assert.True(Shown("Canvas/MenuButton/btnNormalShare"));
 		}
+
+		[Fact]
+		public void SignInPaysOnceADayAndTheHandShowsOnce()
+		{
+			SavedBoard(8, Piece(3));
+			Start();
+			Tap("Canvas/MenuButton/btnDailySign", 0.5f);
+			Tap("PopupDailySign/MainGroup/btnReceive");
+			Restart();
+			Assert.False(Shown("PopupSpecialTutorial/MainGroup"));
+			Assert.False(Enabled<Image>("Canvas/MenuButton/imgDailySignTip"));
+			Tap("Canvas/MenuButton/btnDailySign", 0.5f);
+			Assert.False(Interactable("PopupDailySign/MainGroup/btnReceive"));
+			Assert.False(Interactable("PopupDailySign/MainGroup/items_0/btnItem"));
+			Assert.True(Enabled<Image>("PopupDailySign/MainGroup/items_0/imgReceived"));
+			Assert.Equal(1, JsonUtility.FromJson<HDailySignState>(PlayerPrefsManager.DailySign).day);
+		}
+
+		[Fact]
+		public void SignInDayThreePaysAnOrnamentWhileOneCanLevelUp()
+		{
+			SavedBoard(8, Piece(3));
+			Prefs(() => PlayerPrefsManager.DailySign = JsonUtility.ToJson(new HDailySignState { day = 2, time = Yesterday }));
+			Start();
+			Tap("Canvas/MenuButton/btnDailySign", 0.5f);
+			float money = PlayerPrefsManager.Money;
+			Tap("PopupDailySign/MainGroup/items_2/btnItem");
+			Assert.Equal(money, PlayerPrefsManager.Money, 1);
+			Assert.Equal(1, Enumerable.Range(1, 60).Count(Singleton<OrnamentManager>.Instance.IsOwned));
+		}
+
+		[Fact]
+		public void TaskProgressKeepsOverARestartAndOnlyTheTargetMergeCounts()
+		{
+			SavedBoard(8, Piece(2), Piece(2), BoxOf(1));
+			Start();
+			Tap(StandPath(2) + "/BoxSit/BoxPrefab(Clone)", 0.5f);
+			Host.Drag(StandPath(0) + "/CatSit/CatPrefab(Clone)", StandPath(1) + "/CatSit");
+			Host.Run(1.5f);
+			Restart();
+			Tap("Canvas/MenuButton/btnDailyTask", 0.5f);
+			Assert.Equal("1/10", TextOf("PopupDailyTask/MainGroup/elements_0/txtProgress"));
+			Assert.Equal("0/1", TextOf("PopupDailyTask/MainGroup/elements_2/txtProgress"));
+			Assert.False(Enabled<Image>("Canvas/MenuButton/imgDailyTaskTip"));
+		}
+
+		[Fact]
+		public void TasksPastTheirLimitAreHidden()
+		{
+			SavedBoard(30, Piece(1));
+			Start();
+			Tap("Canvas/MenuButton/btnDailyTask", 0.5f);
+			Assert.True(Shown("PopupDailyTask/MainGroup/elements_0"));
+			Assert.False(Shown("PopupDailyTask/MainGroup/elements_2"));
+		}
+
+		[Fact]
+		public void AchievementTiersAreClaimedInOrderUntilTheRowIsFinished()
+		{
+			SavedBoard(30, Piece(1));
+			Start();
+			Tap("ButtonAlbum", 0.5f);
+			Tap("PopupPhotoBook/MainGroup/AchievementButton", 0.5f);
+			for (int tier = 0; tier < 4; tier++)
+			{
+				Tap("AchievementElementArray_5/ButtonReward");
+				Tap("PopupDoubleReward/MainGroup/BtnClose");
+			}
+			Assert.Equal(new[] { 2, 4, 6, 8 }, Enumerable.Range(1, 60).Where(Singleton<OrnamentManager>.Instance.IsOwned));
+			Assert.True(Shown("AchievementElementArray_5/ImageFinish"));
+			Assert.False(Shown("AchievementElementArray_5/ButtonReward"));
+			Assert.Equal("30/30", TextOf("AchievementElementArray_5/TextProgress"));
+		}
+
+		[Fact]
+		public void ASharedButUnpaidDailyShareIsStillOfferedAfterARestartWithTheSameAmount()
+		{
+			SavedBoard(8, Piece(3));
+			Singleton<HSwitchManager>.Instance.isShareEnable = true;
+			Start();
+			Tap("Canvas/MenuButton/btnDailyShare", 0.5f);
+			string count = TextOf("PopupDailyShare/MainGroup/txtCount");
+			Tap("PopupDailyShare/MainGroup/btnShare", 1);
+			Tap("PopupDailyShare/MainGroup/BtnClose");
+			Host.Quit();
+			ResetStatics();
+			Singleton<HSwitchManager>.Instance.isShareEnable = true;
+			Host = new Player.Host();
+			Start();
+			Tap("Canvas/MenuButton/btnDailyShare", 0.5f);
+			Assert.True(Shown("PopupDailyShare/MainGroup/btnReceive"));
+			Assert.False(Shown("PopupDailyShare/MainGroup/btnShare"));
+			Assert.Equal(count, TextOf("PopupDailyShare/MainGroup/txtCount"));
+		}
 	}
 }
