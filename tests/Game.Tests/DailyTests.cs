@@ -115,7 +115,6 @@ namespace Game.Tests
 		public void DailySharePaysOnceAfterTheShare()
 		{
 			SavedBoard(8, Piece(3));
-			Singleton<HSwitchManager>.Instance.isShareEnable = true;
 			Start();
 			Assert.False(Shown("Canvas/MenuButton/btnNormalShare"));
 			Tap("Canvas/MenuButton/btnDailyShare", 0.5f);
@@ -209,17 +208,12 @@ namespace Game.Tests
 		public void ASharedButUnpaidDailyShareIsStillOfferedAfterARestartWithTheSameAmount()
 		{
 			SavedBoard(8, Piece(3));
-			Singleton<HSwitchManager>.Instance.isShareEnable = true;
 			Start();
 			Tap("Canvas/MenuButton/btnDailyShare", 0.5f);
 			string count = TextOf("PopupDailyShare/MainGroup/txtCount");
 			Tap("PopupDailyShare/MainGroup/btnShare", 1);
 			Tap("PopupDailyShare/MainGroup/BtnClose");
-			Host.Quit();
-			ResetStatics();
-			Singleton<HSwitchManager>.Instance.isShareEnable = true;
-			Host = new Player.Host();
-			Start();
+			Restart();
 			Tap("Canvas/MenuButton/btnDailyShare", 0.5f);
 			Assert.True(Shown("PopupDailyShare/MainGroup/btnReceive"));
 			Assert.False(Shown("PopupDailyShare/MainGroup/btnShare"));
