@@ -32,9 +32,12 @@ namespace Player
 			for (float t = 0; t < seconds - 1e-4f; t += FrameTime) Engine.RunFrame(FrameTime);
 		}
 
-		/// <summary>An object by a path of names from a root, or by a unique name anywhere; active ones first.</summary>
+		/// <summary>An object by a path of names from a root, or by a unique name anywhere; active ones first;
+		/// PATH#N the N-th of the objects at PATH (clones of one prefab share a name).</summary>
 		public static GameObject Find(string path)
 		{
+			int hash = path.LastIndexOf('#'), nth = 0;
+			if (hash > 0 && int.TryParse(path.Substring(hash + 1), out nth)) path = path.Substring(0, hash);
 			var all = Engine.AllGameObjects().ToList();
 			IEnumerable<GameObject> matches;
 			if (path.Contains('/'))
@@ -45,6 +48,7 @@ namespace Player
 			else matches = all.Where(g => g.name == path);
 			var list = matches.ToList();
 			var active = list.Where(g => g.activeInHierarchy).ToList();
+			if (nth > 0) return active.Concat(list.Except(active)).ElementAtOrDefault(nth - 1);
 			if (active.Count >= 1) return active[0];
 			return list.FirstOrDefault();
 		}
@@ -126,7 +130,8 @@ namespace Player
 		}
 
 		public const string Help = @"commands:
-  tap PATH        a tap on the object at PATH (names from a root joined by /, or a unique name)
+  tap PATH        a tap on the object at PATH (names from a root joined by /, or a unique name;
+                  PATH#N picks the N-th of several objects at PATH)
   drag PATH TO    press on PATH, move to TO's position, release
   key NAME        a key down for one frame (escape)
   wait SECONDS    let the game run

@@ -1,0 +1,277 @@
+// The cat apartment and cat travels (issue 9): each job from the start, through the Player's scene.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+	public class ApartmentTests : GameTest
+	{
+		static int Now => DateTimeUtil.FromDateTime(DateTime.Now);
+		static HFurnitureStateItem Owned(int id, int cat = 0, int ace = 0) => new HFurnitureStateItem { id = id, catId = cat, ace = ace, fondleHeartTime = Now };
+		static HApartmentManager Apartment => Singleton<HApartmentManager>.Instance;
+		static HTravelState Travel => Singleton<HTravelManager>.Instance.states;
+		static string Tip => Field<Text>(Object.FindObjectOfType<PopupFloatingTips>(true), "_txtContent").text;
+		static string Label(string path) => Find(path).GetComponent<Text>().text;
+
+		/// <summary>A saved board at a max level with the apartment (and a trip) as given; the apartment
+		/// tutorial done unless asked for.</summary>
+		void Saved(int maxLevel, int heart, HFurnitureStateItem[] furniture, HTravelState travel = null, bool tutorial = false, int secondsAway = 0) => FinishedTutorial(() =>
+		{
+			PlayerPrefsManager.MaxLevel = maxLevel;
+			PlayerPrefsManager.StandState = new List<PlayerPrefsManager.StandStateStruct> { new PlayerPrefsManager.StandStateStruct { State = 2, Level = 1 } };
+			PlayerPrefsManager.MoneyEarn = 1;
+			PlayerPrefsManager.LeaveTime = DateTime.Now.AddSeconds(-secondsAway);
+			PlayerPrefsManager.CloseTime = DateTime.Now.AddSeconds(-secondsAway);
+			PlayerPrefsManager.Apartment = JsonUtility.ToJson(new HApartmentState { furnitures = furniture.ToList(), heart = heart });
+			if (travel != null) PlayerPrefsManager.Travel = JsonUtility.ToJson(travel);
+			if (!tutorial) PlayerPrefsManager.SpecialTutorial = JsonUtility.ToJson(new HSpecialTutorialState { completed = { (int)HSpecialTutorialType.Apartment } });
+		});
+
+		static HTravelState Trip(int travelId, int catId, int startedAgo, int storyId = 0, params int[] completed) => new HTravelState
+		{
+			travelId = travelId, catId = catId, time = Now - startedAgo, storyId = storyId,
+			unlockTravels = new List<int> { 1 }, completeStories = completed.ToList(),
+		};
+
+		void EnterApartment() => Tap("Canvas/PageClick/btnApartment", 0.5f);
+
+		[Fact]
+		public void EnterAndLeaveTheApartmentFromMaxLevelFive()
+		{
+			Saved(5, 0, new[] { Owned(1, cat: 3) });
+			Start();
+			var scene = Object.FindObjectOfType<HApartmentScene>();
+			var cat = Object.FindObjectOfType<HApartmentCat>();
+			var background = Field<Image>(Object.FindObjectOfType<SpawnBox>(), "_imgBackground1");
+			Assert.False(Field<Canvas>(scene, "_canvas").enabled);
+			EnterApartment();
+			Assert.Equal(HCatSceneManager.Mode.Apartment, SingletonMono<HCatSceneManager>.Instance.mode);
+			Assert.True(Field<Canvas>(scene, "_canvas").enabled);
+			Assert.False(background.enabled);
+			var place = Apartment.GetApartmentCatPSData(1, 3);
+			Assert.Equal(new Vector3(place.x, place.y, 0), cat.transform.localPosition);
+			Tap("Canvas/ApartmentHomeUI/btnBoard");
+			Assert.Equal(HCatSceneManager.Mode.Board, SingletonMono<HCatSceneManager>.Instance.mode);
+			Assert.False(Field<Canvas>(scene, "_canvas").enabled);
+			Assert.True(background.enabled);
+			Assert.Equal(Vector3.one * 10000f, cat.transform.localPosition);
+		}
+
+		[Fact]
+		public void BelowLevelFiveTheApartmentButtonIsGreyedWithItsUnlockTip()
+		{
+			Saved(4, 0, new HFurnitureStateItem[0]);
+			Start();
+			Assert.False(Find("Canvas/PageClick/btnApartment").GetComponent<Image>().raycastTarget);
+			Assert.True(Shown("Canvas/PageClick/conApartmentUnlockTip"));
+		}
+
+		[Fact]
+		public void BuyFurnitureWithHeartsTipWhenShortAndKeepTheChosenStyle()
+		{
+			Saved(6, 150, new[] { Owned(1), Owned(2) });
+			Start();
+			EnterApartment();
+			// Pieces 3 (100 hearts) and 4 (200 hearts, with cat slots) are on sale.
+			Tap("furnitureCatBuyPrefab(Clone)");
+			Assert.Equal(HLocalizationManager.Localize("apartment_buy_furniture_content", "猫爬架"), Label("conBuyFurniture/txtContent"));
+			Tap("conBuyFurniture/BtnBuy");
+			Assert.Equal(HLocalizationManager.Localize("heart_not_enough"), Tip);
+			Assert.Equal(150, Apartment.heart);
+			Assert.Null(Apartment.GetFurnitureState(4));
+
+			Tap("furnitureBuyPrefab(Clone)");
+			Tap("conBuyFurniture/BtnBuy");
+			Assert.Equal(50, Apartment.heart);
+			Assert.True(Shown("conAdjustAce"));
+			Tap("conAdjustAce/items_1/btnItem");
+			Assert.Equal("furniture_ace_photo_3", Find("Furniture_3/imgPhoto").GetComponent<Image>().sprite.name);
+			Tap("conAdjustAce/BtnOK");
+			Assert.False(Shown("conAdjustAce"));
+			Restart();
+			Assert.Equal(1, Apartment.GetFurnitureState(3).ace);
+			Assert.Equal("furniture_ace_photo_3", Find("Furniture_3/imgPhoto").GetComponent<Image>().sprite.name);
+		}
+
+		[Fact]
+		public void BuyingTheLastPieceShowsToBeContinued()
+		{
+			Saved(6, 200, new[] { Owned(1), Owned(2), Owned(3) });
+			Start();
+			EnterApartment();
+			Tap("furnitureCatBuyPrefab(Clone)");
+			Tap("conBuyFurniture/BtnBuy");
+			Assert.Equal(4, Apartment.furnituresState.Count);
+			Assert.True(Shown("PopupToBeContinue/MainGroup"));
+			Assert.Equal(HLocalizationManager.Localize("apartment_to_be_continue"), Label("PopupToBeContinue/MainGroup/txtContent"));
+			Tap("PopupToBeContinue/MainGroup/BtnClose");
+			Assert.False(Shown("PopupToBeContinue/MainGroup"));
+		}
+
+		[Fact]
+		public void CatBookChecksInAndOutTipsLockedAndTravellingCatsAndClearsRedDots()
+		{
+			// Cat 1 lives in piece 1 and is away; piece 2 (cats 11 to 20) is empty; cat 16 is the newest.
+			Saved(16, 0, new[] { Owned(1, cat: 1), Owned(2) }, Trip(1, 1, 10));
+			Start();
+			EnterApartment();
+			Assert.True(Find("btnBook/RedPoint").GetComponent<Image>().enabled);
+			Tap("Canvas/ApartmentHomeUI/btnBook");
+			const string book = "PopupApartmentPhotoBook/MainGroup/";
+			Assert.False(Find("btnBook/RedPoint").GetComponent<Image>().enabled);
+			// The newest cat is the last of a full first page of piece 2, marked with the red dot.
+			Assert.Equal("06", Label(book + "elements_5/txtNum"));
+			Assert.True(Find(book + "elements_5/imgRedPoint").GetComponent<Image>().enabled);
+			Tap(book + "elements_5/btnItem");
+			Assert.Equal(16, Apartment.GetFurnitureState(2).catId);
+			Assert.True(Find(book + "elements_5/imgInApartment").GetComponent<Image>().enabled);
+			Assert.False(Find(book + "elements_5/imgRedPoint").GetComponent<Image>().enabled);
+			Tap(book + "elements_5/btnItem");
+			Assert.Equal(0, Apartment.GetFurnitureState(2).catId);
+
+			Tap(book + "btnNext");
+			Tap(book + "elements_0/btnItem");
+			Assert.Equal(HLocalizationManager.Localize("apartment_cat_locked_tip"), Tip);
+			Assert.Equal(0, Apartment.GetFurnitureState(2).catId);
+
+			Tap(book + "furnitures_0/imgItem");
+			Tap(book + "elements_0/btnItem");
+			Assert.Equal(HLocalizationManager.Localize("apartment_cat_traveling_tip"), Tip);
+			Assert.Equal(1, Apartment.GetFurnitureState(1).catId);
+		}
+
+		[Fact]
+		public void CheckedInCatPaysItsFondleHearts()
+		{
+			var stale = Owned(1, cat: 5);
+			stale.fondleHeartTime = Now - 10;
+			Saved(6, 0, new[] { stale });
+			Start();
+			EnterApartment();
+			Host.Run(1.2f);
+			var fondle = Apartment.GetApartmentCatData(5);
+			Assert.InRange(Apartment.heart, fondle.fondle - fondle.fondleExt, fondle.fondle + fondle.fondleExt - 1);
+			Assert.Equal(Apartment.heart.ToString(), Label("Canvas/ApartmentHomeUI/txtHeart"));
+			// The next hearts wait the six seconds.
+			int paid = Apartment.heart;
+			Host.Run(2);
+			Assert.Equal(paid, Apartment.heart);
+		}
+
+		[Fact]
+		public void OfflineTimePaysHeartsWithTheOfflineEarnings()
+		{
+			Saved(6, 0, new[] { Owned(1, cat: 5) }, secondsAway: 600);
+			Start();
+			Assert.True(Shown("PopupBackEarn/MainGroup"));
+			// 600 s at fondle 6 (spread -1..0) a six seconds, a fortieth of it: 12 or 15 hearts.
+			Assert.Contains(Apartment.heart, new[] { 12, 15 });
+			Assert.Equal(Apartment.heart.ToString(), Label("PopupBackEarn/MainGroup/txtHeart"));
+		}
+
+		[Fact]
+		public void TravelUnlocksByVideoSendsACatCountsDownAndAVideoShortensIt()
+		{
+			// Travel 1 has every story read: it shows its summary, and travel 2 may be unlocked.
+			Saved(6, 0, new[] { Owned(1, cat: 2) }, new HTravelState { unlockTravels = new List<int> { 1 }, completeStories = new List<int> { 101, 102 } });
+			Start();
+			EnterApartment();
+			Tap("Canvas/ApartmentHomeUI/btnTour");
+			Tap("prefabTravelMainItem(Clone)/imgPhoto#1");
+			Assert.True(Shown("PopupTravelComplete/MainGroup"));
+			Assert.Equal(HLocalizationManager.Localize("travel_complete_tip_1"), Label("PopupTravelComplete/MainGroup/txtContent"));
+			Tap("PopupTravelComplete/MainGroup/BtnClose");
+
+			Tap("btnLock");
+			Assert.Contains(2, Travel.unlockTravels);
+			Tap("prefabTravelMainItem(Clone)/imgPhoto#2");
+			Tap("PopupTravelSelectCat/MainGroup/btnTravel");
+			Assert.Equal(2, Travel.travelId);
+			Assert.Equal(2, Travel.catId);
+			int duration = 3600 * (1000 - Apartment.GetApartmentCatData(2).tourBuff) / 1000;
+			Assert.Equal(duration, Singleton<HTravelManager>.Instance.GetTravelDuration());
+			Assert.True(Shown("PopupTravel/MainGroup/txtCountdown"));
+			Assert.InRange(Field<Slider>(Object.FindObjectOfType<HPopupTravel>(), "_sliderCountdown").value, 0.99f, 1f);
+			Tap("PopupTravel/MainGroup/btnVideo");
+			Assert.InRange(Field<Slider>(Object.FindObjectOfType<HPopupTravel>(), "_sliderCountdown").value, 0.49f, 0.51f);
+			Assert.Equal(SystemTools.TimeStringNoHour(Travel.time + duration - Now - Travel.videoBuff), Label("PopupTravel/MainGroup/txtCountdown"));
+			Tap("PopupTravel/MainGroup/BtnClose");
+			Assert.True(Shown("Canvas/ApartmentHomeUI/conTourCountdown"));
+			Assert.False(Shown("Canvas/ApartmentHomeUI/btnTour"));
+		}
+
+		[Fact]
+		public void FinishedTravelPlaysItsStoryAndPaysDoubleHearts()
+		{
+			Saved(6, 0, new[] { Owned(1, cat: 1) }, Trip(1, 1, 3600, storyId: 101));
+			Start();
+			EnterApartment();
+			Assert.True(Find("Canvas/ApartmentHomeUI/imgTourNewEvent").GetComponent<Image>().enabled);
+			Tap("Canvas/ApartmentHomeUI/btnTourInTravel");
+			const string trip = "PopupTravel/MainGroup/";
+			Assert.True(Find(trip + "imgNewStory").GetComponent<Image>().enabled);
+			var lines = Singleton<HTravelManager>.Instance.GetStoryTalk(101);
+			Tap(trip + "btnContinue");
+			Assert.Equal(lines[0].talkerSpeak, Label(trip + "txtContent"));
+			Tap(trip + "btnContinue");
+			Assert.Equal(lines[1].talkerSpeak, Label(trip + "txtVisitorBubble_0"));
+			Tap(trip + "btnContinue");
+			Assert.Equal(lines[2].talkerSpeak, Label(trip + "txtAvatarBubble_0"));
+			int reward = 20 * 2 * (1000 + Apartment.GetApartmentCatData(1).heartBuff) / 1000;
+			Assert.Equal(reward.ToString(), Label(trip + "txtReward"));
+			Tap(trip + "btnHome", 1.5f);
+			Assert.Equal(reward, Apartment.heart);
+			Assert.Contains(101, Travel.completeStories);
+			Assert.Equal(0, Travel.travelId);
+			Assert.True(Shown("Canvas/ApartmentHomeUI/btnTour"));
+		}
+
+		[Fact]
+		public void TripWithEveryStoryReadGetsAnAsideAndThePlainReward()
+		{
+			Saved(6, 0, new[] { Owned(1, cat: 1) }, Trip(1, 1, 3600, 0, 101, 102));
+			Start();
+			EnterApartment();
+			Tap("Canvas/ApartmentHomeUI/btnTourInTravel");
+			Assert.True(Travel.storyId < 0);
+			Assert.Contains(Label("PopupTravel/MainGroup/txtContent"), new[] { "猫咪在海边捡到了一个漂亮的贝壳。", "猫咪追着海浪跑了一整天。" });
+			int reward = 20 * (1000 + Apartment.GetApartmentCatData(1).heartBuff) / 1000;
+			Tap("PopupTravel/MainGroup/BtnClose", 1.5f);
+			Assert.Equal(reward, Apartment.heart);
+			Assert.Equal(0, Travel.travelId);
+		}
+
+		[Fact]
+		public void ApartmentTutorialFromMaxLevelFiveWalksToItsEnd()
+		{
+			Saved(5, 0, new HFurnitureStateItem[0], tutorial: true);
+			Start(2);
+			var tutorial = Singleton<HSpecialTutorialManager>.Instance;
+			Assert.True(tutorial.IsRunning(HSpecialTutorialStep.Apartment));
+			Assert.True(Shown("PopupSpecialTutorial/MainGroup"));
+			EnterApartment();
+			Tap("furnitureCatBuyPrefab(Clone)");
+			Assert.NotNull(Apartment.GetFurnitureState(1));
+			Assert.True(tutorial.IsRunning(HSpecialTutorialStep.Apartment_FurnitureAceOK));
+			Tap("conAdjustAce/BtnOK");
+			Assert.True(tutorial.IsRunning(HSpecialTutorialStep.Apartment_Book));
+			Tap("Canvas/ApartmentHomeUI/btnBook");
+			Tap("PopupApartmentPhotoBook/MainGroup/elements_0/btnItem");
+			Assert.Equal(1, Apartment.GetFurnitureState(1).catId);
+			Tap("PopupApartmentPhotoBook/MainGroup/btnClose");
+			Assert.True(tutorial.IsRunning(HSpecialTutorialStep.Apartment_Tour));
+			Tap("Canvas/ApartmentHomeUI/btnTour");
+			Tap("prefabTravelMainItem(Clone)/imgPhoto#1");
+			Tap("PopupTravelSelectCat/MainGroup/btnTravel");
+			Assert.False(tutorial.IsRunning());
+			Assert.True(tutorial.IsComplete(HSpecialTutorialType.Apartment));
+			Assert.False(Shown("PopupSpecialTutorial/MainGroup"));
+			Assert.Equal(1, Travel.catId);
+		}
+	}
+}
