@@ -219,11 +219,11 @@ namespace Game.Tests
 			Tap(trip + "btnContinue");
 			Assert.Equal(lines[0].talkerSpeak, Label(trip + "txtContent"));
 			Tap(trip + "btnContinue");
-			Assert.Equal(lines[1].talkerSpeak, Label(trip + "txtVisitorBubble_0"));
+			Assert.Equal(lines[1].talkerSpeak, Label(trip + "conVisitorBubble/txtVisitorBubble_0"));
 			Tap(trip + "btnContinue");
-			Assert.Equal(lines[2].talkerSpeak, Label(trip + "txtAvatarBubble_0"));
+			Assert.Equal(lines[2].talkerSpeak, Label(trip + "conAvatarBubble/txtAvatarBubble_0"));
 			int reward = 20 * 2 * (1000 + Apartment.GetApartmentCatData(1).heartBuff) / 1000;
-			Assert.Equal(reward.ToString(), Label(trip + "txtReward"));
+			Assert.Equal(reward.ToString(), Label(trip + "conReward/txtReward"));
 			Tap(trip + "btnHome", 1.5f);
 			Assert.Equal(reward, Apartment.heart);
 			Assert.Contains(101, Travel.completeStories);
