@@ -12,7 +12,7 @@ namespace Game.Tests
 	public class ApartmentTests : GameTest
 	{
 		static int Now => DateTimeUtil.FromDateTime(DateTime.Now);
-		static HFurnitureStateItem Owned(int id, int cat = 0, int ace = 0) => new HFurnitureStateItem { id = id, catId = cat, ace = ace, fondleHeartTime = Now };
+		static HFurnitureStateItem Owned(int id, int cat = 0) => new HFurnitureStateItem { id = id, catId = cat, fondleHeartTime = Now };
 		static HApartmentManager Apartment => Singleton<HApartmentManager>.Instance;
 		static HTravelState Travel => Singleton<HTravelManager>.Instance.states;
 		static string Tip => Field<Text>(Object.FindObjectOfType<PopupFloatingTips>(true), "_txtContent").text;
@@ -197,12 +197,28 @@ namespace Game.Tests
 			Assert.Equal(duration, Singleton<HTravelManager>.Instance.GetTravelDuration());
 			Assert.True(Shown("PopupTravel/MainGroup/txtCountdown"));
 			Assert.InRange(Field<Slider>(Object.FindObjectOfType<HPopupTravel>(), "_sliderCountdown").value, 0.99f, 1f);
+			string before = Label("PopupTravel/MainGroup/txtCountdown");
+			System.Threading.Thread.Sleep(1100);
+			Host.Run(1.1f);
+			Assert.NotEqual(before, Label("PopupTravel/MainGroup/txtCountdown"));
 			Tap("PopupTravel/MainGroup/btnVideo");
 			Assert.InRange(Field<Slider>(Object.FindObjectOfType<HPopupTravel>(), "_sliderCountdown").value, 0.49f, 0.51f);
 			Assert.Equal(SystemTools.TimeStringNoHour(Travel.time + duration - Now - Travel.videoBuff), Label("PopupTravel/MainGroup/txtCountdown"));
 			Tap("PopupTravel/MainGroup/BtnClose");
 			Assert.True(Shown("Canvas/ApartmentHomeUI/conTourCountdown"));
 			Assert.False(Shown("Canvas/ApartmentHomeUI/btnTour"));
+		}
+
+		[Fact]
+		public void TravelWantsACheckedInCat()
+		{
+			Saved(6, 0, new[] { Owned(1) });
+			Start();
+			EnterApartment();
+			Tap("Canvas/ApartmentHomeUI/btnTour");
+			Tap("prefabTravelMainItem(Clone)/imgPhoto#1");
+			Assert.Equal(HLocalizationManager.Localize("apartment_no_cat_checkin"), Tip);
+			Assert.False(Shown("PopupTravelSelectCat/MainGroup"));
 		}
 
 		[Fact]
