@@ -169,7 +169,7 @@ namespace Game.Tests
 			Saved(6, 0, new[] { Owned(1, cat: 5) }, secondsAway: 600);
 			Start();
 			Assert.True(Shown("PopupBackEarn/MainGroup"));
-			// 600 s at fondle 6 (spread -1..0) a six seconds, a fortieth of it: 12 or 15 hearts.
+			// 600 s at fondle 6 (spread -1 or 0) per six seconds, times 0.025: 12 or 15 hearts.
 			Assert.Contains(Apartment.heart, new[] { 12, 15 });
 			Assert.Equal(Apartment.heart.ToString(), Label("PopupBackEarn/MainGroup/txtHeart"));
 		}
