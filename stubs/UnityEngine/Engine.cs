@@ -352,14 +352,15 @@ namespace UnityEngine
 			if (go.transform is RectTransform || Camera.main == null) return go.transform.position;
 			return Camera.main.WorldToScreenPoint(go.transform.position);
 		}
-		static T Handler<T>(GameObject go) where T : class
+		/// <summary>Every enabled handler on the nearest object, from the tapped one up, that has one.</summary>
+		static T[] Handlers<T>(GameObject go) where T : class
 		{
 			for (var t = go.transform; t != null; t = t._parent)
 			{
-				var h = t.gameObject._components.FirstOrDefault(c => c is T && !(c is Behaviour b && !b._enabled));
-				if (h != null) return h as T;
+				var h = t.gameObject._components.Where(c => c is T && !(c is Behaviour b && !b._enabled)).Cast<T>().ToArray();
+				if (h.Length > 0) return h;
 			}
-			return null;
+			return new T[0];
 		}
 		static void MouseMessage(GameObject go, string message)
 		{
@@ -377,16 +378,16 @@ namespace UnityEngine
 		{
 			Input.Press(ScreenPoint(go));
 			var data = new PointerEventData { position = Input.mousePosition, pointerPress = go };
-			Safe(() => Handler<IPointerDownHandler>(go)?.OnPointerDown(data));
+			foreach (var h in Handlers<IPointerDownHandler>(go)) Safe(() => h.OnPointerDown(data));
 			MouseMessage(go, "OnMouseDown");
 		}
 		public static void PointerUp(GameObject go, bool click)
 		{
 			Input.Release();
 			var data = new PointerEventData { position = Input.mousePosition, pointerPress = go };
-			Safe(() => Handler<IPointerUpHandler>(go)?.OnPointerUp(data));
+			foreach (var h in Handlers<IPointerUpHandler>(go)) Safe(() => h.OnPointerUp(data));
 			MouseMessage(go, "OnMouseUp");
-			if (click) Safe(() => Handler<IPointerClickHandler>(go)?.OnPointerClick(data));
+			if (click) foreach (var h in Handlers<IPointerClickHandler>(go)) Safe(() => h.OnPointerClick(data));
 		}
 		/// <summary>A tap: pointer down, up and click on an active object.</summary>
 		public static bool Tap(GameObject go)
