@@ -14,6 +14,7 @@ namespace Game.Tests
 		static PlayerPrefsManager.StandStateStruct Empty => new PlayerPrefsManager.StandStateStruct();
 		static Box[] Boxes() => Object.FindObjectsOfType<Box>();
 		static Cat CatOn(int stand) => CatObjectGroup.Instance.CatStandList[stand].CatSit.GetComponentInChildren<Cat>();
+		static int OpenBoxTask() => Singleton<HDailyTaskManager>.Instance.GetState(HDailyTaskManager.Type.OpenBox).conditionValue;
 		static string StandPath(int stand) => "CatStand_" + (stand < 6 ? "Default_" + (stand + 1) : "Level_" + (stand - 4));
 
 		void SavedBoard(int maxLevel, float money, params PlayerPrefsManager.StandStateStruct[] stands) => FinishedTutorial(() =>
@@ -106,6 +107,86 @@ namespace Game.Tests
 			Assert.True(time > 0);
 			Restart();
 			Assert.InRange(SingletonMono<GameSystem>.Instance.AutoCombineTime, time - 3, time);
+		}
+		[Fact]
+		public void OrnamentSlotBoxPaysItsOrnamentsAndCountsTheOpening()
+		{
+			SavedBoard(6, 0, BoxOf(1, 3), Piece(1));
+			Start();
+			int opened = OpenBoxTask();
+			Tap(StandPath(0) + "/BoxSit/BoxPrefab(Clone)", 2.5f);
+			Tap("PopupOrnamentSlotBox/MainGroup/btnPlay", 2.5f);
+			Tap("PopupOrnamentSlotBox/MainGroup/btnClose");
+			Assert.Empty(Boxes());
+			var ornaments = Singleton<OrnamentManager>.Instance;
+			Assert.Equal(2, ornaments.ornamentIds.Sum(id => ornaments.GetOwnedOrnament(id)?.totalCount ?? 0));
+			Assert.Equal(opened + 1, OpenBoxTask());
+		}
+
+		[Fact]
+		public void GoldBoxPaysForAVideoAndReachesTheDailyLimit()
+		{
+			SavedBoard(13, 0, BoxOf(1, 4), Piece(1));
+			Prefs(() => PlayerPrefsManager.AdShareState = JsonUtility.ToJson(new HAdShareState { countGoldBox = 2, timeGoldBox = DateTimeUtil.FromDateTime(DateTime.Now) }));
+			Start();
+			Tap(StandPath(0) + "/BoxSit/BoxPrefab(Clone)");
+			Assert.Equal(HLocalizationManager.Localize("gold_box_tip", 2, 3), Find("PopupGoldBox/MainGroup/txtTip").GetComponent<UnityEngine.UI.Text>().text);
+			float money = PlayerPrefsManager.Money;
+			Tap("PopupGoldBox/MainGroup/BtnReceive");
+			Assert.Empty(Boxes());
+			Assert.False(Shown("PopupGoldBox/MainGroup"));
+			Assert.InRange(PlayerPrefsManager.Money - money, 1200 * PlayerPrefsManager.MoneyEarn, 3600 * PlayerPrefsManager.MoneyEarn + 10);
+			Assert.Equal(3, Singleton<HAdShareStateManager>.Instance.state.countGoldBox);
+			Assert.False(Singleton<HAdShareStateManager>.Instance.IsSpawnGoldBoxEnable());
+		}
+
+		[Fact]
+		public void GoldBoxLimitTurnsOverWithTheDay()
+		{
+			SavedBoard(13, 0, Piece(1));
+			Prefs(() => PlayerPrefsManager.AdShareState = JsonUtility.ToJson(new HAdShareState { countGoldBox = 3, timeGoldBox = DateTimeUtil.FromDateTime(DateTime.Now.AddDays(-1)) }));
+			Start();
+			var limits = Singleton<HAdShareStateManager>.Instance;
+			Assert.True(limits.IsSpawnGoldBoxEnable());
+			limits.ReceiveGoldBox();
+			Assert.Equal(1, limits.state.countGoldBox);
+			Assert.False(limits.IsSpawnGoldBoxEnable());
+		}
+
+		[Fact]
+		public void DailyVideoFromTheMenuKeepsItsClaimAndPaysALuxuryBoxOnceADay()
+		{
+			SavedBoard(9, 0, Piece(1), Empty);
+			Prefs(() => PlayerPrefsManager.AdShareState = JsonUtility.ToJson(new HAdShareState { randDailyVideo = 90 }));
+			Start();
+			Assert.True(Shown("PopupDailyVideo/MainGroup"));
+			Tap("PopupDailyVideo/MainGroup/BtnClose");
+			Tap("Canvas/MenuButton/btnDailyVideo");
+			Tap("PopupDailyVideo/MainGroup/btnWatch", 0.5f);
+			Restart();
+			Assert.False(Shown("PopupDailyVideo/MainGroup"));
+			Tap("Canvas/MenuButton/btnDailyVideo");
+			float money = PlayerPrefsManager.Money;
+			Tap("PopupDailyVideo/MainGroup/btnReceive");
+			var box = Assert.Single(Boxes());
+			Assert.Equal((2, 1), (box.BoxType, box.SpawnLevel));
+			Assert.InRange(PlayerPrefsManager.Money - money, 3000 * PlayerPrefsManager.MoneyEarn, 3000 * PlayerPrefsManager.MoneyEarn + 10);
+			Assert.False(Shown("Canvas/MenuButton/btnDailyVideo"));
+			Assert.False(Singleton<HAdShareStateManager>.Instance.IsDailyVideoEnable());
+		}
+
+		[Fact]
+		public void DailyVideoClaimWaitsForAFreeStand()
+		{
+			SavedBoard(9, 0, Enumerable.Range(1, 6).Select(Piece).ToArray());
+			Prefs(() => PlayerPrefsManager.AdShareState = JsonUtility.ToJson(new HAdShareState { watchedDailyVideo = true, randDailyVideo = 10 }));
+			Start();
+			Tap("Canvas/MenuButton/btnDailyVideo");
+			Tap("PopupDailyVideo/MainGroup/btnReceive");
+			Assert.True(Shown("PopupNotEnoughLand/MainGroup"));
+			Assert.True(Shown("PopupDailyVideo/MainGroup"));
+			Assert.Empty(Boxes());
+			Assert.True(Singleton<HAdShareStateManager>.Instance.state.watchedDailyVideo);
 		}
 	}
 }
