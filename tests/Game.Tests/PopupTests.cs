@@ -108,6 +108,7 @@ namespace Game.Tests
 			Restart();
 			Assert.InRange(SingletonMono<GameSystem>.Instance.AutoCombineTime, time - 3, time);
 		}
+
 		[Fact]
 		public void OrnamentSlotBoxPaysItsOrnamentsAndCountsTheOpening()
 		{
