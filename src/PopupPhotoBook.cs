@@ -68,9 +68,9 @@ public class PopupPhotoBook : Popup
         if (gameObjectClcik.Equals(ButtonNext))
         {
             SingletonMono<MusicManager>.Instance.PlaySound(SoundName.Buttons);
-            // The last page index is max level / 10. With 35 levels pages 0..3 exist and page 3
-            // holds 31..35.
-            if (NowPage >= SingletonMono<GameInfo>.Instance.GetGameMaxLevel() / 10)
+            // The last page index is (max level - 1) / 10. With 35 levels pages 0..3 exist and
+            // page 3 holds 31..35; with 30 levels page 2 holds 21..30.
+            if (NowPage >= (SingletonMono<GameInfo>.Instance.GetGameMaxLevel() - 1) / 10)
             {
                 return;
             }
@@ -79,7 +79,7 @@ public class PopupPhotoBook : Popup
             {
                 ButtonBack.SetActive(true);
             }
-            if (NowPage >= SingletonMono<GameInfo>.Instance.GetGameMaxLevel() / 10)
+            if (NowPage >= (SingletonMono<GameInfo>.Instance.GetGameMaxLevel() - 1) / 10)
             {
                 ButtonNext.SetActive(false);
             }
@@ -122,11 +122,10 @@ public class PopupPhotoBook : Popup
         {
             PhotoElementList[Index].SetElementData(NowPage * 10 + Index + 1);
         }
-        // With 35 levels the remainder is 5, so slots 5..9 are hidden on the last page. When the
-        // max level is a multiple of ten, e.g. 40, the last page index is 4 and the remainder is
-        // 0, so all ten slots are hidden there.
-        int remainder = SingletonMono<GameInfo>.Instance.GetGameMaxLevel() % 10;
-        if (remainder < 10 && NowPage == SingletonMono<GameInfo>.Instance.GetGameMaxLevel() / 10)
+        // The last page holds 1 to 10 levels: with 35 levels slots 5..9 are hidden there, with 40
+        // none.
+        int remainder = (SingletonMono<GameInfo>.Instance.GetGameMaxLevel() - 1) % 10 + 1;
+        if (remainder < 10 && NowPage == (SingletonMono<GameInfo>.Instance.GetGameMaxLevel() - 1) / 10)
         {
             for (int Index = remainder; Index < 10; Index++)
             {
