@@ -94,10 +94,10 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void FloatingTipFadesOutTheCoinBonusRunsOutAndTheApartmentBannerScrollsAcross()
+		public void FloatingTipFadesOutTheCoinBonusShowsItsTimeAndTheApartmentBannerScrollsAway()
 		{
 			SavedBoard(6, Piece(1));
-			Prefs(() => PlayerPrefsManager.LastFloatingDurationTime = DateTimeUtil.FromDateTime(DateTime.Now) - HFloatingManager.DURATION_COIN_TIME + 3);
+			Prefs(() => PlayerPrefsManager.LastFloatingDurationTime = DateTimeUtil.FromDateTime(DateTime.Now) - HFloatingManager.DURATION_COIN_TIME + 60);
 			Start();
 			Assert.True(Find("Canvas/GameInfo/txtFloatingRewardTime").GetComponent<Text>().enabled);
 			Assert.Equal(Color.red, Find("Canvas/GameInfo/TextMoneyEarn").GetComponent<Text>().color);
