@@ -16,7 +16,6 @@ namespace Game.Tests
 		static HApartmentManager Apartment => Singleton<HApartmentManager>.Instance;
 		static HTravelState Travel => Singleton<HTravelManager>.Instance.states;
 		static string Tip => Field<Text>(Object.FindObjectOfType<PopupFloatingTips>(true), "_txtContent").text;
-		static string Label(string path) => Find(path).GetComponent<Text>().text;
 
 		/// <summary>A saved board at a max level with the apartment (and a trip) as given; the apartment
 		/// tutorial done unless asked for.</summary>
@@ -79,7 +78,7 @@ namespace Game.Tests
 			EnterApartment();
 			// Pieces 3 (100 hearts) and 4 (200 hearts, with cat slots) are on sale.
 			Tap("furnitureCatBuyPrefab(Clone)");
-			Assert.Equal(HLocalizationManager.Localize("apartment_buy_furniture_content", "猫爬架"), Label("conBuyFurniture/txtContent"));
+			Assert.Equal(HLocalizationManager.Localize("apartment_buy_furniture_content", "猫爬架"), TextOf("conBuyFurniture/txtContent"));
 			Tap("conBuyFurniture/BtnBuy");
 			Assert.Equal(HLocalizationManager.Localize("heart_not_enough"), Tip);
 			Assert.Equal(150, Apartment.heart);
@@ -108,7 +107,7 @@ namespace Game.Tests
 			Tap("conBuyFurniture/BtnBuy");
 			Assert.Equal(4, Apartment.furnituresState.Count);
 			Assert.True(Shown("PopupToBeContinue/MainGroup"));
-			Assert.Equal(HLocalizationManager.Localize("apartment_to_be_continue"), Label("PopupToBeContinue/MainGroup/txtContent"));
+			Assert.Equal(HLocalizationManager.Localize("apartment_to_be_continue"), TextOf("PopupToBeContinue/MainGroup/txtContent"));
 			Tap("PopupToBeContinue/MainGroup/BtnClose");
 			Assert.False(Shown("PopupToBeContinue/MainGroup"));
 		}
@@ -125,7 +124,7 @@ namespace Game.Tests
 			const string book = "PopupApartmentPhotoBook/MainGroup/";
 			Assert.False(Find("btnBook/RedPoint").GetComponent<Image>().enabled);
 			// The newest cat is the last of a full first page of piece 2, marked with the red dot.
-			Assert.Equal("06", Label(book + "elements_5/txtNum"));
+			Assert.Equal("06", TextOf(book + "elements_5/txtNum"));
 			Assert.True(Find(book + "elements_5/imgRedPoint").GetComponent<Image>().enabled);
 			Tap(book + "elements_5/btnItem");
 			Assert.Equal(16, Apartment.GetFurnitureState(2).catId);
@@ -156,7 +155,7 @@ namespace Game.Tests
 			Host.Run(1.2f);
 			var fondle = Apartment.GetApartmentCatData(5);
 			Assert.InRange(Apartment.heart, fondle.fondle - fondle.fondleExt, fondle.fondle + fondle.fondleExt - 1);
-			Assert.Equal(Apartment.heart.ToString(), Label("Canvas/ApartmentHomeUI/txtHeart"));
+			Assert.Equal(Apartment.heart.ToString(), TextOf("Canvas/ApartmentHomeUI/txtHeart"));
 			// The next hearts wait the six seconds.
 			int paid = Apartment.heart;
 			Host.Run(2);
@@ -171,7 +170,7 @@ namespace Game.Tests
 			Assert.True(Shown("PopupBackEarn/MainGroup"));
 			// 600 s at fondle 6 (spread -1 or 0) per six seconds, times 0.025: 12 or 15 hearts.
 			Assert.Contains(Apartment.heart, new[] { 12, 15 });
-			Assert.Equal(Apartment.heart.ToString(), Label("PopupBackEarn/MainGroup/txtHeart"));
+			Assert.Equal(Apartment.heart.ToString(), TextOf("PopupBackEarn/MainGroup/txtHeart"));
 		}
 
 		[Fact]
@@ -184,7 +183,7 @@ namespace Game.Tests
 			Tap("Canvas/ApartmentHomeUI/btnTour");
 			Tap("prefabTravelMainItem(Clone)/imgPhoto#1");
 			Assert.True(Shown("PopupTravelComplete/MainGroup"));
-			Assert.Equal(HLocalizationManager.Localize("travel_complete_tip_1"), Label("PopupTravelComplete/MainGroup/txtContent"));
+			Assert.Equal(HLocalizationManager.Localize("travel_complete_tip_1"), TextOf("PopupTravelComplete/MainGroup/txtContent"));
 			Tap("PopupTravelComplete/MainGroup/BtnClose");
 
 			Tap("btnLock");
@@ -197,13 +196,13 @@ namespace Game.Tests
 			Assert.Equal(duration, Singleton<HTravelManager>.Instance.GetTravelDuration());
 			Assert.True(Shown("PopupTravel/MainGroup/txtCountdown"));
 			Assert.InRange(Field<Slider>(Object.FindObjectOfType<HPopupTravel>(), "_sliderCountdown").value, 0.99f, 1f);
-			string before = Label("PopupTravel/MainGroup/txtCountdown");
+			string before = TextOf("PopupTravel/MainGroup/txtCountdown");
 			System.Threading.Thread.Sleep(1100);
 			Host.Run(1.1f);
-			Assert.NotEqual(before, Label("PopupTravel/MainGroup/txtCountdown"));
+			Assert.NotEqual(before, TextOf("PopupTravel/MainGroup/txtCountdown"));
 			Tap("PopupTravel/MainGroup/btnVideo");
 			Assert.InRange(Field<Slider>(Object.FindObjectOfType<HPopupTravel>(), "_sliderCountdown").value, 0.49f, 0.51f);
-			Assert.Equal(SystemTools.TimeStringNoHour(Travel.time + duration - Now - Travel.videoBuff), Label("PopupTravel/MainGroup/txtCountdown"));
+			Assert.Equal(SystemTools.TimeStringNoHour(Travel.time + duration - Now - Travel.videoBuff), TextOf("PopupTravel/MainGroup/txtCountdown"));
 			Tap("PopupTravel/MainGroup/BtnClose");
 			Assert.True(Shown("Canvas/ApartmentHomeUI/conTourCountdown"));
 			Assert.False(Shown("Canvas/ApartmentHomeUI/btnTour"));
@@ -233,13 +232,13 @@ namespace Game.Tests
 			Assert.True(Find(trip + "imgNewStory").GetComponent<Image>().enabled);
 			var lines = Singleton<HTravelManager>.Instance.GetStoryTalk(101);
 			Tap(trip + "btnContinue");
-			Assert.Equal(lines[0].talkerSpeak, Label(trip + "txtContent"));
+			Assert.Equal(lines[0].talkerSpeak, TextOf(trip + "txtContent"));
 			Tap(trip + "btnContinue");
-			Assert.Equal(lines[1].talkerSpeak, Label(trip + "conVisitorBubble/txtVisitorBubble_0"));
+			Assert.Equal(lines[1].talkerSpeak, TextOf(trip + "conVisitorBubble/txtVisitorBubble_0"));
 			Tap(trip + "btnContinue");
-			Assert.Equal(lines[2].talkerSpeak, Label(trip + "conAvatarBubble/txtAvatarBubble_0"));
+			Assert.Equal(lines[2].talkerSpeak, TextOf(trip + "conAvatarBubble/txtAvatarBubble_0"));
 			int reward = 20 * 2 * (1000 + Apartment.GetApartmentCatData(1).heartBuff) / 1000;
-			Assert.Equal(reward.ToString(), Label(trip + "conReward/txtReward"));
+			Assert.Equal(reward.ToString(), TextOf(trip + "conReward/txtReward"));
 			Tap(trip + "btnHome", 1.5f);
 			Assert.Equal(reward, Apartment.heart);
 			Assert.Contains(101, Travel.completeStories);
@@ -255,7 +254,7 @@ namespace Game.Tests
 			EnterApartment();
 			Tap("Canvas/ApartmentHomeUI/btnTourInTravel");
 			Assert.True(Travel.storyId < 0);
-			Assert.Contains(Label("PopupTravel/MainGroup/txtContent"), new[] { "猫咪在海边捡到了一个漂亮的贝壳。", "猫咪追着海浪跑了一整天。" });
+			Assert.Contains(TextOf("PopupTravel/MainGroup/txtContent"), new[] { "猫咪在海边捡到了一个漂亮的贝壳。", "猫咪追着海浪跑了一整天。" });
 			int reward = 20 * (1000 + Apartment.GetApartmentCatData(1).heartBuff) / 1000;
 			Tap("PopupTravel/MainGroup/BtnClose", 1.5f);
 			Assert.Equal(reward, Apartment.heart);

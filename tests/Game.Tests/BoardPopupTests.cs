@@ -11,32 +11,21 @@ namespace Game.Tests
 {
 	public class BoardPopupTests : GameTest
 	{
-		static PlayerPrefsManager.StandStateStruct Piece(int level) => new PlayerPrefsManager.StandStateStruct { State = 2, Level = level };
-		static Cat CatOn(int stand) => CatObjectGroup.Instance.CatStandList[stand].CatSit.GetComponentInChildren<Cat>();
-		static string Label(string path) => Find(path).GetComponent<Text>().text;
 		static GameSystem System => SingletonMono<GameSystem>.Instance;
-
-		void SavedBoard(int maxLevel, int secondsAway, params PlayerPrefsManager.StandStateStruct[] stands) => FinishedTutorial(() =>
-		{
-			PlayerPrefsManager.StandState = stands.ToList();
-			PlayerPrefsManager.MaxLevel = maxLevel;
-			PlayerPrefsManager.LeaveTime = DateTime.Now.AddSeconds(-secondsAway);
-			PlayerPrefsManager.CloseTime = DateTime.Now.AddSeconds(-secondsAway);
-		});
 
 		/// <summary>What the offline popup shows: a fifth of the saved earn rate for the 600 s away.</summary>
 		static float BackEarn()
 		{
 			float earn = Field<float>(Object.FindObjectOfType<PopupBackEarn>(true), "Earn");
 			Assert.InRange(earn / (0.2f * PlayerPrefsManager.MoneyEarn), 599.9f, 601.1f);
-			Assert.Equal(SystemTools.ToUnitString(earn), Label("PopupBackEarn/MainGroup/TextGet"));
+			Assert.Equal(SystemTools.ToUnitString(earn), TextOf("PopupBackEarn/MainGroup/TextGet"));
 			return earn;
 		}
 
 		[Fact]
 		public void OptionsMuteSwapsTheIconsAndKeepsThemAcrossARestart()
 		{
-			SavedBoard(6, 0, Piece(1));
+			SavedBoard(6, Piece(1));
 			Start();
 			Tap("Canvas/PageClick/ButtonOptions", 0.5f);
 			Assert.True(Shown("PopupOption/MainGroup"));
@@ -59,13 +48,13 @@ namespace Game.Tests
 		[Fact]
 		public void DoubleMoneyAdStartsTheBoostThatPaysDoubleAndOutlivesARestart()
 		{
-			SavedBoard(6, 0, Piece(3));
+			SavedBoard(6, Piece(3));
 			Start();
 			Tap("Canvas/PageClick/ButtonDoubleMoney", 0.5f);
 			Tap("PopupDoubleMoney/MainGroup/ButtonDoIt", 0.5f);
 			Assert.True(Shown("Popup2XMoneyActive/MainGroup"));
 			Assert.InRange(System.DoubleMoneyTime, 1799, 1800);
-			Assert.Equal(SystemTools.TimeString(System.DoubleMoneyTime), Label("PopupDoubleMoney/MainGroup/TextRemainTime"));
+			Assert.Equal(SystemTools.TimeString(System.DoubleMoneyTime), TextOf("PopupDoubleMoney/MainGroup/TextRemainTime"));
 			Assert.Equal(System.DoubleMoneyTime / 7200f, Field<Slider>(Object.FindObjectOfType<PopupDoubleMoney>(true), "SliderTime").value, 3);
 			Assert.False(Find("PopupDoubleMoney/MainGroup/ButtonDoIt").GetComponent<Button>().enabled);
 			float money = PlayerPrefsManager.Money;
@@ -79,7 +68,7 @@ namespace Game.Tests
 		[Fact]
 		public void AutoCombineAdMergesEqualPiecesByThemselves()
 		{
-			SavedBoard(6, 0, Piece(2), Piece(1), Piece(2));
+			SavedBoard(6, Piece(2), Piece(1), Piece(2));
 			Start();
 			Tap("Canvas/PageClick/btnCombine", 0.5f);
 			Tap("PopupAutoCombine/MainGroup/ButtonDoIt", 0.2f);
@@ -92,7 +81,8 @@ namespace Game.Tests
 		[Fact]
 		public void OfflineEarningsSinglePaysTheBaseAndTheAdDoublesIt()
 		{
-			SavedBoard(6, 600, Piece(1));
+			SavedBoard(6, Piece(1));
+			Prefs(() => PlayerPrefsManager.LeaveTime = PlayerPrefsManager.CloseTime = DateTime.Now.AddSeconds(-600));
 			Prefs(() => PlayerPrefsManager.Apartment = JsonUtility.ToJson(new HApartmentState { furnitures = new System.Collections.Generic.List<HFurnitureStateItem> { new HFurnitureStateItem { id = 1, catId = 5 } } }));
 			Start();
 			float earn = BackEarn();
@@ -103,14 +93,15 @@ namespace Game.Tests
 			Assert.Equal(2 * earn, PlayerPrefsManager.Money, 1);
 			Assert.Equal(2 * hearts, Singleton<HApartmentManager>.Instance.heart);
 			Assert.True(Shown("PopupBackEarnDoubleTips/MainGroup"));
-			Assert.Equal(SystemTools.ToUnitString(2 * earn), Label("PopupBackEarnDoubleTips/MainGroup/TextGet"));
-			Assert.Equal(SystemTools.ToUnitString(2 * hearts), Label("PopupBackEarnDoubleTips/MainGroup/txtHeart"));
+			Assert.Equal(SystemTools.ToUnitString(2 * earn), TextOf("PopupBackEarnDoubleTips/MainGroup/TextGet"));
+			Assert.Equal(SystemTools.ToUnitString(2 * hearts), TextOf("PopupBackEarnDoubleTips/MainGroup/txtHeart"));
 		}
 
 		[Fact]
 		public void OfflineEarningsSingleKeepsTheBase()
 		{
-			SavedBoard(6, 600, Piece(1));
+			SavedBoard(6, Piece(1));
+			Prefs(() => PlayerPrefsManager.LeaveTime = PlayerPrefsManager.CloseTime = DateTime.Now.AddSeconds(-600));
 			Start();
 			float earn = BackEarn();
 			Tap("PopupBackEarn/MainGroup/btnSingle", 0.5f);
@@ -121,12 +112,12 @@ namespace Game.Tests
 		[Fact]
 		public void NewPieceShowsItsSpriteAndNameThenTheShopTipsAtSixAndRateUsAtNine()
 		{
-			SavedBoard(5, 0, Piece(5), Piece(5));
+			SavedBoard(5, Piece(5), Piece(5));
 			Start();
 			Host.Drag("CatStand_Default_1/CatSit/CatPrefab(Clone)", "CatStand_Default_2/CatSit");
 			Host.Run(1.5f);
 			Assert.Same(SingletonMono<AllCatSprite>.Instance.GetCatSprite(6), Find("PopupNewCat/MainGroup/ImageCat").GetComponent<Image>().sprite);
-			Assert.Equal(CatManager.Instance.Name(6, 1), Label("PopupNewCat/MainGroup/TextName"));
+			Assert.Equal(CatManager.Instance.Name(6, 1), TextOf("PopupNewCat/MainGroup/TextName"));
 			Tap("PopupNewCat/MainGroup/ButtonClose", 0.5f);
 			Assert.True(Shown("PopupShopTips/MainGroup"));
 			Assert.False(Shown("PopupRateUs/MainGroup"));

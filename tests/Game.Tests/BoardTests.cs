@@ -12,20 +12,6 @@ namespace Game.Tests
 {
 	public class BoardTests : GameTest
 	{
-		static PlayerPrefsManager.StandStateStruct Piece(int level) => new PlayerPrefsManager.StandStateStruct { State = 2, Level = level };
-		static PlayerPrefsManager.StandStateStruct BoxOf(int level) => new PlayerPrefsManager.StandStateStruct { State = 1, Level = level };
-		static PlayerPrefsManager.StandStateStruct Empty => new PlayerPrefsManager.StandStateStruct();
-		static Cat[] Cats() => Object.FindObjectsOfType<Cat>();
-		static Box[] Boxes() => Object.FindObjectsOfType<Box>();
-		static Cat CatOn(int stand) => CatObjectGroup.Instance.CatStandList[stand].CatSit.GetComponentInChildren<Cat>();
-		static string StandPath(int stand) => "CatStand_" + (stand < 6 ? "Default_" + (stand + 1) : "Level_" + (stand - 4));
-
-		void SavedBoard(params PlayerPrefsManager.StandStateStruct[] stands) => FinishedTutorial(() =>
-		{
-			PlayerPrefsManager.StandState = stands.ToList();
-			PlayerPrefsManager.LeaveTime = DateTime.Now;
-			PlayerPrefsManager.CloseTime = DateTime.Now;
-		});
 
 		[Fact]
 		public void TitleWipesUnfinishedProgressKeepsFinishedAndLoadsTheSavedStage()
@@ -69,7 +55,7 @@ namespace Game.Tests
 		[Fact]
 		public void SpawnerDropsBoxesAndTapsTakeSecondsOff()
 		{
-			SavedBoard(Empty, Empty, Empty, Empty, Empty, Piece(1));
+			SavedBoard(1, Empty, Empty, Empty, Empty, Empty, Piece(1));
 			Start();
 			var spawner = SpawnBox.Instance;
 			float before = spawner.SpawnTimer;
@@ -86,7 +72,7 @@ namespace Game.Tests
 		[Fact]
 		public void TappingABoxOpensItIntoAPieceOfItsLevel()
 		{
-			SavedBoard(BoxOf(3), Piece(1));
+			SavedBoard(1, BoxOf(3), Piece(1));
 			Start();
 			Tap(StandPath(0) + "/BoxSit/BoxPrefab(Clone)", 0.5f);
 			Assert.Empty(Boxes());
@@ -97,8 +83,7 @@ namespace Game.Tests
 		[Fact]
 		public void DraggingMergesEqualPiecesSwapsUnequalOnesAndMovesToEmptyStands()
 		{
-			SavedBoard(Piece(1), Piece(1), Piece(3), Empty, Piece(2), Piece(5));
-			Prefs(() => PlayerPrefsManager.MaxLevel = 5);
+			SavedBoard(5, Piece(1), Piece(1), Piece(3), Empty, Piece(2), Piece(5));
 			Start();
 			Host.Drag(StandPath(0) + "/CatSit/CatPrefab(Clone)", StandPath(1) + "/CatSit");
 			Host.Run(1.5f);
@@ -127,8 +112,7 @@ namespace Game.Tests
 		[Fact]
 		public void MergingToANewTopLevelShowsTheNewPiece()
 		{
-			SavedBoard(Piece(2), Piece(2));
-			Prefs(() => PlayerPrefsManager.MaxLevel = 2);
+			SavedBoard(2, Piece(2), Piece(2));
 			Start();
 			Host.Drag(StandPath(0) + "/CatSit/CatPrefab(Clone)", StandPath(1) + "/CatSit");
 			Host.Run(1.5f);
@@ -139,7 +123,7 @@ namespace Game.Tests
 		[Fact]
 		public void PiecesEarnEveryThreeSecondsIntoMoney()
 		{
-			SavedBoard(Piece(3), Piece(1));
+			SavedBoard(1, Piece(3), Piece(1));
 			Start();
 			var before = PlayerPrefsManager.Money;
 			Host.Run(3.5f);
@@ -150,7 +134,7 @@ namespace Game.Tests
 		[Fact]
 		public void EnoughExpRaisesTheLevelAndAddsTheNextFloor()
 		{
-			SavedBoard(Piece(1), Piece(1));
+			SavedBoard(1, Piece(1), Piece(1));
 			Prefs(() => PlayerPrefsManager.Exp = Singleton<LevelManager>.Instance.Exp(1, 1) - 1);
 			Start();
 			Host.Drag(StandPath(0) + "/CatSit/CatPrefab(Clone)", StandPath(1) + "/CatSit");
@@ -163,7 +147,7 @@ namespace Game.Tests
 		[Fact]
 		public void AFullBoardWithNoPairShowsTheTipThatRemovesTheFiveLowest()
 		{
-			SavedBoard(Piece(1), Piece(2), Piece(3), Piece(4), Piece(5), BoxOf(9));
+			SavedBoard(1, Piece(1), Piece(2), Piece(3), Piece(4), Piece(5), BoxOf(9));
 			Start();
 			Tap(StandPath(5) + "/BoxSit/BoxPrefab(Clone)", 1);
 			Assert.True(Shown("PopupNoMoreMove/MainGroup"));
@@ -175,7 +159,7 @@ namespace Game.Tests
 		[Fact]
 		public void QuitAndReturnRestoresTheBoardAndPaysForTimeAway()
 		{
-			SavedBoard(Piece(4), Empty, Empty, Empty, Empty, Empty);
+			SavedBoard(1, Piece(4), Empty, Empty, Empty, Empty, Empty);
 			Prefs(() => { PlayerPrefsManager.Money = 100; PlayerPrefsManager.Exp = 3; });
 			Start();
 			Host.Quit();
@@ -190,7 +174,7 @@ namespace Game.Tests
 		[Fact]
 		public void PauseAndResumeCatchUpBoxesAndEarnings()
 		{
-			SavedBoard(Piece(4), Empty, Empty, Empty, Empty, Empty);
+			SavedBoard(1, Piece(4), Empty, Empty, Empty, Empty, Empty);
 			Start();
 			Host.Pause();
 			var away = DateTime.Now.AddSeconds(-35);
@@ -210,7 +194,7 @@ namespace Game.Tests
 		[Fact]
 		public void EscapeOpensAndClosesTheQuitPopupWhoseYesQuits()
 		{
-			SavedBoard(Piece(1));
+			SavedBoard(1, Piece(1));
 			Start();
 			Host.Execute("key escape", out _);
 			Host.Run(0.2f);

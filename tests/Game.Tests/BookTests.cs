@@ -10,18 +10,8 @@ namespace Game.Tests
 {
 	public class BookTests : GameTest
 	{
-		static PlayerPrefsManager.StandStateStruct Piece(int level) => new PlayerPrefsManager.StandStateStruct { State = 2, Level = level };
-		static string TextOf(string path) => Find(path).GetComponent<Text>().text;
 		static Image ImageOf(string path) => Find(path).GetComponent<Image>();
 		const string Photo = "PopupPhotoBook/MainGroup/PhotoElementList_";
-
-		void SavedBoard(int maxLevel, params PlayerPrefsManager.StandStateStruct[] stands) => FinishedTutorial(() =>
-		{
-			PlayerPrefsManager.StandState = stands.ToList();
-			PlayerPrefsManager.MaxLevel = maxLevel;
-			PlayerPrefsManager.LeaveTime = DateTime.Now;
-			PlayerPrefsManager.CloseTime = DateTime.Now;
-		});
 
 		[Fact]
 		public void PhotoBookPagesSharesAReachedPieceAndOpensOwnedOrnamentInfo()

@@ -11,21 +11,9 @@ namespace Game.Tests
 {
 	public class DailyTests : GameTest
 	{
-		static PlayerPrefsManager.StandStateStruct Piece(int level) => new PlayerPrefsManager.StandStateStruct { State = 2, Level = level };
-		static PlayerPrefsManager.StandStateStruct BoxOf(int level) => new PlayerPrefsManager.StandStateStruct { State = 1, Level = level };
-		static string StandPath(int stand) => "CatStand_" + (stand < 6 ? "Default_" + (stand + 1) : "Level_" + (stand - 4));
 		static int Yesterday => DateTimeUtil.FromDateTime(DateTime.Now.AddDays(-1));
 		static bool Enabled<T>(string path) where T : Behaviour => Find(path).GetComponent<T>().enabled;
 		static bool Interactable(string path) => Find(path).GetComponent<Selectable>().interactable;
-		static string TextOf(string path) => Find(path).GetComponent<Text>().text;
-
-		void SavedBoard(int maxLevel, params PlayerPrefsManager.StandStateStruct[] stands) => FinishedTutorial(() =>
-		{
-			PlayerPrefsManager.StandState = stands.ToList();
-			PlayerPrefsManager.MaxLevel = maxLevel;
-			PlayerPrefsManager.LeaveTime = DateTime.Now;
-			PlayerPrefsManager.CloseTime = DateTime.Now;
-		});
 
 		[Fact]
 		public void SignInAfterDaySevenClaimsDayOneAndClosesTheHand()

@@ -87,6 +87,24 @@ namespace Game.Tests
 		protected static bool Shown(string path) { var go = Host.Find(path); return go != null && go.activeInHierarchy; }
 		protected static T Field<T>(object target, string name) => (T)Scenes.Get(target, name);
 
+		protected static PlayerPrefsManager.StandStateStruct Piece(int level) => new PlayerPrefsManager.StandStateStruct { State = 2, Level = level };
+		protected static PlayerPrefsManager.StandStateStruct BoxOf(int level, int type = 0) => new PlayerPrefsManager.StandStateStruct { State = 1, BoxType = type, Level = level };
+		protected static PlayerPrefsManager.StandStateStruct Empty => new PlayerPrefsManager.StandStateStruct();
+		protected static Cat[] Cats() => UnityEngine.Object.FindObjectsOfType<Cat>();
+		protected static Box[] Boxes() => UnityEngine.Object.FindObjectsOfType<Box>();
+		protected static Cat CatOn(int stand) => CatObjectGroup.Instance.CatStandList[stand].CatSit.GetComponentInChildren<Cat>();
+		protected static string StandPath(int stand) => "CatStand_" + (stand < 6 ? "Default_" + (stand + 1) : "Level_" + (stand - 4));
+		protected static string TextOf(string path) => Find(path).GetComponent<UnityEngine.UI.Text>().text;
+
+		/// <summary>A saved game past the tutorial: the top piece level and the stands, left just now.</summary>
+		protected void SavedBoard(int maxLevel, params PlayerPrefsManager.StandStateStruct[] stands) => FinishedTutorial(() =>
+		{
+			PlayerPrefsManager.StandState = stands.ToList();
+			PlayerPrefsManager.MaxLevel = maxLevel;
+			PlayerPrefsManager.LeaveTime = DateTime.Now;
+			PlayerPrefsManager.CloseTime = DateTime.Now;
+		});
+
 		/// <summary>Finishes the first-play tutorial in the saved prefs.</summary>
 		protected void FinishedTutorial(Action more = null)
 		{

@@ -9,27 +9,13 @@ namespace Game.Tests
 {
 	public class PopupTests : GameTest
 	{
-		static PlayerPrefsManager.StandStateStruct Piece(int level) => new PlayerPrefsManager.StandStateStruct { State = 2, Level = level };
-		static PlayerPrefsManager.StandStateStruct BoxOf(int level, int type = 0) => new PlayerPrefsManager.StandStateStruct { State = 1, BoxType = type, Level = level };
-		static PlayerPrefsManager.StandStateStruct Empty => new PlayerPrefsManager.StandStateStruct();
-		static Box[] Boxes() => Object.FindObjectsOfType<Box>();
-		static Cat CatOn(int stand) => CatObjectGroup.Instance.CatStandList[stand].CatSit.GetComponentInChildren<Cat>();
 		static int OpenBoxTask() => Singleton<HDailyTaskManager>.Instance.GetState(HDailyTaskManager.Type.OpenBox).conditionValue;
-		static string StandPath(int stand) => "CatStand_" + (stand < 6 ? "Default_" + (stand + 1) : "Level_" + (stand - 4));
-
-		void SavedBoard(int maxLevel, float money, params PlayerPrefsManager.StandStateStruct[] stands) => FinishedTutorial(() =>
-		{
-			PlayerPrefsManager.StandState = stands.ToList();
-			PlayerPrefsManager.MaxLevel = maxLevel;
-			PlayerPrefsManager.Money = money;
-			PlayerPrefsManager.LeaveTime = DateTime.Now;
-			PlayerPrefsManager.CloseTime = DateTime.Now;
-		});
 
 		[Fact]
 		public void ShopBuyPaysCountsAndPutsABoxOnAnEmptyStand()
 		{
-			SavedBoard(6, 1000, Piece(1), Empty);
+			SavedBoard(6, Piece(1), Empty);
+			Prefs(() => PlayerPrefsManager.Money = 1000);
 			Start();
 			Tap("Canvas/PageClick/ButtonShop", 0.5f);
 			float price = Singleton<CatManager>.Instance.Cost(3, 1);
@@ -43,7 +29,7 @@ namespace Game.Tests
 		[Fact]
 		public void UpgradeRaisesBoxLevelAndLowersSpawnTime()
 		{
-			SavedBoard(8, 0, Piece(1), Piece(3));
+			SavedBoard(8, Piece(1), Piece(3));
 			Start();
 			int spawnTime = PlayerPrefsManager.SpawnTime;
 			Tap("Canvas/PageClick/ButtonUpgrade", 0.5f);
@@ -59,7 +45,7 @@ namespace Game.Tests
 		[Fact]
 		public void FirstLotterySpinPaysTheOrnament()
 		{
-			SavedBoard(8, 0, Piece(1), Empty);
+			SavedBoard(8, Piece(1), Empty);
 			Prefs(() => { PlayerPrefsManager.GainDialFirstReward = true; PlayerPrefsManager.DialButtonFreeActive = true; });
 			Start();
 			Tap("Canvas/PageClick/ButtonLuckyDraw", 0.5f);
@@ -74,7 +60,7 @@ namespace Game.Tests
 		[Fact]
 		public void SlotBoxOpensATypeOneBoxIntoItsPiece()
 		{
-			SavedBoard(6, 0, BoxOf(4, 1), Piece(1));
+			SavedBoard(6, BoxOf(4, 1), Piece(1));
 			Start();
 			Tap(StandPath(0) + "/BoxSit/BoxPrefab(Clone)", 2.5f);
 			Assert.Empty(Boxes());
@@ -86,7 +72,7 @@ namespace Game.Tests
 		[Fact]
 		public void BackgroundUnlocksForAVideoAndSwitches()
 		{
-			SavedBoard(6, 0, Piece(1));
+			SavedBoard(6, Piece(1));
 			Start();
 			Tap("Canvas/PageClick/btnReplaceBG", 0.5f);
 			Tap("Background_Summer", 0.2f);
@@ -99,7 +85,7 @@ namespace Game.Tests
 		[Fact]
 		public void AutoCombineTimeIsRestoredOnRestart()
 		{
-			SavedBoard(6, 0, Piece(1));
+			SavedBoard(6, Piece(1));
 			Start();
 			Tap("Canvas/PageClick/btnCombine", 0.5f);
 			Tap("PopupAutoCombine/MainGroup/ButtonDoIt", 0.2f);
@@ -112,7 +98,7 @@ namespace Game.Tests
 		[Fact]
 		public void OrnamentSlotBoxPaysItsOrnamentsAndCountsTheOpening()
 		{
-			SavedBoard(6, 0, BoxOf(1, 3), Piece(1));
+			SavedBoard(6, BoxOf(1, 3), Piece(1));
 			Start();
 			int opened = OpenBoxTask();
 			Tap(StandPath(0) + "/BoxSit/BoxPrefab(Clone)", 2.5f);
@@ -127,7 +113,7 @@ namespace Game.Tests
 		[Fact]
 		public void GoldBoxPaysForAVideoAndReachesTheDailyLimit()
 		{
-			SavedBoard(13, 0, BoxOf(1, 4), Piece(1));
+			SavedBoard(13, BoxOf(1, 4), Piece(1));
 			Prefs(() => PlayerPrefsManager.AdShareState = JsonUtility.ToJson(new HAdShareState { countGoldBox = 2, timeGoldBox = DateTimeUtil.FromDateTime(DateTime.Now) }));
 			Start();
 			Tap(StandPath(0) + "/BoxSit/BoxPrefab(Clone)");
@@ -144,7 +130,7 @@ namespace Game.Tests
 		[Fact]
 		public void GoldBoxLimitTurnsOverWithTheDay()
 		{
-			SavedBoard(13, 0, Piece(1));
+			SavedBoard(13, Piece(1));
 			Prefs(() => PlayerPrefsManager.AdShareState = JsonUtility.ToJson(new HAdShareState { countGoldBox = 3, timeGoldBox = DateTimeUtil.FromDateTime(DateTime.Now.AddDays(-1)) }));
 			Start();
 			var limits = Singleton<HAdShareStateManager>.Instance;
@@ -157,7 +143,7 @@ namespace Game.Tests
 		[Fact]
 		public void DailyVideoFromTheMenuKeepsItsClaimAndPaysALuxuryBoxOnceADay()
 		{
-			SavedBoard(9, 0, Piece(1), Empty);
+			SavedBoard(9, Piece(1), Empty);
 			Prefs(() => PlayerPrefsManager.AdShareState = JsonUtility.ToJson(new HAdShareState { randDailyVideo = 90 }));
 			Start();
 			Assert.True(Shown("PopupDailyVideo/MainGroup"));
@@ -179,7 +165,7 @@ namespace Game.Tests
 		[Fact]
 		public void DailyVideoClaimWaitsForAFreeStand()
 		{
-			SavedBoard(9, 0, Enumerable.Range(1, 6).Select(Piece).ToArray());
+			SavedBoard(9, Enumerable.Range(1, 6).Select(Piece).ToArray());
 			Prefs(() => PlayerPrefsManager.AdShareState = JsonUtility.ToJson(new HAdShareState { watchedDailyVideo = true, randDailyVideo = 10 }));
 			Start();
 			Tap("Canvas/MenuButton/btnDailyVideo");
