@@ -15,6 +15,10 @@ namespace Player
 	{
 		public const float FrameTime = 1f / 30f;
 		public bool Quitting { get; private set; }
+		/// <summary>In the background between pause and resume: no frames run.</summary>
+		public bool Paused { get; private set; }
+		GameObject _held;
+		float _releaseAt;
 
 		public Host() { Application.onQuit = () => Quit(); }
 
@@ -29,7 +33,15 @@ namespace Player
 		/// <summary>Runs frames for the given seconds of game time at once (tests).</summary>
 		public void Run(float seconds)
 		{
-			for (float t = 0; t < seconds - 1e-4f; t += FrameTime) Engine.RunFrame(FrameTime);
+			for (float t = 0; t < seconds - 1e-4f; t += FrameTime) Frame(FrameTime);
+		}
+
+		/// <summary>One frame, unless paused; a held press is released once its time is up.</summary>
+		public void Frame(float deltaTime)
+		{
+			if (Paused) return;
+			Engine.RunFrame(deltaTime);
+			if (_held != null && Time.unscaledTime >= _releaseAt - 1e-4f) { Engine.PointerUp(_held, true); _held = null; }
 		}
 
 		/// <summary>An object by a path of names from a root, or by a unique name anywhere; active ones first;
@@ -63,9 +75,21 @@ namespace Player
 		{
 			var go = Find(path);
 			if (go == null) return "no object " + path;
-			if (!go.activeInHierarchy) return path + " is not shown";
+			if (!Engine.Touchable(go)) return path + " is not shown";
 			Engine.Tap(go);
 			return "tapped " + path;
+		}
+
+		/// <summary>A press held on an object for the given seconds of frames, then released there.</summary>
+		public string Hold(string path, float seconds)
+		{
+			var go = Find(path);
+			if (go == null) return "no object " + path;
+			if (!Engine.Touchable(go)) return path + " is not shown";
+			Engine.PointerDown(go);
+			_held = go;
+			_releaseAt = Time.unscaledTime + seconds;
+			return "holding " + path;
 		}
 
 		public string Drag(string path, string to)
@@ -73,19 +97,21 @@ namespace Player
 			var go = Find(path);
 			var target = Find(to);
 			if (go == null || target == null) return "no object " + (go == null ? path : to);
-			if (!go.activeInHierarchy) return path + " is not shown";
+			if (!Engine.Touchable(go)) return path + " is not shown";
 			Engine.Drag(go, Engine.ScreenPoint(target), FrameTime);
 			return "dragged " + path + " to " + to;
 		}
 
 		public void Pause()
 		{
+			Paused = true;
 			Engine.Broadcast("OnApplicationFocus", false);
 			Engine.Broadcast("OnApplicationPause", true);
 		}
 
 		public void Resume()
 		{
+			Paused = false;
 			Engine.Broadcast("OnApplicationPause", false);
 			Engine.Broadcast("OnApplicationFocus", true);
 		}
@@ -116,9 +142,12 @@ namespace Player
 			if (text != null && text.enabled && text.text.Length > 0) parts.Add("\"" + text.text.Replace("\n", "\\n") + "\"");
 			var image = go.GetComponent<Image>();
 			if (image != null && image.enabled && image.sprite != null) parts.Add("sprite " + image.sprite.name);
+			if (image != null && image.sprite == null) parts.Add(image.enabled ? "image on" : "image off");
 			if (image != null && image.type == Image.Type.Filled) parts.Add("fill " + image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture));
 			var sr = go.GetComponent<SpriteRenderer>();
 			if (sr != null && sr.enabled && sr.sprite != null) parts.Add("sprite " + sr.sprite.name);
+			var animator = go.GetComponent<Animator>();
+			if (animator != null && animator.currentState.Length > 0) parts.Add("plays " + animator.currentState);
 			var slider = go.GetComponent<Slider>();
 			if (slider != null) parts.Add("slider " + slider.value.ToString("0.###", CultureInfo.InvariantCulture));
 			var selectable = go.GetComponent<Selectable>();
@@ -133,10 +162,12 @@ namespace Player
   tap PATH        a tap on the object at PATH (names from a root joined by /, or a unique name;
                   PATH#N picks the N-th of several objects at PATH)
   drag PATH TO    press on PATH, move to TO's position, release
+  hold PATH SECONDS  a press held on PATH for SECONDS, then released
   key NAME        a key down for one frame (escape)
   wait SECONDS    let the game run
   pause, resume   the application goes to the background and comes back
-  show [PATH]     the active objects under PATH with their text, sprite, fill, slider, interactable
+  show [PATH]     the active objects under PATH with their text, sprite, the state an Animator plays,
+                  whether an Image with no sprite is on, fill, slider, interactable
   quit            quit the game
   help            this text";
 
@@ -153,6 +184,12 @@ namespace Player
 				case "drag":
 					var ends = arg?.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 					return ends == null || ends.Length != 2 ? "drag PATH TO" : Drag(ends[0], ends[1]);
+				case "hold":
+					var held = arg?.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+					if (held == null || held.Length != 2 || !float.TryParse(held[1], NumberStyles.Float, CultureInfo.InvariantCulture, out wait)) return "hold PATH SECONDS";
+					var holding = Hold(held[0], wait);
+					wait += FrameTime;
+					return holding;
 				case "key":
 					if (arg == null || !Enum.TryParse<KeyCode>(arg, true, out var key)) return "key NAME (escape)";
 					Input.PressKey(key);

@@ -36,7 +36,7 @@ namespace Player
 			while (!host.Quitting)
 			{
 				double now = clock.Elapsed.TotalSeconds;
-				Engine.RunFrame((float)Math.Min(now - last, 0.1));
+				host.Frame((float)Math.Min(now - last, 0.1));
 				last = now;
 				while (now >= waitUntil && lines.TryTake(out var line))
 				{

@@ -94,11 +94,28 @@ namespace Player
 					continue;
 				}
 				if (typeof(Object).IsAssignableFrom(type) ? value as Object != null : value != null) continue;
-				var made = MakeAny(type, f.Name, holder, c, unique, created);
+				var made = OnNamedObject(f, c, holder, unique, created) ?? MakeAny(type, f.Name, holder, c, unique, created);
 				if (made != null) f.SetValue(c, made);
 			}
 			BindHandlers(c, holder);
 			return created;
+		}
+
+		/// <summary>A component field named after an object field of the same owner (ButtonShopScript, ImageButtonShop,
+		/// ImageClickStep3RectTransform) is that object's own component: one button with its image.</summary>
+		static Component OnNamedObject(FieldInfo f, Component c, Transform holder, Dictionary<Type, Component> unique, List<Component> created)
+		{
+			if (!typeof(Component).IsAssignableFrom(f.FieldType)) return null;
+			var name = f.Name.EndsWith("Script") ? f.Name[..^6] : f.Name.EndsWith("RectTransform") ? f.Name[..^13] : f.Name.StartsWith("Image") ? f.Name[5..] : null;
+			var owner = name == null ? null : SerializedFields(c.GetType()).FirstOrDefault(x => x.Name == name && x != f);
+			if (owner == null) return null;
+			if (owner.GetValue(c) as Object == null) owner.SetValue(c, MakeAny(owner.FieldType, owner.Name, holder, c, unique, created));
+			var go = (owner.GetValue(c) as Component)?.gameObject ?? owner.GetValue(c) as GameObject;
+			if (go == null) return null;
+			var comp = f.FieldType == typeof(RectTransform) ? go.transform as RectTransform : go.GetComponent(f.FieldType) ?? go.AddComponent(f.FieldType);
+			if (comp == null) return null;
+			if (comp.GetType().Assembly == Game && !created.Contains(comp)) created.Add(comp);
+			return comp;
 		}
 
 		/// <summary>An object, or a [Serializable] class whose object fields are filled under a holder of that name.</summary>

@@ -389,10 +389,23 @@ namespace UnityEngine
 			MouseMessage(go, "OnMouseUp");
 			if (click) foreach (var h in Handlers<IPointerClickHandler>(go)) Safe(() => h.OnPointerClick(data));
 		}
-		/// <summary>A tap: pointer down, up and click on an active object.</summary>
-		public static bool Tap(GameObject go)
+		/// <summary>What a player could touch: shown, on the screen, taking raycasts, under no disabled Canvas,
+		/// with its Button enabled and interactable.</summary>
+		public static bool Touchable(GameObject go)
 		{
 			if (go == null || !go.activeInHierarchy) return false;
+			var p = ScreenPoint(go);
+			if (p.x < 0 || p.y < 0 || p.x > Screen.width || p.y > Screen.height) return false;
+			var graphic = go.GetComponent<UI.Graphic>();
+			var button = go.GetComponent<UI.Button>();
+			if (graphic != null && !graphic.raycastTarget) return false;
+			if (button != null && (!button.enabled || !button.IsInteractable())) return false;
+			return go.GetComponentsInParent<Canvas>(true).All(c => c.enabled);
+		}
+		/// <summary>A tap: pointer down, up and click on an object a player could touch.</summary>
+		public static bool Tap(GameObject go)
+		{
+			if (!Touchable(go)) return false;
 			PointerDown(go);
 			PointerUp(go, true);
 			return true;
@@ -400,7 +413,7 @@ namespace UnityEngine
 		/// <summary>Press on an object, drag to a screen point over a few frames, release there.</summary>
 		public static bool Drag(GameObject go, Vector3 screenTo, float frameTime = 1f / 30f)
 		{
-			if (go == null || !go.activeInHierarchy) return false;
+			if (!Touchable(go)) return false;
 			PointerDown(go);
 			RunFrame(frameTime);
 			var from = Input.mousePosition;

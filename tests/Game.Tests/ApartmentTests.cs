@@ -234,9 +234,9 @@ namespace Game.Tests
 			Tap(trip + "btnContinue");
 			Assert.Equal(lines[0].talkerSpeak, TextOf(trip + "txtContent"));
 			Tap(trip + "btnContinue");
-			Assert.Equal(lines[1].talkerSpeak, TextOf(trip + "conVisitorBubble/txtVisitorBubble_0"));
+			Assert.Equal(lines[1].talkerSpeak, TextOf(trip + "conVisitor/conVisitorBubble/txtVisitorBubble_0"));
 			Tap(trip + "btnContinue");
-			Assert.Equal(lines[2].talkerSpeak, TextOf(trip + "conAvatarBubble/txtAvatarBubble_0"));
+			Assert.Equal(lines[2].talkerSpeak, TextOf(trip + "conAvatar/conAvatarBubble/txtAvatarBubble_0"));
 			int reward = 20 * 2 * (1000 + Apartment.GetApartmentCatData(1).heartBuff) / 1000;
 			Assert.Equal(reward.ToString(), TextOf(trip + "conReward/txtReward"));
 			Tap(trip + "btnHome", 1.5f);

@@ -22,7 +22,7 @@ namespace Game.Tests
 			Prefs(() => PlayerPrefsManager.DailySign = JsonUtility.ToJson(new HDailySignState { day = 7, time = Yesterday }));
 			Start();
 			Assert.True(Shown("PopupSpecialTutorial/MainGroup"));
-			Assert.True(Enabled<Image>("Canvas/MenuButton/imgDailySignTip"));
+			Assert.True(Enabled<Image>("Canvas/MenuButton/btnDailySign/imgDailySignTip"));
 			Tap("Canvas/MenuButton/btnDailySign", 0.5f);
 			Assert.False(Shown("PopupSpecialTutorial/MainGroup"));
 			Assert.True(Interactable("PopupDailySign/MainGroup/items_0/btnItem"));
@@ -33,7 +33,7 @@ namespace Game.Tests
 			Assert.Equal(money + PlayerPrefsManager.MoneyEarn * 600, PlayerPrefsManager.Money, 1);
 			Assert.True(Enabled<Image>("PopupDailySign/MainGroup/items_0/imgReceived"));
 			Assert.False(Interactable("PopupDailySign/MainGroup/btnReceive"));
-			Assert.False(Enabled<Image>("Canvas/MenuButton/imgDailySignTip"));
+			Assert.False(Enabled<Image>("Canvas/MenuButton/btnDailySign/imgDailySignTip"));
 		}
 
 		[Fact]
@@ -47,12 +47,12 @@ namespace Game.Tests
 					new HDailyTaskState { type = HDailyTaskManager.Type.OpenBox, level = 1, conditionValue = 10, isComplete = true } } });
 			});
 			Start();
-			Assert.False(Enabled<Image>("Canvas/MenuButton/imgDailyTaskTip"));
+			Assert.False(Enabled<Image>("Canvas/MenuButton/btnDailyTask/imgDailyTaskTip"));
 			Tap(StandPath(2) + "/BoxSit/BoxPrefab(Clone)", 0.5f);
 			Host.Drag(StandPath(0) + "/CatSit/CatPrefab(Clone)", StandPath(1) + "/CatSit");
 			Host.Run(3);
 			Assert.Equal(2, PlayerPrefsManager.Level);
-			Assert.True(Enabled<Image>("Canvas/MenuButton/imgDailyTaskTip"));
+			Assert.True(Enabled<Image>("Canvas/MenuButton/btnDailyTask/imgDailyTaskTip"));
 			Tap("Canvas/MenuButton/btnDailyTask", 0.5f);
 			Assert.Equal(new[] { "1/10", "1/1", "1/1" }, Enumerable.Range(0, 3).Select(i => TextOf("PopupDailyTask/MainGroup/elements_" + i + "/txtProgress")));
 			float reward = Singleton<HDailyTaskManager>.Instance.GetState(HDailyTaskManager.Type.UnlockAdvanceCat).reward, money = PlayerPrefsManager.Money;
@@ -65,7 +65,7 @@ namespace Game.Tests
 			Tap("PopupDailyTask/MainGroup/elements_1/btnReceive");
 			Tap("PopupDoubleReward/MainGroup/BtnClose");
 			Assert.InRange(PlayerPrefsManager.Money - money, reward, 1.5f * reward);
-			Assert.False(Enabled<Image>("Canvas/MenuButton/imgDailyTaskTip"));
+			Assert.False(Enabled<Image>("Canvas/MenuButton/btnDailyTask/imgDailyTaskTip"));
 		}
 
 		[Fact]
@@ -128,7 +128,7 @@ namespace Game.Tests
 			Tap("PopupDailySign/MainGroup/btnReceive");
 			Restart();
 			Assert.False(Shown("PopupSpecialTutorial/MainGroup"));
-			Assert.False(Enabled<Image>("Canvas/MenuButton/imgDailySignTip"));
+			Assert.False(Enabled<Image>("Canvas/MenuButton/btnDailySign/imgDailySignTip"));
 			Tap("Canvas/MenuButton/btnDailySign", 0.5f);
 			Assert.False(Interactable("PopupDailySign/MainGroup/btnReceive"));
 			Assert.False(Interactable("PopupDailySign/MainGroup/items_0/btnItem"));
@@ -161,17 +161,20 @@ namespace Game.Tests
 			Tap("Canvas/MenuButton/btnDailyTask", 0.5f);
 			Assert.Equal("1/10", TextOf("PopupDailyTask/MainGroup/elements_0/txtProgress"));
 			Assert.Equal("0/1", TextOf("PopupDailyTask/MainGroup/elements_2/txtProgress"));
-			Assert.False(Enabled<Image>("Canvas/MenuButton/imgDailyTaskTip"));
+			Assert.False(Enabled<Image>("Canvas/MenuButton/btnDailyTask/imgDailyTaskTip"));
 		}
 
 		[Fact]
-		public void TasksPastTheirLimitAreHidden()
+		public void TasksPastTheirLimitAreHiddenAndClosingGivesTheBoardBack()
 		{
-			SavedBoard(30, Piece(1));
+			SavedBoard(30, Piece(1), BoxOf(1));
 			Start();
 			Tap("Canvas/MenuButton/btnDailyTask", 0.5f);
 			Assert.True(Shown("PopupDailyTask/MainGroup/elements_0"));
 			Assert.False(Shown("PopupDailyTask/MainGroup/elements_2"));
+			Tap("PopupDailyTask/MainGroup/btnClose");
+			Tap(StandPath(1) + "/BoxSit/BoxPrefab(Clone)", 0.5f);
+			Assert.Empty(Boxes());
 		}
 
 		[Fact]
