@@ -437,7 +437,7 @@ public class CatObjectGroup : SingletonMono<CatObjectGroup>
         return catList;
     }
 
-    private IEnumerator WaitSave()
+    public IEnumerator WaitSave()
     {
         yield return null;
         SaveGroupState();
@@ -450,7 +450,13 @@ public class CatObjectGroup : SingletonMono<CatObjectGroup>
     {
         if (pause)
         {
+            SaveGroupState();
         }
+    }
+
+    private void OnApplicationQuit()
+    {
+        SaveGroupState();
     }
 
     #endregion
@@ -467,7 +473,7 @@ public class CatObjectGroup : SingletonMono<CatObjectGroup>
     private IEnumerator _ToCheckAutoCombine()
     {
         bool isContinue = true;
-        // Merges one round per frame until a round finds no pair, then updates income once.
+        // Merges one round per frame until a round finds no pair, then updates income and saves once.
         while(isContinue)
         {
             yield return null;
@@ -476,6 +482,7 @@ public class CatObjectGroup : SingletonMono<CatObjectGroup>
 
         yield return null;
         Instance.CheckEarn();
+        SaveGroupState();
     }
 
     /// <summary>

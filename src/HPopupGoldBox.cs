@@ -64,6 +64,7 @@ public class HPopupGoldBox : HPopup
              if (_readyBox != null)
              {
                  Destroy(_readyBox);
+                 SingletonMono<CatObjectGroup>.Instance.StartCoroutine(SingletonMono<CatObjectGroup>.Instance.WaitSave());
              }
              MoveOutScreen();
          }, null, 0);
@@ -75,6 +76,7 @@ public class HPopupGoldBox : HPopup
         if (_readyBox != null)
         {
             Destroy(_readyBox);
+            SingletonMono<CatObjectGroup>.Instance.StartCoroutine(SingletonMono<CatObjectGroup>.Instance.WaitSave());
         }
         MoveOutScreen();
         TrackUtil.CustomEvent("golden_case_close", string.Empty, string.Empty, string.Empty);

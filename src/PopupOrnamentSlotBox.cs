@@ -213,6 +213,7 @@ public class PopupOrnamentSlotBox : Popup
 			if (_readyBox != null)
 			{
 				Object.Destroy(_readyBox);
+				SingletonMono<CatObjectGroup>.Instance.StartCoroutine(SingletonMono<CatObjectGroup>.Instance.WaitSave());
 			}
 		}
 		Singleton<HDailyTaskManager>.Instance.IncProgress(HDailyTaskManager.Type.OpenBox);

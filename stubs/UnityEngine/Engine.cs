@@ -19,6 +19,7 @@ namespace UnityEngine
 		static readonly List<(Object obj, float time)> _pendingDestroy = new List<(Object, float)>();
 		static readonly Dictionary<(Type, string), MethodInfo> _methods = new Dictionary<(Type, string), MethodInfo>();
 		static int _deferAwake;
+		static bool _inFrame;
 		internal static int sceneHandle;
 
 		/// <summary>Raised each frame after Update and the coroutines, before LateUpdate (tweens).</summary>
@@ -248,7 +249,8 @@ namespace UnityEngine
 				var cur = top.Current;
 				if (cur is IEnumerator e2) { c.stack.Push(e2); continue; }
 				c.waitFor = cur;
-				c.resumeFrame = Time.frameCount + 1;
+				// Input given between frames belongs to the next frame, so a yield there waits for the one after.
+				c.resumeFrame = Time.frameCount + (_inFrame ? 1 : 2);
 				if (cur is WaitForSeconds w) c.resumeTime = Time.time + w.seconds;
 				if (cur is WaitForSecondsRealtime wr) c.resumeRealtime = Time.realtimeSinceStartup + wr.seconds;
 				return;
@@ -304,6 +306,7 @@ namespace UnityEngine
 		public static void RunFrame(float deltaTime)
 		{
 			Time.Advance(deltaTime);
+			_inFrame = true;
 			foreach (var b in _behaviours.ToArray())
 			{
 				if (b._destroyed || !b._on || b._started) continue;
@@ -317,6 +320,7 @@ namespace UnityEngine
 			foreach (var b in _behaviours.ToArray()) if (!b._destroyed && b._on && b._started) Call(b, "LateUpdate");
 			RunCoroutines(true);
 			EndOfFrame();
+			_inFrame = false;
 		}
 		internal static void EndOfFrame()
 		{
