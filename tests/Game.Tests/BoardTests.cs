@@ -207,5 +207,46 @@ namespace Game.Tests
 			Tap("PopupQuitGame/MainGroup/ButtonYes");
 			Assert.True(Host.Quitting);
 		}
+
+		[Fact]
+		public void EachChangeToTheBoardIsSavedAndARestartBringsItBack()
+		{
+			string Shown() => string.Join(",", CatObjectGroup.Instance.CatStandList.Select(s => s.CatSit.GetComponentInChildren<Cat>()?.Level.ToString() ?? (s.BoxSit.childCount > 0 ? "b" : "-")));
+			string Saved() => string.Join(",", PlayerPrefsManager.StandState.Select(s => s.State == 2 ? s.Level.ToString() : s.State == 1 ? "b" : "-"));
+			void SavedAndRestored(string board)
+			{
+				Assert.Equal(board, Shown());
+				Assert.Equal(board, Saved());
+				Restart();
+				Assert.Equal(board, Shown());
+			}
+			SavedBoard(6, Piece(2), Piece(2), Piece(1), Piece(1), BoxOf(1, 3), BoxOf(1, 4));
+			Start();
+			Host.Drag(StandPath(0) + "/CatSit/CatPrefab(Clone)", StandPath(1) + "/CatSit");
+			Host.Run(0.1f);
+			SavedAndRestored("-,3,1,1,b,b");
+			Tap(StandPath(4) + "/BoxSit/BoxPrefab(Clone)", 2.5f);
+			Tap("PopupOrnamentSlotBox/MainGroup/btnClose");
+			SavedAndRestored("-,3,1,1,-,b");
+			Tap(StandPath(5) + "/BoxSit/BoxPrefab(Clone)");
+			Tap("PopupGoldBox/MainGroup/BtnReceive");
+			SavedAndRestored("-,3,1,1,-,-");
+			Host.Drag(StandPath(2) + "/CatSit/CatPrefab(Clone)", StandPath(0) + "/CatSit");
+			Host.Pause();
+			SavedAndRestored("1,3,-,1,-,-");
+			Tap("Canvas/PageClick/btnCombine", 0.5f);
+			Tap("PopupAutoCombine/MainGroup/ButtonDoIt", 1);
+			SavedAndRestored("2,3,-,-,-,-");
+
+			Host.Quit();
+			SavedBoard(1, Piece(1), Piece(2), Piece(3), Piece(4), Piece(5), BoxOf(9));
+			Restart();
+			Tap(StandPath(5) + "/BoxSit/BoxPrefab(Clone)", 1);
+			Tap("PopupNoMoreMove/MainGroup/ButtonClose");
+			SavedAndRestored("-,-,-,-,-,9");
+			Host.Drag(StandPath(5) + "/CatSit/CatPrefab(Clone)", StandPath(0) + "/CatSit");
+			Restart();
+			Assert.Equal("9,-,-,-,-,-", Shown());
+		}
 	}
 }
