@@ -1,14 +1,20 @@
 /*
- * The ID-verification page that PopupOption's verify button opens by name. No verification
- * service stands behind it here, so it only shows and closes; PlayerPrefs "verify_id", which hides
- * the verify button, stays unwritten.
+ * The ID-verification page that PopupOption's verify button opens by name: a name and an ID
+ * number. OK with both filled records PlayerPrefs "verify_id", which hides the verify button.
  */
 using UnityEngine;
+using UnityEngine.UI;
 
 public class PopupVerifyID : HPopup
 {
 	[SerializeField]
 	private GameObject ButtonClose;
+
+	[SerializeField]
+	private InputField _inputName;
+
+	[SerializeField]
+	private InputField _inputID;
 
 	private void Start()
 	{
@@ -27,5 +33,20 @@ public class PopupVerifyID : HPopup
 			SingletonMono<MusicManager>.Instance.PlaySound(SoundName.Buttons);
 			MoveOutScreen();
 		}
+	}
+
+	/// <summary>
+	/// An empty field keeps the page open with a tip.
+	/// </summary>
+	public void OnClickBtnOK()
+	{
+		SingletonMono<MusicManager>.Instance.PlaySound(SoundName.Buttons);
+		if (string.IsNullOrEmpty(_inputName.text) || string.IsNullOrEmpty(_inputID.text))
+		{
+			PopupFloatingTips.ShowTips(HLocalizationManager.Localize("verify_id_empty"));
+			return;
+		}
+		PlayerPrefs.SetInt("verify_id", 1);
+		MoveOutScreen();
 	}
 }

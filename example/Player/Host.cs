@@ -135,6 +135,7 @@ namespace Player
   drag PATH TO    press on PATH, move to TO's position, release
   key NAME        a key down for one frame (escape)
   wait SECONDS    let the game run
+  type PATH TEXT  types TEXT into the input field at PATH
   pause, resume   the application goes to the background and comes back
   show [PATH]     the active objects under PATH with their text, sprite, fill, slider, interactable
   quit            quit the game
@@ -160,6 +161,12 @@ namespace Player
 				case "wait":
 					if (arg == null || !float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out wait)) return "wait SECONDS";
 					return null;
+				case "type":
+					var input = arg?.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+					var field = input == null || input.Length != 2 ? null : Find(input[0])?.GetComponent<InputField>();
+					if (field == null) return "type PATH TEXT (PATH an input field)";
+					field.text = input[1];
+					return "typed into " + input[0];
 				case "pause": Pause(); return "paused";
 				case "resume": Resume(); return "resumed";
 				case "show": return Show(arg);

@@ -22,6 +22,9 @@ namespace UnityEngine.Events
 			var m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).First(x => x.Name == methodName);
 			_persistent.Add((target, m));
 		}
+		public int GetPersistentEventCount() => _persistent.Count;
+		public Object GetPersistentTarget(int index) => _persistent[index].target;
+		public string GetPersistentMethodName(int index) => _persistent[index].method.Name;
 		protected void InvokePersistent(object[] args)
 		{
 			foreach (var (target, m) in _persistent.ToArray())
@@ -206,6 +209,11 @@ namespace UnityEngine.UI
 		public ToggleEvent onValueChanged = new ToggleEvent();
 		public bool isOn { get => m_IsOn; set { if (m_IsOn == value) return; m_IsOn = value; onValueChanged.Invoke(value); } }
 		public void OnPointerClick(PointerEventData eventData) { if (IsActive() && IsInteractable()) isOn = !isOn; }
+	}
+	public class InputField : Selectable
+	{
+		[SerializeField] string m_Text = "";
+		public string text { get => m_Text; set => m_Text = value ?? ""; }
 	}
 	public class Slider : Selectable
 	{

@@ -46,6 +46,29 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void VerifyIDTipsAnEmptyFieldThenHidesTheVerifyButtonForGood()
+		{
+			SavedBoard(6, Piece(1));
+			Start();
+			Tap("Canvas/PageClick/ButtonOptions", 0.5f);
+			Tap("PopupOption/MainGroup/btnVerifyID", 0.5f);
+			const string page = "PopupVerifyID/MainGroup/";
+			Find(page + "inputName").GetComponent<InputField>().text = "Li Lei";
+			Tap(page + "BtnOK");
+			Assert.Equal(HLocalizationManager.Localize("verify_id_empty"), TextOf("PopupFloatingTips/MainGroup/txtContent"));
+			Assert.True(Shown(page + "BtnOK"));
+			Find(page + "inputID").GetComponent<InputField>().text = "110101199001011234";
+			Tap(page + "BtnOK");
+			Assert.False(Shown(page + "BtnOK"));
+			Tap("Canvas/PageClick/ButtonOptions", 0.5f);
+			Assert.False(Shown("PopupOption/MainGroup/btnVerifyID"));
+			Restart();
+			Tap("Canvas/PageClick/ButtonOptions", 0.5f);
+			Assert.True(Shown("PopupOption/MainGroup"));
+			Assert.False(Shown("PopupOption/MainGroup/btnVerifyID"));
+		}
+
+		[Fact]
 		public void DoubleMoneyAdStartsTheBoostThatPaysDoubleAndOutlivesARestart()
 		{
 			SavedBoard(6, Piece(3));
