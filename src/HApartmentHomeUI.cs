@@ -293,9 +293,34 @@ public class HApartmentHomeUI : MonoBehaviour {
         SingletonMono<HCatSceneManager>.Instance.ChangeMode(HCatSceneManager.Mode.Apartment);
     }
 
+    /// <summary>
+    /// Offers the checked-in cats' video hearts in a dialog; its OK plays a video that pays them and
+    /// counts one toward the daily limit. Too soon or past the limit only a tip shows.
+    /// </summary>
     public void OnClickBtnVideo() {
         SingletonMono<MusicManager>.Instance.PlaySound(SoundName.Buttons);
-        PopupFloatingTips.ShowTips("TODO: Show Apartment Video Popup");
+
+        if (!Singleton<HAdShareStateManager>.Instance.IsDirectHeartEnable()) {
+            PopupFloatingTips.ShowTips(HLocalizationManager.Localize("apartment_video_heart_limit"));
+            return;
+        }
+
+        int heart = Singleton<HApartmentManager>.Instance.GetVideoHeart();
+
+        SingletonMono<PopupManager>.Instance.ShowHPopup(PopupDialog.NAME, new PopupDialog.Data() {
+            content = HLocalizationManager.Localize("apartment_video_heart_content"),
+            labelCount = heart.ToString(),
+            labelOK = HLocalizationManager.Localize("apartment_video_heart_ok"),
+            icon = SingletonMono<AllOtherSprite>.Instance.GetOtherSprite("icon_heart_big"),
+            callback = (ok) => {
+                if (ok) {
+                    PrironorAdController.GetInstance().CheckAndShowVideoAd(15, () => {
+                        Singleton<HApartmentManager>.Instance.IncreaseHeart(heart);
+                        Singleton<HAdShareStateManager>.Instance.DoDirectHeart();
+                    }, null, AD_BLOCKID_INDEX.DlogID.HeartReward);
+                }
+            }
+        });
     }
 
     public void OnClickBtnQuitFurniture() {

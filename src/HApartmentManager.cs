@@ -13,7 +13,8 @@ using LitJson;
 using UnityEngine;
 
 /// <summary>
-/// fondle and fondleExt give the base rate and random spread that ReceiveOfflineHeartEarn uses.
+/// fondle and fondleExt give the base rate and random spread that ReceiveOfflineHeartEarn uses;
+/// video and videoExt the base and spread of GetVideoHeart.
 /// </summary>
 [System.Serializable]
 public class HApartmentCatData {
@@ -423,6 +424,19 @@ public class HApartmentManager : Singleton<HApartmentManager> {
         // A negative total lowers heart by the truncated amount.
         IncreaseHeart((int)earn);
         return (int)earn;
+    }
+
+    /// <summary>
+    /// The hearts a video pays: for each checked-in cat, video plus Random.Range(-videoExt,
+    /// videoExt), the spread drawn as in ReceiveOfflineHeartEarn.
+    /// </summary>
+    public int GetVideoHeart() {
+        int heart = 0;
+        foreach (HFurnitureStateItem item in GetCheckedInFurnitureStates()) {
+            HApartmentCatData catData = GetApartmentCatData(item.catId);
+            heart += catData.video + UnityEngine.Random.Range(-catData.videoExt, catData.videoExt);
+        }
+        return heart;
     }
 
     public void RecordTipCatId() {

@@ -1,7 +1,7 @@
 // Gives every serialized field of the game's components that the builder left null a blank
 // object named after the field, as a scene file would have held one; points a field whose type
 // is a scene-unique component at that component; binds inspector handlers (public OnClick...
-// methods) to their buttons.
+// methods) to their buttons, unless the builder bound them already.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -153,6 +153,9 @@ namespace Player
 				});
 				GameObject target = null;
 				if (field != null) target = (field.GetValue(c) as Component)?.gameObject ?? field.GetValue(c) as GameObject;
+				// A handler the builder already bound to a button of its own is not given another.
+				else if (c.GetComponentsInChildren<Button>(true).Any(b => Enumerable.Range(0, b.onClick.GetPersistentEventCount())
+					.Any(i => b.onClick.GetPersistentTarget(i) == c && b.onClick.GetPersistentMethodName(i) == m.Name))) continue;
 				if (target == null) target = Child(holder, "Btn" + (m.Name.StartsWith("OnClickBtn") ? m.Name.Substring(10) : m.Name.Substring(7)));
 				var button = target.GetComponent<Button>() ?? target.AddComponent<Button>();
 				button.onClick.AddPersistentListener(c, m.Name);

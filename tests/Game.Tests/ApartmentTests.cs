@@ -174,6 +174,45 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void VideoForHeartsPaysTheCatsSpreadTwoMinutesApartTenADay()
+		{
+			Saved(16, 0, new[] { Owned(1, cat: 3), Owned(2, cat: 12) });
+			Start();
+			EnterApartment();
+			var limits = Singleton<HAdShareStateManager>.Instance;
+			int Watch()
+			{
+				int before = Apartment.heart;
+				Tap("Canvas/ApartmentHomeUI/btnDirectHeart");
+				Assert.Equal("icon_heart_big", Find("PopupDialog/MainGroup/imgIcon").GetComponent<Image>().sprite.name);
+				int count = int.Parse(TextOf("PopupDialog/MainGroup/txtCount"));
+				Tap("PopupDialog/MainGroup/BtnOK", 0.5f);
+				Assert.Equal(before + count, Apartment.heart);
+				return count;
+			}
+			void Refused()
+			{
+				int before = Apartment.heart;
+				Tap("Canvas/ApartmentHomeUI/btnDirectHeart", 0.5f);
+				Assert.Equal(HLocalizationManager.Localize("apartment_video_heart_limit"), Tip);
+				Assert.False(Shown("PopupDialog/MainGroup"));
+				Assert.Equal(before, Apartment.heart);
+			}
+			// Cats 3 and 12 give video plus a spread from -videoExt to videoExt - 1 each.
+			var (a, b) = (Apartment.GetApartmentCatData(3), Apartment.GetApartmentCatData(12));
+			Assert.InRange(Watch(), a.video + b.video - a.videoExt - b.videoExt, a.video + b.video + a.videoExt + b.videoExt - 2);
+			Assert.Equal(1, JsonUtility.FromJson<HAdShareState>(PlayerPrefsManager.AdShareState).countDirectHeart);
+			Refused();
+			// The tenth of the day three minutes on, then no more.
+			limits.state.countDirectHeart = 9;
+			limits.state.timeDirectHeart = Now - 180;
+			Watch();
+			Assert.Equal(10, limits.state.countDirectHeart);
+			limits.state.timeDirectHeart = Now - 180;
+			Refused();
+		}
+
+		[Fact]
 		public void TravelUnlocksByVideoSendsACatCountsDownAndAVideoShortensIt()
 		{
 			// Travel 1 has every story read: it shows its summary, and travel 2 may be unlocked.
