@@ -165,6 +165,7 @@ namespace Player
   hold PATH SECONDS  a press held on PATH for SECONDS, then released
   key NAME        a key down for one frame (escape)
   wait SECONDS    let the game run
+  type PATH TEXT  types TEXT into the input field at PATH
   pause, resume   the application goes to the background and comes back
   show [PATH]     the active objects under PATH with their text, sprite, the state an Animator plays,
                   whether an Image with no sprite is on, fill, slider, interactable
@@ -197,6 +198,13 @@ namespace Player
 				case "wait":
 					if (arg == null || !float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out wait)) return "wait SECONDS";
 					return null;
+				case "type":
+					var input = arg?.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+					var field = input == null || input.Length != 2 ? null : Find(input[0])?.GetComponent<InputField>();
+					if (field == null) return "type PATH TEXT (PATH an input field)";
+					if (!Engine.Touchable(field.gameObject)) return input[0] + " is not shown";
+					field.text = input[1];
+					return "typed into " + input[0];
 				case "pause": Pause(); return "paused";
 				case "resume": Resume(); return "resumed";
 				case "show": return Show(arg);
