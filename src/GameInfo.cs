@@ -91,10 +91,11 @@ public class GameInfo : SingletonMono<GameInfo>
                 }
             }
 
-            // Reaching the maximum level here clears leftover exp.
+            // Reaching the maximum level here clears leftover exp and shows the full bar at once.
             if (level >= Singleton<LevelManager>.Instance.MaxLevel(SceneManager.GetActiveScene().buildIndex))
             {
-                exp = 0;
+                Exp = 0;
+                return;
             }
 
             PlayerPrefsManager.Exp = exp;
