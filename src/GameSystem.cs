@@ -171,12 +171,13 @@ public class GameSystem : SingletonMono<GameSystem>
     }
 
     /// <summary>
-    /// The recover calls run before MathBackEarn, so DoubleMoneyTime already holds the remaining
-    /// boost; the earnings still read the saved pref value for the double-rate part.
+    /// MathBackEarn runs before the recover calls, so the double-rate part reads the boost saved at
+    /// leaving.
     /// </summary>
     void Start()
     {
         Application.targetFrameRate = 60;
+        MathBackEarn();
         CheckRecoverDoubleMoney();
 
         CheckRecoverAutoCombine();
@@ -192,7 +193,6 @@ public class GameSystem : SingletonMono<GameSystem>
         CheckUpgradeSpawnVideoTime();
 
         CheckRecoverLuckyDrawVideoTime();
-        MathBackEarn();
         MusicManager.Instance.PlayBGM(BGMName.Stage1, true);
         // IsSetValue is set only after every countdown and the offline earnings have been
         // restored.

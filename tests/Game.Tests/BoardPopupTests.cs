@@ -110,6 +110,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void OfflineEarningsPayDoubleForTheBoostLeftAtLeaving()
+		{
+			SavedBoard(6, Piece(3));
+			Prefs(() => { PlayerPrefsManager.DoubleMoneyTime = 1000; PlayerPrefsManager.LeaveTime = PlayerPrefsManager.CloseTime = DateTime.Now.AddSeconds(-600); });
+			Start();
+			float Seconds() => Field<float>(Object.FindObjectOfType<PopupBackEarn>(true), "Earn") / (0.2f * PlayerPrefsManager.MoneyEarn);
+			Assert.InRange(Seconds(), 2 * 600, 2 * 601.1f);
+			Host.Quit();
+			Prefs(() => { PlayerPrefsManager.DoubleMoneyTime = 600; PlayerPrefsManager.LeaveTime = PlayerPrefsManager.CloseTime = DateTime.Now.AddSeconds(-3600); });
+			Restart();
+			Assert.InRange(Seconds(), 3000 + 2 * 600, 3001.1f + 2 * 600);
+		}
+
+		[Fact]
 		public void NewPieceShowsItsSpriteAndNameThenTheShopTipsAtSixAndRateUsAtNine()
 		{
 			SavedBoard(5, Piece(5), Piece(5));
