@@ -441,6 +441,7 @@ public class CatObjectGroup : SingletonMono<CatObjectGroup>
     {
         yield return null;
         SaveGroupState();
+        CheckEarn();
     }
     #endregion
 
