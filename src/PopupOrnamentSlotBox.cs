@@ -158,7 +158,7 @@ public class PopupOrnamentSlotBox : Popup
 	/// Sums LevelCountMap over the levels below each rarity's max level to get the count that maxes
 	/// out a normal or rare ornament; with counts 2 and 3 and a max level of 2, the total is 5.
 	/// Then returns true at the first ornament, among cats the player has reached, that is unowned
-	/// or still under its total.
+	/// or still under its total, the drawn one counting its drawn copy.
 	/// </summary>
 	private bool _IsCanReceiveMore(int id)
 	{
@@ -190,7 +190,7 @@ public class PopupOrnamentSlotBox : Popup
 			{
 				return true;
 			}
-			if (ownedOrnament.totalCount < maxTotal)
+			if (ownedOrnament.id != id && ownedOrnament.totalCount < maxTotal)
 			{
 				return true;
 			}

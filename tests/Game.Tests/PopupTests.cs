@@ -111,6 +111,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void OrnamentSlotBoxOffersNoVideoSpinWhenTheDrawFillsTheLastOrnament()
+		{
+			// Ornaments 1 to 10 (up to piece 5) at their top (rare 6 at 6, the others at 15) but 9 at 14.
+			SavedBoard(5, BoxOf(1, 3), Piece(1));
+			Prefs(() => PlayerPrefsManager.Ornament = JsonUtility.ToJson(new AllOwnedOrnament { all = Enumerable.Range(1, 10).Select(id => new OwnedOrnament { id = id, totalCount = id == 6 ? 6 : id == 9 ? 14 : 15 }).ToList() }));
+			Start();
+			Tap(StandPath(0) + "/BoxSit/BoxPrefab(Clone)", 2.5f);
+			Assert.Equal(Singleton<OrnamentManager>.Instance.GetOrnament(9).name, TextOf("PopupOrnamentSlotBox/MainGroup/txtName"));
+			Assert.False(Shown("PopupOrnamentSlotBox/MainGroup/btnPlay"));
+		}
+
+		[Fact]
 		public void GoldBoxPaysForAVideoAndReachesTheDailyLimit()
 		{
 			SavedBoard(13, BoxOf(1, 4), Piece(1));
