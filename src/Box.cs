@@ -139,7 +139,6 @@ public class Box : MonoBehaviour {
 		Instantiate(ParitcleOpenBox, cat.transform.position, Quaternion.Euler(-90.0f, 0.0f, 0.0f));
 		PlayerPrefsManager.OpenBoxTimes++;
 		PopupAchievement.Instance.AddOpenBoxes();
-		Singleton<HDailyTaskManager>.Instance.IncProgress(HDailyTaskManager.Type.OpenBox);
 		SingletonMono<CatObjectGroup>.Instance.CheckNoMoreMove();
 		// Destroy takes effect at the end of the frame, so CheckAutoCombine still sees this box.
 		Destroy(gameObject);

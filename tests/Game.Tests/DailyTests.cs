@@ -39,7 +39,7 @@ namespace Game.Tests
 		[Fact]
 		public void DailyTasksResetOnANewDayAdvanceAndPayDoubleForTheAd()
 		{
-			SavedBoard(8, Piece(8), Piece(8), BoxOf(2));
+			SavedBoard(8, Piece(8), Piece(8), BoxOf(2, 3));
 			Prefs(() =>
 			{
 				PlayerPrefsManager.Exp = Singleton<LevelManager>.Instance.Exp(1, 1) - 1;
@@ -48,7 +48,8 @@ namespace Game.Tests
 			});
 			Start();
 			Assert.False(Enabled<Image>("Canvas/MenuButton/imgDailyTaskTip"));
-			Tap(StandPath(2) + "/BoxSit/BoxPrefab(Clone)", 0.5f);
+			Tap(StandPath(2) + "/BoxSit/BoxPrefab(Clone)", 2.5f);
+			Tap("PopupOrnamentSlotBox/MainGroup/btnClose");
 			Host.Drag(StandPath(0) + "/CatSit/CatPrefab(Clone)", StandPath(1) + "/CatSit");
 			Host.Run(3);
 			Assert.Equal(2, PlayerPrefsManager.Level);
@@ -152,9 +153,10 @@ namespace Game.Tests
 		[Fact]
 		public void TaskProgressKeepsOverARestartAndOnlyTheTargetMergeCounts()
 		{
-			SavedBoard(8, Piece(2), Piece(2), BoxOf(1));
+			SavedBoard(8, Piece(2), Piece(2), BoxOf(1, 3));
 			Start();
-			Tap(StandPath(2) + "/BoxSit/BoxPrefab(Clone)", 0.5f);
+			Tap(StandPath(2) + "/BoxSit/BoxPrefab(Clone)", 2.5f);
+			Tap("PopupOrnamentSlotBox/MainGroup/btnClose");
 			Host.Drag(StandPath(0) + "/CatSit/CatPrefab(Clone)", StandPath(1) + "/CatSit");
 			Host.Run(1.5f);
 			Restart();
