@@ -26,10 +26,18 @@ public class TrackUtil
                       
 	public static void Login()
 	{
+		if (_DlogUtil != null)
+		{
+			_DlogUtil.CallStatic("Login");
+		}
 	}
 
 	public static void Logout()
 	{
+		if (_DlogUtil != null)
+		{
+			_DlogUtil.CallStatic("Logout");
+		}
 	}
 
     /// <summary>
