@@ -145,6 +145,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ReachingTheTopLevelShowsTheFullBarAtOnce()
+		{
+			SavedBoard(8, Piece(1), Piece(1));
+			Prefs(() => { PlayerPrefsManager.Level = 9; PlayerPrefsManager.Exp = Singleton<LevelManager>.Instance.Exp(9, 1) - 1; });
+			Start();
+			Host.Drag(StandPath(0) + "/CatSit/CatPrefab(Clone)", StandPath(1) + "/CatSit");
+			Host.Run(3);
+			var slider = Find("Canvas/GameInfo/SliderExp").GetComponent<UnityEngine.UI.Slider>();
+			Assert.Equal("LV10", TextOf("Canvas/GameInfo/TextLevel"));
+			Assert.Equal(new[] { "", "最大值", "" }, new[] { "Left", "Mid", "Right" }.Select(s => TextOf("Canvas/GameInfo/TextExp" + s)));
+			Assert.Equal(slider.maxValue, slider.value);
+			Assert.Equal(0, PlayerPrefsManager.Exp);
+		}
+
+		[Fact]
 		public void AFullBoardWithNoPairShowsTheTipThatRemovesTheFiveLowest()
 		{
 			SavedBoard(1, Piece(1), Piece(2), Piece(3), Piece(4), Piece(5), BoxOf(9));
@@ -152,8 +167,13 @@ namespace Game.Tests
 			Tap(StandPath(5) + "/BoxSit/BoxPrefab(Clone)", 1);
 			Assert.True(Shown("PopupNoMoreMove/MainGroup"));
 			var close = Find("PopupNoMoreMove/MainGroup").GetComponentsInChildren<EventTriggerListener>().First();
-			Tap(close.gameObject.name, 1);
+			// The close tap inside a frame, as Unity takes input: the pieces go at its end, before the save and earn check.
+			Action tap = null;
+			Engine.onFrameUpdate += tap = () => { Engine.onFrameUpdate -= tap; Host.Tap(close.gameObject.name); };
+			Host.Run(1);
 			Assert.Equal(new[] { 9 }, Cats().Select(c => c.Level).ToArray());
+			Assert.Equal(Singleton<CatManager>.Instance.Earn(9, 1), PlayerPrefsManager.MoneyEarn);
+			Assert.Equal(SystemTools.ToUnitString(PlayerPrefsManager.MoneyEarn), TextOf("Canvas/GameInfo/TextMoneyEarn"));
 		}
 
 		[Fact]
