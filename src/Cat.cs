@@ -184,7 +184,7 @@ public class Cat : MonoBehaviour {
 		// Moves back to local zero under whichever slot CheckStandChild parented it to.
 		CatTransform.DOLocalMove(Vector3.zero, 0.1f);
 		SingletonMono<CatObjectGroup>.Instance.HideMask();
-		SingletonMono<CatObjectGroup>.Instance.StartCoroutine(SingletonMono<CatObjectGroup>.Instance.WaitSave());
+		SingletonMono<CatObjectGroup>.Instance.SaveGroupStateNextFrame();
 	}
 
 	private void CheckStand (int index) {

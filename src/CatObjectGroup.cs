@@ -437,7 +437,15 @@ public class CatObjectGroup : SingletonMono<CatObjectGroup>
         return catList;
     }
 
-    public IEnumerator WaitSave()
+    /// <summary>
+    /// Saves once a piece or box destroyed this frame is gone: Destroy takes effect at the frame's end.
+    /// </summary>
+    public void SaveGroupStateNextFrame()
+    {
+        StartCoroutine(WaitSave());
+    }
+
+    private IEnumerator WaitSave()
     {
         yield return null;
         SaveGroupState();

@@ -64,7 +64,7 @@ public class HPopupGoldBox : HPopup
              if (_readyBox != null)
              {
                  Destroy(_readyBox);
-                 SingletonMono<CatObjectGroup>.Instance.StartCoroutine(SingletonMono<CatObjectGroup>.Instance.WaitSave());
+                 SingletonMono<CatObjectGroup>.Instance.SaveGroupStateNextFrame();
              }
              MoveOutScreen();
          }, null, 0);
@@ -76,7 +76,7 @@ public class HPopupGoldBox : HPopup
         if (_readyBox != null)
         {
             Destroy(_readyBox);
-            SingletonMono<CatObjectGroup>.Instance.StartCoroutine(SingletonMono<CatObjectGroup>.Instance.WaitSave());
+            SingletonMono<CatObjectGroup>.Instance.SaveGroupStateNextFrame();
         }
         MoveOutScreen();
         TrackUtil.CustomEvent("golden_case_close", string.Empty, string.Empty, string.Empty);

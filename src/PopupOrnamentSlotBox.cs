@@ -213,7 +213,7 @@ public class PopupOrnamentSlotBox : Popup
 			if (_readyBox != null)
 			{
 				Object.Destroy(_readyBox);
-				SingletonMono<CatObjectGroup>.Instance.StartCoroutine(SingletonMono<CatObjectGroup>.Instance.WaitSave());
+				SingletonMono<CatObjectGroup>.Instance.SaveGroupStateNextFrame();
 			}
 		}
 		Singleton<HDailyTaskManager>.Instance.IncProgress(HDailyTaskManager.Type.OpenBox);

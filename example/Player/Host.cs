@@ -71,11 +71,13 @@ namespace Player
 			return true;
 		}
 
+		/// <summary>Why the object at a path can't be touched, or null when it can.</summary>
+		static string Unreachable(string path, GameObject go) => go == null ? "no object " + path : !Engine.Touchable(go) ? path + " is not shown" : null;
+
 		public string Tap(string path)
 		{
 			var go = Find(path);
-			if (go == null) return "no object " + path;
-			if (!Engine.Touchable(go)) return path + " is not shown";
+			if (Unreachable(path, go) is string why) return why;
 			Engine.Tap(go);
 			return "tapped " + path;
 		}
@@ -84,8 +86,7 @@ namespace Player
 		public string Hold(string path, float seconds)
 		{
 			var go = Find(path);
-			if (go == null) return "no object " + path;
-			if (!Engine.Touchable(go)) return path + " is not shown";
+			if (Unreachable(path, go) is string why) return why;
 			Engine.PointerDown(go);
 			_held = go;
 			_releaseAt = Time.unscaledTime + seconds;
@@ -96,8 +97,8 @@ namespace Player
 		{
 			var go = Find(path);
 			var target = Find(to);
-			if (go == null || target == null) return "no object " + (go == null ? path : to);
-			if (!Engine.Touchable(go)) return path + " is not shown";
+			if (Unreachable(path, go) is string why) return why;
+			if (target == null) return "no object " + to;
 			Engine.Drag(go, Engine.ScreenPoint(target), FrameTime);
 			return "dragged " + path + " to " + to;
 		}
@@ -202,7 +203,7 @@ namespace Player
 					var input = arg?.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
 					var field = input == null || input.Length != 2 ? null : Find(input[0])?.GetComponent<InputField>();
 					if (field == null) return "type PATH TEXT (PATH an input field)";
-					if (!Engine.Touchable(field.gameObject)) return input[0] + " is not shown";
+					if (Unreachable(input[0], field.gameObject) is string hidden) return hidden;
 					field.text = input[1];
 					return "typed into " + input[0];
 				case "pause": Pause(); return "paused";
