@@ -54,6 +54,12 @@ public class CatObjectGroup : SingletonMono<CatObjectGroup>
         _UpdateBackground();
     }
 
+    private void OnDestroy()
+    {
+        HBGManager.Instance.onStateUpdated -= Instance_onStateUpdated;
+        OrnamentManager.Instance.onOrnametUpdated -= Instance_onOrnametUpdated;
+    }
+
     void Instance_onOrnametUpdated()
     {
         Instance.CheckEarn();

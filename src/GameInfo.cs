@@ -181,6 +181,11 @@ public class GameInfo : SingletonMono<GameInfo>
         StartCoroutine(_UpdateTextMoneyEarnColor());
     }
 
+    private void OnDestroy()
+    {
+        Singleton<HFloatingManager>.Instance.onFloatingDurationUpdated -= new System.Action(Instance_onFloatingDurationUpdated);
+    }
+
     private void Instance_onFloatingDurationUpdated()
     {
         StartCoroutine(_UpdateTextMoneyEarnColor());

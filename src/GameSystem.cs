@@ -17,6 +17,8 @@ public class GameSystem : SingletonMono<GameSystem>
     [SerializeField] PopupUpgradeBox PopupUpgradeBoxScript;
     [SerializeField] PopupLuckyDraw PopUpLuckyDrawScript;
 
+    // The running countdowns that a Stop method ends.
+    private Coroutine _videoGiftTimeCoroutine, _upgradeCatLevelTimeCoroutine, _upgradeCatLevelVideoTimeCoroutine, _upgradeSpawnTimeCoroutine, _upgradeSpawnVideoTimeCoroutine;
     private int doublemoneytime, _autoCombineTime, videoGifttime, freeGiftTime, upgradeSpawnTime, upgradeSpawnVideoTime, upgradeCatLevelTime, upgradeCatLevelVideoTime, shopDiscountTime, shopDiscountVideoTime, luckyDrawVideoTime;
     /// <summary>
     /// Each setter writes the new value to PlayerPrefsManager and refreshes the matching popup, so
@@ -552,7 +554,7 @@ public class GameSystem : SingletonMono<GameSystem>
         {
             VideoGiftTime = PlayerPrefsManager.VideoGiftTime - totalSecond;
             PageClick.Instance.HideExclamationShop();
-            StartCoroutine(RunVideoGiftTime());
+            _videoGiftTimeCoroutine = StartCoroutine(RunVideoGiftTime());
         }
         else
         {
@@ -569,13 +571,13 @@ public class GameSystem : SingletonMono<GameSystem>
     {
         VideoGiftTime = 7200;
         PageClick.Instance.HideExclamationShop();
-        StartCoroutine(RunVideoGiftTime());
+        _videoGiftTimeCoroutine = StartCoroutine(RunVideoGiftTime());
     }
 
     public void StopVideoGiftTime()
     {
         VideoGiftTime = 0;
-        StopCoroutine(RunVideoGiftTime());
+        StopCoroutine(_videoGiftTimeCoroutine);
     }
 
     IEnumerator RunVideoGiftTime()
@@ -660,7 +662,7 @@ public class GameSystem : SingletonMono<GameSystem>
         if (PlayerPrefsManager.UpgradeCatLevelTime - totalSecond > 0)
         {
             UpgradeCatLevelTime = PlayerPrefsManager.UpgradeCatLevelTime - totalSecond;
-            StartCoroutine(RunUpgradeCatLevelTime());
+            _upgradeCatLevelTimeCoroutine = StartCoroutine(RunUpgradeCatLevelTime());
         }
         else
         {
@@ -677,14 +679,14 @@ public class GameSystem : SingletonMono<GameSystem>
     {
         UpgradeCatLevelTime = 600;
 
-        StartCoroutine(RunUpgradeCatLevelTime());
+        _upgradeCatLevelTimeCoroutine = StartCoroutine(RunUpgradeCatLevelTime());
     }
 
     public void StopUpgradeCateLevelTime()
     {
         UpgradeCatLevelTime = 0;
 
-        StopCoroutine(RunUpgradeCatLevelTime());
+        StopCoroutine(_upgradeCatLevelTimeCoroutine);
     }
 
     /// <summary>
@@ -720,7 +722,7 @@ public class GameSystem : SingletonMono<GameSystem>
         if(PlayerPrefsManager.UpgradeSpawnLevelVideoTime - totalSecond > 0)
         {
             UpgradeCatLevelVideoTime = PlayerPrefsManager.UpgradeSpawnLevelVideoTime - totalSecond;
-            StartCoroutine(RunUpgradeCatLevelVideoTime());
+            _upgradeCatLevelVideoTimeCoroutine = StartCoroutine(RunUpgradeCatLevelVideoTime());
         }
         else
         {
@@ -733,13 +735,13 @@ public class GameSystem : SingletonMono<GameSystem>
     public void StartUpgradeCatLevelVideoTime()
     {
         UpgradeCatLevelVideoTime = 7200;
-        StartCoroutine(RunUpgradeCatLevelVideoTime());
+        _upgradeCatLevelVideoTimeCoroutine = StartCoroutine(RunUpgradeCatLevelVideoTime());
     }
 
     public void StopUpgradeCatLevelVideoTime()
     {
         UpgradeCatLevelVideoTime = 0;
-        StopCoroutine(RunUpgradeCatLevelVideoTime());
+        StopCoroutine(_upgradeCatLevelVideoTimeCoroutine);
     }
 
     IEnumerator RunUpgradeCatLevelVideoTime()
@@ -773,7 +775,7 @@ public class GameSystem : SingletonMono<GameSystem>
         if (PlayerPrefsManager.UpgradeSpawnTimeTime - totalSecond > 0)
         {
             UpgradeSpawnTime = PlayerPrefsManager.UpgradeSpawnTimeTime - totalSecond;
-            StartCoroutine(RunUpgradeSpawnTime());
+            _upgradeSpawnTimeCoroutine = StartCoroutine(RunUpgradeSpawnTime());
         }
         else
         {
@@ -790,13 +792,13 @@ public class GameSystem : SingletonMono<GameSystem>
     public void StartUpgradeSpawnTime()
     {
         UpgradeSpawnTime = 120;
-        StartCoroutine(RunUpgradeSpawnTime());
+        _upgradeSpawnTimeCoroutine = StartCoroutine(RunUpgradeSpawnTime());
     }
 
     public void StopUpgradeSpawnTime()
     {
         UpgradeSpawnTime = 0;
-        StopCoroutine(RunUpgradeSpawnTime());
+        StopCoroutine(_upgradeSpawnTimeCoroutine);
 
     }
 
@@ -828,7 +830,7 @@ public class GameSystem : SingletonMono<GameSystem>
         if (PlayerPrefsManager.UpgradeSpawnTimeVideoTime - totalSecond > 0)
         {
             UpgradeSpawnVideoTime = PlayerPrefsManager.UpgradeSpawnTimeVideoTime - totalSecond;
-            StartCoroutine(RunUpgradeSpawnVideoTime());
+            _upgradeSpawnVideoTimeCoroutine = StartCoroutine(RunUpgradeSpawnVideoTime());
         }
         else
         {
@@ -841,13 +843,13 @@ public class GameSystem : SingletonMono<GameSystem>
     public void StartUpgradeSpawnVideoTime()
     {
         UpgradeSpawnVideoTime = 7200;
-        StartCoroutine(RunUpgradeSpawnVideoTime());
+        _upgradeSpawnVideoTimeCoroutine = StartCoroutine(RunUpgradeSpawnVideoTime());
     }
 
     public void StopUpgradeSpawnVideoTime()
     {
         UpgradeSpawnVideoTime = 0;
-        StopCoroutine(RunUpgradeSpawnVideoTime());
+        StopCoroutine(_upgradeSpawnVideoTimeCoroutine);
 
     }
 

@@ -29,12 +29,12 @@ public class HPopupDailyVideo : HPopup
         int rand = Singleton<HAdShareStateManager>.Instance.state.randDailyVideo;
         if (rand < 1)
         {
-            rand = Random.Range(0, 100);
+            rand = Random.Range(1, 100);
             Singleton<HAdShareStateManager>.Instance.RecordDailyVideoRand(rand);
         }
 
         _count = PlayerPrefsManager.MoneyEarn;
-        // Rolls 0–59 give ×1200 and box 1, rolls 60–84 give ×1500 and box 3, and higher rolls give
+        // Rolls 1–59 give ×1200 and box 1, rolls 60–84 give ×1500 and box 3, and higher rolls give
         // ×3000 and box 2. With MoneyEarn 5 and roll 70, the reward is 7500 coins under
         // "box_name_3".
         if (rand < 60)

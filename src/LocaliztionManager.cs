@@ -218,9 +218,13 @@ public class LocaliztionManager : Singleton<LocaliztionManager>
 
 	}
 
+	public static void RemoveTextLocalization(TextLocalization textlocalization){
+		TextLocalizationList.Remove (textlocalization);
+	}
+
 	/// <summary>
 	/// Saves the language, then pushes it to every registered TextLocalization so visible texts
-	/// refresh at once. The list is never pruned.
+	/// refresh at once. A TextLocalization leaves the list when it is destroyed.
 	/// </summary>
 	public static void ChangeLanguage(Language language){
 		PlayerPrefsManager.NowLanguage=language.ToString();

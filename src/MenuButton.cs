@@ -42,6 +42,14 @@ public class MenuButton : MonoBehaviour
         _btnNormalShare.onClick.AddListener(_OnClickBtnNormalShare);
     }
 
+    private void OnDestroy()
+    {
+        PlayerPrefsManager.onUserDataUpdated -= PlayerPrefsManager_onUserDataUpdated;
+        Singleton<HDailySignManager>.Instance.onStateUpdated -= Instance_onStateUpdated;
+        Singleton<HDailyTaskManager>.Instance.onStateUpdated -= Instance_onStateUpdated;
+        Singleton<HAdShareStateManager>.Instance.onAdShareStateUpdated -= Instance_onAdShareStateUpdated;
+    }
+
     private void Instance_onAdShareStateUpdated()
     {
         _UpdateContent();

@@ -119,16 +119,17 @@ public class OrnamentElement : MonoBehaviour
     private void OnClickEvent(GameObject gameObjectClick)
     {
         List<int> catOrnament = Singleton<OrnamentManager>.Instance.GetCatOrnament(_catId);
-        // Only an owned ornament opens its info popup; taps on unowned ones do nothing.
+        // Only an owned ornament opens its info popup; taps on unowned ones, or on a slot the cat
+        // has no ornament for, do nothing.
         if (gameObjectClick.Equals(_items[0].imgIcon.gameObject))
         {
-            if (Singleton<OrnamentManager>.Instance.IsOwned(catOrnament[0]))
+            if (catOrnament != null && catOrnament.Count > 0 && Singleton<OrnamentManager>.Instance.IsOwned(catOrnament[0]))
             {
                 SingletonMono<MusicManager>.Instance.PlaySound(SoundName.Buttons);
                 SingletonMono<PopupManager>.Instance.ShowPopupOrnamentInfo(catOrnament[0]);
             }
         }
-        else if (gameObjectClick.Equals(_items[1].imgIcon.gameObject) && Singleton<OrnamentManager>.Instance.IsOwned(catOrnament[1]))
+        else if (gameObjectClick.Equals(_items[1].imgIcon.gameObject) && catOrnament != null && catOrnament.Count > 1 && Singleton<OrnamentManager>.Instance.IsOwned(catOrnament[1]))
         {
             SingletonMono<MusicManager>.Instance.PlaySound(SoundName.Buttons);
             SingletonMono<PopupManager>.Instance.ShowPopupOrnamentInfo(catOrnament[1]);

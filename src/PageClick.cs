@@ -101,6 +101,13 @@ public class PageClick : SingletonMono<PageClick>
         Singleton<HSwitchManager>.Instance.onSwitchUpdated += Instance_onSwitchUpdated;
     }
 
+    private void OnDestroy()
+    {
+        PlayerPrefsManager.onUserDataUpdated -= PlayerPrefsManager_onUserDataUpdated;
+        Singleton<HBGManager>.Instance.onStateUpdated -= Instance_onStateUpdated;
+        Singleton<HSwitchManager>.Instance.onSwitchUpdated -= Instance_onSwitchUpdated;
+    }
+
     private void Instance_onSwitchUpdated()
     {
         ChangeBBSButtonState();

@@ -23,9 +23,14 @@ public class PlaceManager : Singleton<PlaceManager>
         if (asset != null)
         {
             AllPlaceData = JsonUtility.FromJson<AllPlaceData>(asset.text);
+            // The whole table is filled first, so a support listed after the place it holds still
+            // counts in AddHeight.
             for (int i = 0; i < AllPlaceData.PlaceData.Length; i++)
             {
                 PlaceDataTable.Add(AllPlaceData.PlaceData[i].ID, AllPlaceData.PlaceData[i]);
+            }
+            for (int i = 0; i < AllPlaceData.PlaceData.Length; i++)
+            {
                 if (Proportion < 2)
                 {
                     // x = -7.26 + 3.58 × column. Example: column 2 gives 0.1. y = 0.84 plus the

@@ -46,6 +46,11 @@ public class PopupDailySign : HPopup
         Singleton<HDailySignManager>.Instance.onStateUpdated += new System.Action(Instance_onStateUpdated);
     }
 
+    private void OnDestroy()
+    {
+        Singleton<HDailySignManager>.Instance.onStateUpdated -= new System.Action(Instance_onStateUpdated);
+    }
+
     private void _OnClickBtnClose()
     {
         SingletonMono<MusicManager>.Instance.PlaySound(SoundName.Buttons);

@@ -12,6 +12,11 @@ public class PopupDailyTask : HPopup
         Singleton<HDailyTaskManager>.Instance.onStateUpdated += new System.Action(Instance_onStateUpdated);
     }
 
+    private void OnDestroy()
+    {
+        Singleton<HDailyTaskManager>.Instance.onStateUpdated -= new System.Action(Instance_onStateUpdated);
+    }
+
     private void Instance_onStateUpdated()
     {
         if (IsShow == true)

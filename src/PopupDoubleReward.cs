@@ -50,6 +50,7 @@ public class PopupDoubleReward : HPopup
     public void OnClickBtnShare()
     {
         SingletonMono<MusicManager>.Instance.PlaySound(SoundName.Buttons);
+        _isShareAction = true;
         HCanvasShare.Show(HCanvasShare.Type.Common, 0, _data.shareDlogParam, null, null);
     }
 

@@ -6,8 +6,8 @@ using UnityEngine.UI;
 public class PrironorSplahImage : MonoBehaviour
 {
     public Image splashImage;
-    public string iphonex_splash_path = "PrironorSplash/splash-1080x1920";
-    public string iphone_splash_path = "PrironorSplash/splash-1125x2436";
+    public string iphonex_splash_path = "PrironorSplash/splash-1125x2436";
+    public string iphone_splash_path = "PrironorSplash/splash-1080x1920";
     public string ipad_splash_path = "PrironorSplash/splash-1536x2048";
 
     Image _x_splash;

@@ -19,11 +19,16 @@ public class RedPointTip : MonoBehaviour
         // Cast by type object; assumes an Image on the same GameObject, otherwise _UpdateContent
         // throws on a null reference.
         _image = (Image)GetComponent(typeof(Image));
-        // Both subscriptions are added here and never removed, so a destroyed tip stays
-        // subscribed.
+        // Both subscriptions are added here and removed in OnDestroy.
         PlayerPrefsManager.onUserDataUpdated += _UpdateContent;
         Singleton<HApartmentManager>.Instance.onOtherUpdated += _UpdateContent;
         _UpdateContent();
+    }
+
+    void OnDestroy()
+    {
+        PlayerPrefsManager.onUserDataUpdated -= _UpdateContent;
+        Singleton<HApartmentManager>.Instance.onOtherUpdated -= _UpdateContent;
     }
 
     void _UpdateContent()

@@ -82,6 +82,11 @@ public class SpawnBox : MonoBehaviour
         _UpdateBackground();
     }
 
+    void OnDestroy()
+    {
+        Singleton<HBGManager>.Instance.onStateUpdated -= Instance_onStateUpdated;
+    }
+
     private void Instance_onModeChanged()
     {
         _UpdateBackground();

@@ -15,6 +15,11 @@ public class TextLocalization : MonoBehaviour
 		SetLocalization(ID);
 	}
 
+	private void OnDestroy()
+	{
+		LocaliztionManager.RemoveTextLocalization(this);
+	}
+
 	public void SetLocalization(uint id)
 	{
 		ID = id;

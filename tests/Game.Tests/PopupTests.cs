@@ -24,6 +24,12 @@ namespace Game.Tests
 			Assert.Equal(1, PlayerPrefsManager.BuyCatsTimes);
 			Assert.Equal(1, PlayerPrefsManager.BuyTimes[2]);
 			Assert.Equal(3, Assert.Single(Boxes()).SpawnLevel);
+
+			// The discount and its video cooldown go on after a restart.
+			Tap("PopupShop/MainGroup/ButtonDiscount", 0.5f);
+			Restart();
+			Assert.InRange(SingletonMono<GameSystem>.Instance.ShopDiscountTime, 290, 300);
+			Assert.InRange(SingletonMono<GameSystem>.Instance.ShopDiscountVideoTime, 7190, 7200);
 		}
 
 		[Fact]
@@ -40,6 +46,15 @@ namespace Game.Tests
 			Tap("PopupUpgradeBox/MainGroup/ButtonSpawnVideo", 0.2f);
 			Assert.Equal(spawnTime - 1, PlayerPrefsManager.SpawnTime);
 			Assert.True(SingletonMono<GameSystem>.Instance.UpgradeSpawnTime > 0);
+
+			// Each cooldown comes back under its own name after a restart.
+			Tap("PopupUpgradeBox/MainGroup/ButtonSpawnFree", 0.2f);
+			Restart();
+			var game = SingletonMono<GameSystem>.Instance;
+			Assert.InRange(game.UpgradeCatLevelVideoTime, 7190, 7200);
+			Assert.Equal(0, game.UpgradeCatLevelTime);
+			Assert.InRange(game.UpgradeSpawnTime, 110, 120);
+			Assert.InRange(game.UpgradeSpawnVideoTime, 7190, 7200);
 		}
 
 		[Fact]

@@ -209,7 +209,7 @@ namespace Game.UI
                 if (count <= 1000) return 7;
                 if (count <= 10000) return 11;
                 if (count > 100000) return 20;
-                return 4;
+                return 20;
             }
 
             public const float WAIT_TIME = 0.1f;

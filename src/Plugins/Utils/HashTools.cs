@@ -26,7 +26,7 @@ namespace Plugins.Utils
         public static string Md5(byte[] data)
         {
             var builder = new StringBuilder();
-            var md5 = new MD5CryptoServiceProvider();
+            using var md5 = new MD5CryptoServiceProvider();
             var buffer = md5.ComputeHash(data);
             for (int i = 0; i < buffer.Length; i++)
             {
