@@ -32,8 +32,7 @@ public class HApartmentFurniture : MonoBehaviour, IPointerDownHandler, IPointerU
 
     void Start() {
         
-        // Subscribed here, but OnDestroy removes only the furniture-state handler. The mode and
-        // heart handlers stay attached to the managers after this object is gone.
+        // Subscribed here; OnDestroy removes these handlers again.
         Singleton<HApartmentManager>.Instance.onFurnitureStateChanged += Instance_onFurnitureStateChanged;
 
         SingletonMono<HCatSceneManager>.Instance.onModeChanged += Instance_onModeChanged;
@@ -97,6 +96,10 @@ public class HApartmentFurniture : MonoBehaviour, IPointerDownHandler, IPointerU
 
     void OnDestroy() {
         Singleton<HApartmentManager>.Instance.onFurnitureStateChanged -= Instance_onFurnitureStateChanged;
+        Singleton<HApartmentManager>.Instance.onHeartUpdated -= Instance_onHeartUpdated;
+        if (SingletonMono<HCatSceneManager>.Instance != null) {
+            SingletonMono<HCatSceneManager>.Instance.onModeChanged -= Instance_onModeChanged;
+        }
     }
 
     public void OnPointerDown(PointerEventData eventData) {
@@ -257,9 +260,11 @@ public class HApartmentFurniture : MonoBehaviour, IPointerDownHandler, IPointerU
             image.material = HApartmentSceneGroup.instance.bscMaterial;
             image.material.SetFloat("_Brightness", 1.2f);
 
-            // Both images write to this one field. Showing the outline on _imgPhotoExt replaces
-            // the _imgPhoto sequence without killing it, so only the last loop can be stopped from
-            // here.
+            // Both images write to this one field, so a loop already running for the other image
+            // is killed before it is replaced.
+            if (_sequence != null) {
+                _sequence.Kill();
+            }
             _sequence = DOTween.Sequence();
 
             _sequence

@@ -2,9 +2,9 @@
  * Lays out the apartment scene. On start it orders the placed furniture by each piece's data
  * position and refreshes every piece and its resident cat from the apartment manager. It then
  * listens for manager state changes and for scene mode changes. _UpdateContent is the single
- * refresh path: it runs on start and on each state update while in apartment mode, while a mode
- * change only toggles the canvas and the buy tutorial. On narrow screens the whole scene is shrunk
- * and shifted, and the parent's aspect fitter is adjusted to match.
+ * refresh path: it runs on start, on each state update while in apartment mode, and on a mode
+ * change into apartment mode; a mode change also toggles the canvas and the buy tutorial. On narrow
+ * screens the whole scene is shrunk and shifted, and the parent's aspect fitter is adjusted to match.
  */
 using System;
 using System.Collections.Generic;
@@ -69,6 +69,11 @@ public class HApartmentScene : MonoBehaviour
     private void Instance_onModeChanged()
     {
         _canvas.enabled = SingletonMono<HCatSceneManager>.Instance.mode == HCatSceneManager.Mode.Apartment;
+        // State updates are skipped outside apartment mode, so coming back refreshes.
+        if (_canvas.enabled)
+        {
+            _UpdateContent();
+        }
         if (    Singleton<HSpecialTutorialManager>.Instance.IsRunning( HSpecialTutorialStep.Apartment) &&
                 SingletonMono<HCatSceneManager>.Instance.mode ==  HCatSceneManager.Mode.Apartment
         ){

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -59,6 +60,14 @@ namespace Game.Tests
 			Assert.False(Field<Canvas>(scene, "_canvas").enabled);
 			Assert.True(background.enabled);
 			Assert.Equal(Vector3.one * 10000f, cat.transform.localPosition);
+			// A cat checked in while the board shows is there on coming back.
+			Apartment.CheckIn(1, 4);
+			EnterApartment();
+			Assert.Equal("Lv4_Wink", cat.GetComponent<Animator>().GetCurrentAnimatorClipInfo(0)[0].clip.name);
+			// A reload of the scene leaves the managers no handler of its old furniture.
+			SceneManager.LoadScene(1);
+			Host.Run(1);
+			Assert.DoesNotContain(Field<Action>(Apartment, "onHeartUpdated").GetInvocationList(), h => h.Target is HApartmentFurniture f && f == null);
 		}
 
 		[Fact]
@@ -92,6 +101,11 @@ namespace Game.Tests
 			Assert.Equal("furniture_ace_photo_3", Find("Furniture_3/imgPhoto").GetComponent<Image>().sprite.name);
 			Tap("conAdjustAce/BtnOK");
 			Assert.False(Shown("conAdjustAce"));
+			// The preview's brightness loop on the shared material ends with it.
+			var material = HApartmentSceneGroup.instance.bscMaterial;
+			float brightness = material.GetFloat("_Brightness");
+			Host.Run(0.5f);
+			Assert.Equal(brightness, material.GetFloat("_Brightness"));
 			Restart();
 			Assert.Equal(1, Apartment.GetFurnitureState(3).ace);
 			Assert.Equal("furniture_ace_photo_3", Find("Furniture_3/imgPhoto").GetComponent<Image>().sprite.name);
