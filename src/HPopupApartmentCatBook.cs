@@ -65,15 +65,21 @@ public class HPopupApartmentCatBook : HPopup
 		Singleton<HApartmentManager>.Instance.onStateUpdated += Instance_onStateUpdated;
 	}
 
+	void OnDestroy()
+	{
+		Singleton<HApartmentManager>.Instance.onStateUpdated -= Instance_onStateUpdated;
+	}
+
 	private void _OnClickFurnitureItem(GameObject go)
 	{
 		// Entries are matched by their item object; an unknown object falls back to the first
-		// piece.
+		// piece. Another piece starts on its first page.
 		_furnitureIndex = _furnitures.FindIndex((it) => it.imgItem.gameObject == go);
 		if (_furnitureIndex < 0)
 		{
 			_furnitureIndex = 0;
 		}
+		_pageIndex = 0;
 		_UpdateContent();
 	}
 
@@ -246,11 +252,11 @@ public class HPopupApartmentCatBook : HPopup
 		_txtTip.text = HLocalizationManager.Localize("apartment_book_unlock_tip", _fs[_furnitureIndex].name);
 
 		// During the book tutorial, the hand points at the close button once the selected piece
-		// has a resident cat, and otherwise at the first cat entry.
+		// has a resident cat, and otherwise (an unowned piece too) at the first cat entry.
 		if (Singleton<HSpecialTutorialManager>.Instance.IsRunning(HSpecialTutorialStep.Apartment_Book))
 		{
 			HFurnitureStateItem state = Singleton<HApartmentManager>.Instance.GetFurnitureState(_fs[_furnitureIndex].id);
-			if (state.catId > 0)
+			if (state != null && state.catId > 0)
 			{
 				PopupSpecialTutorial.Instance.ShowHand(_btnClose, new Vector3(60, -80));
 			}

@@ -153,6 +153,7 @@ namespace Game.Tests
 			Assert.Equal(0, Apartment.GetFurnitureState(2).catId);
 
 			Tap(book + "furnitures_0/imgItem");
+			Assert.Equal("01", TextOf(book + "elements_0/txtNum"));
 			Tap(book + "elements_0/btnItem");
 			Assert.Equal(HLocalizationManager.Localize("apartment_cat_traveling_tip"), Tip);
 			Assert.Equal(1, Apartment.GetFurnitureState(1).catId);
@@ -331,6 +332,10 @@ namespace Game.Tests
 			Tap("Canvas/ApartmentHomeUI/btnBook");
 			Tap("PopupApartmentPhotoBook/MainGroup/elements_0/btnItem");
 			Assert.Equal(1, Apartment.GetFurnitureState(1).catId);
+			// An unowned piece chosen: the hand points at its first cat.
+			Tap("PopupApartmentPhotoBook/MainGroup/furnitures_1/imgItem");
+			var hand = Field<RectTransform>(PopupSpecialTutorial.Instance, "_hand");
+			Assert.Equal(Find("PopupApartmentPhotoBook/MainGroup/elements_0").transform.position + new Vector3(100, -50), hand.position);
 			Tap("PopupApartmentPhotoBook/MainGroup/btnClose");
 			Assert.True(tutorial.IsRunning(HSpecialTutorialStep.Apartment_Tour));
 			Tap("Canvas/ApartmentHomeUI/btnTour");
