@@ -119,10 +119,13 @@ public class HCanvasShare : MonoBehaviour
         {
             WWW www = new WWW("file:///" + qrCodePath);
             yield return www;
-            if (string.IsNullOrEmpty(www.error) && www.texture != null)
+            // Each read of www.texture makes a new texture, so it is read once.
+            Texture2D qrCode = string.IsNullOrEmpty(www.error) ? www.texture : null;
+            if (qrCode != null)
             {
-                group.imgQRCode.texture = www.texture;
+                group.imgQRCode.texture = qrCode;
             }
+            www.Dispose();
         }
 
         yield return null;
@@ -142,8 +145,8 @@ public class HCanvasShare : MonoBehaviour
         Texture2D screenShot;
 
         // Crops the centre to the reference aspect; Travel instead crops a square whose side is
-        // the shorter screen edge.
-        if (Screen.width * size.y > Screen.height * size.x)
+        // the shorter screen edge, so its branch goes by which edge is shorter.
+        if (type == Type.Travel ? Screen.width > Screen.height : Screen.width * size.y > Screen.height * size.x)
         {
             // E.g. a 2400x1080 screen with a 1080x1920 reference keeps 607.5 px width, so the
             // texture is 607 wide.
@@ -188,6 +191,7 @@ public class HCanvasShare : MonoBehaviour
 
         byte[] bytes = screenShot.EncodeToPNG();
         System.IO.File.WriteAllBytes(path, bytes);
+        Destroy(screenShot);
         yield return null;
         StartCoroutine(_WaitScreenShot(type, path));
     }

@@ -47,9 +47,13 @@ public class HPopupTravel : HPopup
 
     void Start()
     {
-        // Subscribed once for the object's lifetime; nothing here unsubscribes, so the manager
-        // keeps this popup referenced.
+        // Subscribed once for the object's lifetime; OnDestroy unsubscribes.
         Singleton<HTravelManager>.Instance.onStateUpdated += Instance_onStateUpdated;
+    }
+
+    void OnDestroy()
+    {
+        Singleton<HTravelManager>.Instance.onStateUpdated -= Instance_onStateUpdated;
     }
 
     private void Instance_onStateUpdated()
@@ -286,10 +290,14 @@ public class HPopupTravel : HPopup
         _imgAvatar.sprite = SingletonMono<AllCatSprite>.Instance.GetCatSprite(catId);
 
         var ornaments = Singleton<OrnamentManager>.Instance.GetCatOrnament(catId);
+        // Slots beyond the cat's ornament count are cleared of the last cat's ornaments.
+        for (int i = 0; i < _imgAvatarOrnaments.Length; ++i)
+        {
+            _imgAvatarOrnaments[i].enabled = false;
+        }
         if (ornaments != null)
         {
-            // Only as many ornaments as there are image slots are drawn; slots beyond the cat's
-            // ornament count keep whatever they last showed.
+            // Only as many ornaments as there are image slots are drawn.
             for (int i = 0; i < Mathf.Min(ornaments.Count, _imgAvatarOrnaments.Length); ++i)
             {
                 var tmpData = Singleton<OrnamentManager>.Instance.GetOrnament(ornaments[i]);

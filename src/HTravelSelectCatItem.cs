@@ -24,10 +24,15 @@ public class HTravelSelectCatItem : MonoBehaviour
         _imgCatIcon.sprite = SingletonMono<AllCatSprite>.Instance.GetCatSprite(_catId);
         var lst = Singleton<OrnamentManager>.Instance.GetCatOrnament(catId);
 
+        // Slots past the list length are cleared of the last cat's ornaments.
+        for (int i = 0; i < _imgCatOrnaments.Length; i++)
+        {
+            _imgCatOrnaments[i].enabled = false;
+        }
+
         if (lst != null)
         {
-            // Ornaments beyond the available image slots are dropped, and slots past the list
-            // length keep whatever they last showed.
+            // Ornaments beyond the available image slots are dropped.
             for (int i = 0; i < Mathf.Min(lst.Count, _imgCatOrnaments.Length); i++)
             {
                 var orna = Singleton<OrnamentManager>.Instance.GetOrnament(lst[i]);

@@ -293,6 +293,15 @@ namespace Game.Tests
 			Assert.Equal(lines[2].talkerSpeak, TextOf(trip + "conAvatar/conAvatarBubble/txtAvatarBubble_0"));
 			int reward = 20 * 2 * (1000 + Apartment.GetApartmentCatData(1).heartBuff) / 1000;
 			Assert.Equal(reward.ToString(), TextOf(trip + "conReward/txtReward"));
+			// Its share on a 3:4 tablet reads a square inside the screen.
+			var errors = new System.IO.StringWriter();
+			var stderr = Console.Error;
+			Console.SetError(errors);
+			(Screen.width, Screen.height) = (1536, 2048);
+			Tap(trip + "btnShare", 0.5f);
+			(Screen.width, Screen.height) = (1080, 1920);
+			Console.SetError(stderr);
+			Assert.DoesNotContain("out of bounds", errors.ToString());
 			Tap(trip + "btnHome", 1.5f);
 			Assert.Equal(reward, Apartment.heart);
 			Assert.Contains(101, Travel.completeStories);
