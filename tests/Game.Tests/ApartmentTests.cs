@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -59,6 +60,14 @@ namespace Game.Tests
 			Assert.False(Field<Canvas>(scene, "_canvas").enabled);
 			Assert.True(background.enabled);
 			Assert.Equal(Vector3.one * 10000f, cat.transform.localPosition);
+			// A cat checked in while the board shows is there on coming back.
+			Apartment.CheckIn(1, 4);
+			EnterApartment();
+			Assert.Equal("Lv4_Wink", cat.GetComponent<Animator>().GetCurrentAnimatorClipInfo(0)[0].clip.name);
+			// A reload of the scene leaves the managers no handler of its old furniture.
+			SceneManager.LoadScene(1);
+			Host.Run(1);
+			Assert.DoesNotContain(Field<Action>(Apartment, "onHeartUpdated").GetInvocationList(), h => h.Target is HApartmentFurniture f && f == null);
 		}
 
 		[Fact]
@@ -92,6 +101,11 @@ namespace Game.Tests
 			Assert.Equal("furniture_ace_photo_3", Find("Furniture_3/imgPhoto").GetComponent<Image>().sprite.name);
 			Tap("conAdjustAce/BtnOK");
 			Assert.False(Shown("conAdjustAce"));
+			// The preview's brightness loop on the shared material ends with it.
+			var material = HApartmentSceneGroup.instance.bscMaterial;
+			float brightness = material.GetFloat("_Brightness");
+			Host.Run(0.5f);
+			Assert.Equal(brightness, material.GetFloat("_Brightness"));
 			Restart();
 			Assert.Equal(1, Apartment.GetFurnitureState(3).ace);
 			Assert.Equal("furniture_ace_photo_3", Find("Furniture_3/imgPhoto").GetComponent<Image>().sprite.name);
@@ -139,6 +153,7 @@ namespace Game.Tests
 			Assert.Equal(0, Apartment.GetFurnitureState(2).catId);
 
 			Tap(book + "furnitures_0/imgItem");
+			Assert.Equal("01", TextOf(book + "elements_0/txtNum"));
 			Tap(book + "elements_0/btnItem");
 			Assert.Equal(HLocalizationManager.Localize("apartment_cat_traveling_tip"), Tip);
 			Assert.Equal(1, Apartment.GetFurnitureState(1).catId);
@@ -278,6 +293,15 @@ namespace Game.Tests
 			Assert.Equal(lines[2].talkerSpeak, TextOf(trip + "conAvatar/conAvatarBubble/txtAvatarBubble_0"));
 			int reward = 20 * 2 * (1000 + Apartment.GetApartmentCatData(1).heartBuff) / 1000;
 			Assert.Equal(reward.ToString(), TextOf(trip + "conReward/txtReward"));
+			// Its share on a 3:4 tablet reads a square inside the screen.
+			var errors = new System.IO.StringWriter();
+			var stderr = Console.Error;
+			Console.SetError(errors);
+			(Screen.width, Screen.height) = (1536, 2048);
+			Tap(trip + "btnShare", 0.5f);
+			(Screen.width, Screen.height) = (1080, 1920);
+			Console.SetError(stderr);
+			Assert.DoesNotContain("out of bounds", errors.ToString());
 			Tap(trip + "btnHome", 1.5f);
 			Assert.Equal(reward, Apartment.heart);
 			Assert.Contains(101, Travel.completeStories);
@@ -317,6 +341,10 @@ namespace Game.Tests
 			Tap("Canvas/ApartmentHomeUI/btnBook");
 			Tap("PopupApartmentPhotoBook/MainGroup/elements_0/btnItem");
 			Assert.Equal(1, Apartment.GetFurnitureState(1).catId);
+			// An unowned piece chosen: the hand points at its first cat.
+			Tap("PopupApartmentPhotoBook/MainGroup/furnitures_1/imgItem");
+			var hand = Field<RectTransform>(PopupSpecialTutorial.Instance, "_hand");
+			Assert.Equal(Find("PopupApartmentPhotoBook/MainGroup/elements_0").transform.position + new Vector3(100, -50), hand.position);
 			Tap("PopupApartmentPhotoBook/MainGroup/btnClose");
 			Assert.True(tutorial.IsRunning(HSpecialTutorialStep.Apartment_Tour));
 			Tap("Canvas/ApartmentHomeUI/btnTour");
