@@ -61,6 +61,14 @@ public class HApartmentHomeUI : MonoBehaviour {
         Singleton<HSpecialTutorialManager>.Instance.onTutorialStep += Instance_onTutorialStep;
     }
 
+    void OnDestroy() {
+        Singleton<HApartmentManager>.Instance.onHeartUpdated -= Instance_onHeartUpdated;
+        Singleton<HApartmentManager>.Instance.onStateUpdated -= Instance_onStateUpdated;
+        Singleton<HApartmentManager>.Instance.onFurnitureStateChanged -= Instance_onFurnitureStateChanged;
+        Singleton<HTravelManager>.Instance.onStateUpdated -= HTravelManager_onStateUpdated;
+        Singleton<HSpecialTutorialManager>.Instance.onTutorialStep -= Instance_onTutorialStep;
+    }
+
     void Instance_onHeartUpdated() {
         _txtHeart.text = Singleton<HApartmentManager>.Instance.heart.ToString();
     }

@@ -66,6 +66,11 @@ public class HApartmentScene : MonoBehaviour
         return indexX.CompareTo(indexY);
     }
 
+    private void OnDestroy()
+    {
+        Singleton<HApartmentManager>.Instance.onStateUpdated -= Instance_onStateUpdated;
+    }
+
     private void Instance_onModeChanged()
     {
         _canvas.enabled = SingletonMono<HCatSceneManager>.Instance.mode == HCatSceneManager.Mode.Apartment;

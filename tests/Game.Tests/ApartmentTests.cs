@@ -64,10 +64,6 @@ namespace Game.Tests
 			Apartment.CheckIn(1, 4);
 			EnterApartment();
 			Assert.Equal("Lv4_Wink", cat.GetComponent<Animator>().GetCurrentAnimatorClipInfo(0)[0].clip.name);
-			// A reload of the scene leaves the managers no handler of its old furniture.
-			SceneManager.LoadScene(1);
-			Host.Run(1);
-			Assert.DoesNotContain(Field<Action>(Apartment, "onHeartUpdated").GetInvocationList(), h => h.Target is HApartmentFurniture f && f == null);
 		}
 
 		[Fact]

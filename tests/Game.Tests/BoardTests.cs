@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Player;
@@ -223,6 +224,30 @@ namespace Game.Tests
 			Host.Run(0.2f);
 			Tap("PopupQuitGame/MainGroup/ButtonYes");
 			Assert.True(Host.Quitting);
+		}
+
+		[Fact]
+		public void ReloadingTheGameSceneLeavesNoHandlerOfTheOldOne()
+		{
+			// Handlers on the plain managers and the static prefs events, which outlive a scene.
+			const BindingFlags all = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance;
+			static string Handlers() => string.Join(",", typeof(GameSystem).Assembly.GetTypes()
+				.Where(t => t.BaseType is { IsGenericType: true } b && b.GetGenericTypeDefinition() == typeof(Singleton<>))
+				.Select(t => (type: t, instance: typeof(Singleton<>).MakeGenericType(t).GetField("_instance", all).GetValue(null)))
+				.Append((type: typeof(PlayerPrefsManager), instance: null))
+				.SelectMany(x => x.type.GetFields(all)
+					.Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType) && (f.IsStatic || x.instance != null))
+					.Select(f => x.type.Name + "." + f.Name + "=" + (((Delegate)f.GetValue(f.IsStatic ? null : x.instance))?.GetInvocationList().Length ?? 0))));
+			SavedBoard(8, Piece(1));
+			Start();
+			Tap("Canvas/PageClick/btnApartment", 0.5f);
+			Tap("Canvas/PageClick/btnApartment", 0.5f);
+			string before = Handlers();
+			SceneManager.LoadScene(1);
+			Host.Run(1.5f);
+			Tap("Canvas/PageClick/btnApartment", 0.5f);
+			Tap("Canvas/PageClick/btnApartment", 0.5f);
+			Assert.Equal(before, Handlers());
 		}
 
 		[Fact]
