@@ -208,7 +208,6 @@ namespace Game.UI
                 if (count <= 100) return 4;
                 if (count <= 1000) return 7;
                 if (count <= 10000) return 11;
-                if (count > 100000) return 20;
                 return 20;
             }
 
