@@ -1,4 +1,4 @@
-// The cat apartment and cat travels (issue 9): each job from the start, through the Player's scene.
+// The cat apartment and cat travels: each job from the start, through the Player's scene.
 using System;
 using System.Collections.Generic;
 using System.Linq;

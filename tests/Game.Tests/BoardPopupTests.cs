@@ -1,4 +1,4 @@
-// The board's own popups (issue 7): options, double money, auto-combine, offline earnings and the
+// The board's own popups: options, double money, auto-combine, offline earnings and the
 // new-piece chain, each from the start through the Player's scene.
 using System;
 using System.Linq;

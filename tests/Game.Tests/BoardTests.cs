@@ -1,4 +1,4 @@
-// The title and the board (issues 2 and 6): each job from the start, through the Player's scene.
+// The title and the board: each job from the start, through the Player's scene.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,5 @@
 // The photo book, the ornament book, the special-tutorial hands of the lottery and the book, the
-// floating tips and the scrolling banner (issue 7): each job from the start, through the Player's scene.
+// floating tips and the scrolling banner: each job from the start, through the Player's scene.
 using System;
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Daily sign-in, daily tasks, achievements and the daily share (issue 8): each job from the
+// Daily sign-in, daily tasks, achievements and the daily share: each job from the
 // start, through the Player's scene. A "next day" is a saved state stamped yesterday.
 using System;
 using System.Collections.Generic;

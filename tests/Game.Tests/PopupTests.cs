@@ -1,4 +1,4 @@
-// The board popups (issue 5): each job from the start, through the Player's scene.
+// The board popups: each job from the start, through the Player's scene.
 using System;
 using System.Linq;
 using UnityEngine;

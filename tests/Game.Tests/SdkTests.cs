@@ -1,5 +1,5 @@
-// The ad, notification, localisation and network scripts (issue 3) and the core managers
-// (issue 4), through the game scene that the Player builds.
+// The ad, notification, localisation and network scripts and the core managers,
+// through the game scene that the Player builds.
 using System;
 using System.Collections.Generic;
 using System.Net;
