@@ -29,14 +29,14 @@ public class Cat : MonoBehaviour {
 		// Screen height over width, rounded to 2 places, e.g. 2340/1080 = 2.17; picks the tutorial
 		// drag bounds.
 		Proportion = (float)Math.Round((float)Screen.height / (float)Screen.width, 2);
-		Singleton<OrnamentManager>.Instance.onOrnametUpdated += Instance_onOrnametUpdated;
+		Singleton<OrnamentManager>.Instance.onOrnamentUpdated += Instance_onOrnamentUpdated;
 	}
 
 	private void OnDestroy () {
-		Singleton<OrnamentManager>.Instance.onOrnametUpdated -= Instance_onOrnametUpdated;
+		Singleton<OrnamentManager>.Instance.onOrnamentUpdated -= Instance_onOrnamentUpdated;
 	}
 
-	private void Instance_onOrnametUpdated () {
+	private void Instance_onOrnamentUpdated () {
 		_UpdateCatOrnament();
 	}
 
@@ -63,16 +63,16 @@ public class Cat : MonoBehaviour {
 	}
 
 	private void _UpdateCatOrnament () {
-		var catexOrnaments = Singleton<OrnamentManager>.Instance.GetCatOrnament(Level);
+		var catOrnaments = Singleton<OrnamentManager>.Instance.GetCatOrnament(Level);
 
 		int activeCount = 0;
 		// Ornament i goes to renderer i, so a level needs no more ornaments than there are
 		// renderers.
-		if (catexOrnaments != null) {
-			activeCount = catexOrnaments.Count;
+		if (catOrnaments != null) {
+			activeCount = catOrnaments.Count;
 			for (int i = 0; i < activeCount; i++) {
-				if (Singleton<OrnamentManager>.Instance.IsOwned(catexOrnaments[i])) {
-					var ornamentData = Singleton<OrnamentManager>.Instance.GetOrnament(catexOrnaments[i]);
+				if (Singleton<OrnamentManager>.Instance.IsOwned(catOrnaments[i])) {
+					var ornamentData = Singleton<OrnamentManager>.Instance.GetOrnament(catOrnaments[i]);
 					_ornamentsRenderer[i].sprite =
 						SingletonMono<AllCatSprite>.Instance.GetOrnamentPhotoSprite(ornamentData.photo);
 					_ornamentsRenderer[i].enabled = true;
@@ -303,7 +303,7 @@ public class Cat : MonoBehaviour {
 			((PlayerPrefsManager.DoubleMoneyTime > 0) ? 2 : 1) * (Singleton<HFloatingManager>.Instance.GetDurationCoinMultiply());
 			if (SingletonMono<HCatSceneManager>.Instance != null
 				&& SingletonMono<HCatSceneManager>.Instance.mode == HCatSceneManager.Mode.Board) {
-				Instantiate(MoneyEarnPrefab).GetComponent<MoneyEarn>().SetMoenyEarn(
+				Instantiate(MoneyEarnPrefab).GetComponent<MoneyEarn>().SetMoneyEarn(
 					UIPosition.WorldToUI(SingletonMono<GameSystem>.Instance.Canvas1RectTransform,
 					CatTransform.position), totalGet);
 			}

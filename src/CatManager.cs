@@ -47,10 +47,10 @@ public class CatManager : Singleton<CatManager>
 			if (!CatTable.ContainsKey (id)) {
 				return 0f;
 			}
-			float orginal = CatTable [id].Earn;
+			float original = CatTable [id].Earn;
 			var ratio = OrnamentManager.Instance.GetRatioByCat(id);
-			orginal = orginal * (1000 + ratio) / 1000f;
-			return orginal;
+			original = original * (1000 + ratio) / 1000f;
+			return original;
 		} else {
 			return 0f;
 		}

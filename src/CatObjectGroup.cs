@@ -50,17 +50,17 @@ public class CatObjectGroup : SingletonMono<CatObjectGroup>
         Instance.CheckNoMoreMove();
 
         HBGManager.Instance.onStateUpdated += Instance_onStateUpdated;
-        OrnamentManager.Instance.onOrnametUpdated += Instance_onOrnametUpdated;
+        OrnamentManager.Instance.onOrnamentUpdated += Instance_onOrnamentUpdated;
         _UpdateBackground();
     }
 
     private void OnDestroy()
     {
         HBGManager.Instance.onStateUpdated -= Instance_onStateUpdated;
-        OrnamentManager.Instance.onOrnametUpdated -= Instance_onOrnametUpdated;
+        OrnamentManager.Instance.onOrnamentUpdated -= Instance_onOrnamentUpdated;
     }
 
-    void Instance_onOrnametUpdated()
+    void Instance_onOrnamentUpdated()
     {
         Instance.CheckEarn();
     }
@@ -162,7 +162,7 @@ public class CatObjectGroup : SingletonMono<CatObjectGroup>
         newStand.transform.SetParent(ThisTransform, false);
         newStand.transform.localPosition = Singleton<PlaceManager>.Instance.SetPosition(id);
         CatStand standScript = newStand.GetComponent<CatStand>();
-        standScript.SetToyObjectAcvie(id);
+        standScript.SetToyObjectActive(id);
         CatStandList.Add(standScript);
     }
 

@@ -62,7 +62,7 @@ public class CatStand : MonoBehaviour
     /// Each toy object is shown or hidden by what PlaceManager reports for this slot id; toys not
     /// assigned are skipped.
     /// </summary>
-    public void SetToyObjectAcvie(string id)
+    public void SetToyObjectActive(string id)
     {
         if(BallBlue != null)
         {

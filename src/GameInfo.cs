@@ -217,10 +217,10 @@ public class GameInfo : SingletonMono<GameInfo>
 
     private void Update()
     {
-        CheckDoubleMoeny();
+        CheckDoubleMoney();
     }
 
-    private void CheckDoubleMoeny()
+    private void CheckDoubleMoney()
     {
         // The earn text is recomputed every frame: the double-money bonus gives 2x, then the
         // floating coin multiplier is applied on top.

@@ -112,7 +112,7 @@ public class GameSystem : SingletonMono<GameSystem>
         set
         {
             upgradeCatLevelVideoTime = value;
-            PlayerPrefsManager.UpgradeSpawnLevelVideoTime = UpgradeCatLevelVideoTime;
+            PlayerPrefsManager.UpgradeCatLevelVideoTime = UpgradeCatLevelVideoTime;
             PopupUpgradeBoxScript.SetUpgradeCatLevelTime(UpgradeCatLevelVideoTime);
         }
     }
@@ -323,7 +323,7 @@ public class GameSystem : SingletonMono<GameSystem>
         MathAutoCombineTime();
         MathVideoGiftTime();
         MathFreeGiftTime();
-        MathShopDicountTime();
+        MathShopDiscountTime();
         MathShopDiscountVideoTime();
         MathUpgradeCatLevelTime();
         MathUpgradeCatLevelVideoTime();
@@ -675,14 +675,14 @@ public class GameSystem : SingletonMono<GameSystem>
     /// <summary>
     /// The cat-level upgrade cooldown lasts 600 s; the popup is told when it reaches zero.
     /// </summary>
-    public void StartUpgradeCateLevelTime()
+    public void StartUpgradeCatLevelTime()
     {
         UpgradeCatLevelTime = 600;
 
         _upgradeCatLevelTimeCoroutine = StartCoroutine(RunUpgradeCatLevelTime());
     }
 
-    public void StopUpgradeCateLevelTime()
+    public void StopUpgradeCatLevelTime()
     {
         UpgradeCatLevelTime = 0;
 
@@ -719,9 +719,9 @@ public class GameSystem : SingletonMono<GameSystem>
     void CheckUpgradeCatLevelVideoTime()
     {
         int totalSecond = (int)new TimeSpan(UnbiasedTime.Instance.Now().Ticks - PlayerPrefsManager.LeaveTime.Ticks).TotalSeconds;
-        if(PlayerPrefsManager.UpgradeSpawnLevelVideoTime - totalSecond > 0)
+        if(PlayerPrefsManager.UpgradeCatLevelVideoTime - totalSecond > 0)
         {
-            UpgradeCatLevelVideoTime = PlayerPrefsManager.UpgradeSpawnLevelVideoTime - totalSecond;
+            UpgradeCatLevelVideoTime = PlayerPrefsManager.UpgradeCatLevelVideoTime - totalSecond;
             _upgradeCatLevelVideoTimeCoroutine = StartCoroutine(RunUpgradeCatLevelVideoTime());
         }
         else
@@ -905,7 +905,7 @@ public class GameSystem : SingletonMono<GameSystem>
         ShopDiscountVideoTime = 0;
     }
 
-    void MathShopDicountTime()
+    void MathShopDiscountTime()
     {
         int totalSecond = (int)new TimeSpan(UnbiasedTime.Instance.Now().Ticks - PlayerPrefsManager.LeaveTime.Ticks).TotalSeconds;
         ShopDiscountTime -= totalSecond;

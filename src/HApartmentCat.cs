@@ -31,7 +31,7 @@ public class HApartmentCat : MonoBehaviour
     {
         // OnDestroy removes these handlers, so the singletons stop calling into this cat after it
         // is destroyed.
-        Singleton<OrnamentManager>.Instance.onOrnametUpdated += Instance_onOrnametUpdated;
+        Singleton<OrnamentManager>.Instance.onOrnamentUpdated += Instance_onOrnamentUpdated;
         SingletonMono<HCatSceneManager>.Instance.onModeChanged += Instance_onModeChanged;
         Singleton<HTravelManager>.Instance.onStateUpdated += Instance_onStateUpdated;
     }
@@ -48,7 +48,7 @@ public class HApartmentCat : MonoBehaviour
 
     void OnDestroy()
     {
-        Singleton<OrnamentManager>.Instance.onOrnametUpdated -= Instance_onOrnametUpdated;
+        Singleton<OrnamentManager>.Instance.onOrnamentUpdated -= Instance_onOrnamentUpdated;
         Singleton<HTravelManager>.Instance.onStateUpdated -= Instance_onStateUpdated;
         if (SingletonMono<HCatSceneManager>.Instance != null)
         {
@@ -56,7 +56,7 @@ public class HApartmentCat : MonoBehaviour
         }
     }
 
-    private void Instance_onOrnametUpdated()
+    private void Instance_onOrnamentUpdated()
     {
         if (SingletonMono<HCatSceneManager>.Instance.mode == HCatSceneManager.Mode.Apartment)
         {
@@ -190,10 +190,10 @@ public class HApartmentCat : MonoBehaviour
         HFurnitureStateItem fs = Singleton<HApartmentManager>.Instance.GetFurnitureStateByCat(_catId);
         if (fs != null)
         {
-            int today = DateTimeUtil.FromDateTime(System.DateTime.Now);
+            int now = DateTimeUtil.FromDateTime(System.DateTime.Now);
             // Only a cat checked into furniture can earn, and only once at least 6 DateTimeUtil
             // units have passed since fondleHeartTime.
-            if (today - fs.fondleHeartTime >= 6)
+            if (now - fs.fondleHeartTime >= 6)
             {
                 HApartmentCatData cd = Singleton<HApartmentManager>.Instance.GetApartmentCatData(_catId);
                 // Integer Random.Range excludes its upper bound, so fondle 10 with fondleExt 3

@@ -83,7 +83,7 @@ public class HDailySignManager : Singleton<HDailySignManager> {
         }
         HDailySignData data = GetByDay(day);
         if (data.reward == 2 && Singleton<OrnamentManager>.Instance.IsCanUpgradeOrnaments()) {
-            Singleton<OrnamentManager>.Instance.RecevieOrnament(Singleton<OrnamentManager>.Instance.RandomCanUpgradeOrnament(), 1);
+            Singleton<OrnamentManager>.Instance.ReceiveOrnament(Singleton<OrnamentManager>.Instance.RandomCanUpgradeOrnament(), 1);
         }
         else {
             // Coins worth 600 s of earnings a day, rising with the day: day 3 gives 1800 s.

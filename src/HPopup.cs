@@ -6,13 +6,13 @@ using UnityEngine;
 
 public class HPopup : Popup
 {
-	private string _poupName;
+	private string _popupName;
 
-	public string popupName => _poupName;
+	public string popupName => _popupName;
 
 	private void Awake()
 	{
-		_poupName = base.gameObject.name;
+		_popupName = base.gameObject.name;
 		SingletonMono<PopupManager>.Instance.RegisterHPopup(this);
 	}
 

@@ -1,9 +1,9 @@
 /*
  * Runs the photo book popup, which lists the cats each slot furniture piece can hold, one page at
- * a time. Show loads the slot furniture list into _fs, picks the starting piece and page in
+ * a time. Show loads the slot furniture list into _slotFurnitures, picks the starting piece and page in
  * _CheckIndex, and draws with _UpdateContent. Clicks on the furniture menu, the page buttons, and
  * manager state updates while visible all redraw through that same method. The menu entries in
- * _furnitures are matched to _fs by index. Closing during the book tutorial step moves the
+ * _furnitures are matched to _slotFurnitures by index. Closing during the book tutorial step moves the
  * tutorial on to the tour step.
  */
 using System;
@@ -48,7 +48,7 @@ public class HPopupApartmentCatBook : HPopup
 	/// </summary>
 	private int                         _furnitureTipIndex = -1;
 	
-	private HFurnitureData[]            _fs;
+	private HFurnitureData[]            _slotFurnitures;
 	private int                         _furnitureIndex;
 	private int                         _pageIndex;
 
@@ -118,7 +118,7 @@ public class HPopupApartmentCatBook : HPopup
 		SingletonMono<MusicManager>.Instance.PlaySound(SoundName.Buttons);
 		// The last page is (cat count - 1) / elements per page. For example, 7 cats with 3
 		// elements gives (7 - 1) / 3 = 2, so pages 0 to 2 exist.
-		if (_pageIndex < (_fs[_furnitureIndex].catIds.Length - 1) / _elements.Count)
+		if (_pageIndex < (_slotFurnitures[_furnitureIndex].catIds.Length - 1) / _elements.Count)
 		{
 			_pageIndex++;
 			_UpdateContent();
@@ -128,10 +128,10 @@ public class HPopupApartmentCatBook : HPopup
 	
     public override void Show(object data)
     {
-		// data must be a boxed int, and the cast throws on anything else. _fs has to be loaded
+		// data must be a boxed int, and the cast throws on anything else. _slotFurnitures has to be loaded
 		// before _CheckIndex searches it.
 		int furnitureId = (int)data;
-		_fs = Singleton<HApartmentManager>.Instance.GetSlotFurnitures();
+		_slotFurnitures = Singleton<HApartmentManager>.Instance.GetSlotFurnitures();
 
 		MoveInScreen();
 		_CheckIndex(furnitureId);
@@ -162,7 +162,7 @@ public class HPopupApartmentCatBook : HPopup
 				{
 					// If that piece is not among the slot furnitures, the book falls back to the
 					// first piece with no tip mark.
-					_furnitureIndex = Array.FindIndex(_fs, (it) => it.id == data.id);
+					_furnitureIndex = Array.FindIndex(_slotFurnitures, (it) => it.id == data.id);
 					if(_furnitureIndex < 0)
 					{
 						_furnitureIndex = 0;
@@ -177,7 +177,7 @@ public class HPopupApartmentCatBook : HPopup
 				}
 			}
 		}
-		_furnitureIndex = Array.FindIndex(_fs, (it) => it.id == furnitureId);
+		_furnitureIndex = Array.FindIndex(_slotFurnitures, (it) => it.id == furnitureId);
 		if (_furnitureIndex < 0)
 		{
 			_furnitureIndex = 0;
@@ -189,11 +189,11 @@ public class HPopupApartmentCatBook : HPopup
 	{
 		for (int i = 0; i < _furnitures.Count; i++)
 		{
-			HFurnitureStateItem state = Singleton<HApartmentManager>.Instance.GetFurnitureState(_fs[i].id);
+			HFurnitureStateItem state = Singleton<HApartmentManager>.Instance.GetFurnitureState(_slotFurnitures[i].id);
 
-			// Each menu entry reads _fs at the same index, so _fs needs at least as many entries
+			// Each menu entry reads _slotFurnitures at the same index, so _slotFurnitures needs at least as many entries
 			// as the menu. Owned pieces with an ace above 0 show their ace icon.
-			_furnitures[i].imgIcon.sprite = SingletonMono<AllOtherSprite>.Instance.GetFurnitureIconSprite(state != null && state.ace > 0 ? _fs[i].aceIcon : _fs[i].icon);
+			_furnitures[i].imgIcon.sprite = SingletonMono<AllOtherSprite>.Instance.GetFurnitureIconSprite(state != null && state.ace > 0 ? _slotFurnitures[i].aceIcon : _slotFurnitures[i].icon);
 			_furnitures[i].imgLock.enabled = state == null ;
 			_furnitures[i].imgItem.color = _furnitureIndex == i ? _colorFurnitureSelected : Color.white;
 			
@@ -220,7 +220,7 @@ public class HPopupApartmentCatBook : HPopup
 			_furnitures[i].imgTip.enabled = _furnitureTipIndex == i;
 		}
 
-		int[] catIds = _fs[_furnitureIndex].catIds;
+		int[] catIds = _slotFurnitures[_furnitureIndex].catIds;
 
 		// Ids are sorted ascending so each page lists cats in id order. The element number passed
 		// below is the 1-based position in that order.
@@ -232,7 +232,7 @@ public class HPopupApartmentCatBook : HPopup
 			int catIndex = _pageIndex * _elements.Count + i;
 			if (catIndex < catIds.Length)
 			{
-				_elements[i].UpdateContent(_fs[_furnitureIndex].id, Singleton<HApartmentManager>.Instance.GetApartmentCatData(catIds[catIndex]), catIndex + 1, _furnitureTipIndex >= 0);
+				_elements[i].UpdateContent(_slotFurnitures[_furnitureIndex].id, Singleton<HApartmentManager>.Instance.GetApartmentCatData(catIds[catIndex]), catIndex + 1, _furnitureTipIndex >= 0);
 				_elements[i].gameObject.SetActive(true);
 			}
 			else
@@ -246,16 +246,16 @@ public class HPopupApartmentCatBook : HPopup
 		_txtTitle.text = HLocalizationManager.Localize("apartment_cat_book_title",
 			Singleton<HApartmentManager>.Instance.GetCheckedInCount(),
 			Singleton<HApartmentManager>.Instance.GetCanCheckInCount());
-		HFurnitureStateItem furnitureState = Singleton<HApartmentManager>.Instance.GetFurnitureState(_fs[_furnitureIndex].id);
+		HFurnitureStateItem furnitureState = Singleton<HApartmentManager>.Instance.GetFurnitureState(_slotFurnitures[_furnitureIndex].id);
 		// The unlock tip shows only while the selected piece is not owned.
 		_tip.SetActive(furnitureState == null);
-		_txtTip.text = HLocalizationManager.Localize("apartment_book_unlock_tip", _fs[_furnitureIndex].name);
+		_txtTip.text = HLocalizationManager.Localize("apartment_book_unlock_tip", _slotFurnitures[_furnitureIndex].name);
 
 		// During the book tutorial, the hand points at the close button once the selected piece
 		// has a resident cat, and otherwise (an unowned piece too) at the first cat entry.
 		if (Singleton<HSpecialTutorialManager>.Instance.IsRunning(HSpecialTutorialStep.Apartment_Book))
 		{
-			HFurnitureStateItem state = Singleton<HApartmentManager>.Instance.GetFurnitureState(_fs[_furnitureIndex].id);
+			HFurnitureStateItem state = Singleton<HApartmentManager>.Instance.GetFurnitureState(_slotFurnitures[_furnitureIndex].id);
 			if (state != null && state.catId > 0)
 			{
 				PopupSpecialTutorial.Instance.ShowHand(_btnClose, new Vector3(60, -80));

@@ -162,7 +162,7 @@ public class HPopupTravel : HPopup
             {
                 // Story not rolled yet; the manager is expected to pick one and raise
                 // onStateUpdated, which re-enters this method with a nonzero storyId.
-                Singleton<HTravelManager>.Instance.TrggerStory();
+                Singleton<HTravelManager>.Instance.TriggerStory();
             }
         }
         else

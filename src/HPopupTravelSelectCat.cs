@@ -71,11 +71,11 @@ public class HPopupTravelSelectCat : HPopup
                 // Cats fill containers in groups of _countInEachContainer; with 3, cat index 4
                 // goes to container 1. More cats than containers can hold throws.
                 var item = Instantiate(_prefabTravelSelectCatItem, _transContainers[i / _countInEachContainer]);
-                var gt = item.GetComponent<HTravelSelectCatItem>();
+                var catItem = item.GetComponent<HTravelSelectCatItem>();
                 // The click listener is attached only when the item is created, so reused items
                 // never add a second handler.
                 EventTriggerListener.Get(item).onClick += _OnClickItem;
-                _list.Add(gt);
+                _list.Add(catItem);
             }
         }
 
@@ -106,7 +106,7 @@ public class HPopupTravelSelectCat : HPopup
         // catId 0 means no cat is selected, so only a tip is shown.
         if (_selectedCatId > 0)
         {
-            Singleton<HTravelManager>.Instance.TrggerTravel(_data.id, _selectedCatId);
+            Singleton<HTravelManager>.Instance.TriggerTravel(_data.id, _selectedCatId);
             SingletonMono<PopupManager>.Instance.ShowHPopup("PopupTravel", null);
             MoveOutScreen();
             TrackUtil.CustomEvent("cats_travel_" + _data.id, _selectedCatId.ToString(), string.Empty, string.Empty);

@@ -1,8 +1,8 @@
 /*
  * Cat travels. Two tables from Resources: the travels, and the story lines, which travelId and
  * storyId group into the stories of a travel (lines with storyId 0 are the travel's asides). One
- * trip runs at a time: TrggerTravel sends a checked-in cat, the trip lasts the travel's duration
- * shortened by the cat's tourBuff and by videos, TrggerStory then rolls the cat's storyProbability
+ * trip runs at a time: TriggerTravel sends a checked-in cat, the trip lasts the travel's duration
+ * shortened by the cat's tourBuff and by videos, TriggerStory then rolls the cat's storyProbability
  * for the travel's next unread story, and ReceiveStoryReward pays the hearts (raised by the cat's
  * heartBuff), keeps the story as completed and ends the trip. Buffs and the probability are in
  * thousandths (310 is 31%). Every change saves the state to PlayerPrefs as JSON and raises
@@ -173,7 +173,7 @@ public class HTravelManager : Singleton<HTravelManager> {
     /// With the cat's storyProbability the trip meets the travel's first story not yet completed;
     /// otherwise, or when every story is completed, it has none (-1).
     /// </summary>
-    public void TrggerStory() {
+    public void TriggerStory() {
         HApartmentCatData catData = Singleton<HApartmentManager>.Instance.GetApartmentCatData(_states.catId);
         int storyId = -1;
         if (Random.Range(0, 1000) < catData.storyProbability) {
@@ -225,7 +225,7 @@ public class HTravelManager : Singleton<HTravelManager> {
         _RecordState();
     }
 
-    public void TrggerTravel(int travelId, int catId) {
+    public void TriggerTravel(int travelId, int catId) {
         _states.travelId = travelId;
         _states.catId = catId;
         _states.time = DateTimeUtil.FromDateTime(System.DateTime.Now);

@@ -31,7 +31,7 @@ public class MoneyEarn : MonoBehaviour
         ThisRectTransform.localScale = level == 1 ? Vector3.one : Vector3.one * (10 / Singleton<PlaceManager>.Instance.CameraSize("Level_" + level));
     }
 
-    public void SetMoenyEarn(Vector2 spawnpos, float earn)
+    public void SetMoneyEarn(Vector2 spawnpos, float earn)
     {
         ThisRectTransform.SetParent(SingletonMono<GameSystem>.Instance.MoneyEarnGroupRectTransform, false);
         ThisRectTransform.anchoredPosition = spawnpos;

@@ -71,10 +71,10 @@ public class NotificationManager : MonoBehaviour
             return;
 
         int hour = PlayerPrefsManager.VideoGiftTime / 3600;
-        int minus = PlayerPrefsManager.VideoGiftTime - (hour * 60 * 60) / 60;
-        int scend = PlayerPrefsManager.VideoGiftTime - (hour * 60 * 60) - (minus * 60);
+        int minute = PlayerPrefsManager.VideoGiftTime - (hour * 60 * 60) / 60;
+        int second = PlayerPrefsManager.VideoGiftTime - (hour * 60 * 60) - (minute * 60);
 
-        LocalNotification.SendNotification(FreeGift_ID, new TimeSpan(hour, minus, scend),
+        LocalNotification.SendNotification(FreeGift_ID, new TimeSpan(hour, minute, second),
           "Cat Condo", PushFreeGiftContent, Color.clear, true, true, true, "app_icon");
     }
 

@@ -66,7 +66,7 @@ public class OrnamentManager : Singleton<OrnamentManager>
 	List<int> _catIds = new List<int>();
 	Dictionary<int, List<int>> _catOrnaments = new Dictionary<int, List<int>>();
 
-	public event Action onOrnametUpdated;
+	public event Action onOrnamentUpdated;
 
 	public List<int> ornamentIds { get { return _ornamentIds; } }
 	public List<int> catIds { get { return _catIds; } }
@@ -129,7 +129,7 @@ public class OrnamentManager : Singleton<OrnamentManager>
 	/// <summary>
 	/// Adds copies, saves the whole list to prefs, raises the update event, then sends tracking.
 	/// </summary>
-	public void RecevieOrnament(int id, int count = 1)
+	public void ReceiveOrnament(int id, int count = 1)
 	{
 		var ownOrnament = GetOwnedOrnament(id);
 		if (ownOrnament != null)
@@ -143,9 +143,9 @@ public class OrnamentManager : Singleton<OrnamentManager>
 		}
 		var jstr = JsonUtility.ToJson(_ownList);
 		PlayerPrefsManager.Ornament = jstr;
-		if (onOrnametUpdated != null)
+		if (onOrnamentUpdated != null)
 		{
-			onOrnametUpdated();
+			onOrnamentUpdated();
 		}
         TrackUtil.CustomEvent("accessories_claim", string.Empty, string.Empty, string.Empty);
 	}

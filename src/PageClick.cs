@@ -64,7 +64,7 @@ public class PageClick : SingletonMono<PageClick>
     private Material _matGrey = null;
 
     private Vector3 albumOriginalPos;
-    private Vector3 doubleMoneyOrignialPos;
+    private Vector3 doubleMoneyOriginalPos;
 
 
     void Start()
@@ -84,7 +84,7 @@ public class PageClick : SingletonMono<PageClick>
         // Both positions are read before ChangeDoubleEarnButtonState, which moves the album button
         // to one of them.
         albumOriginalPos = ButtonAlbum.transform.localPosition;
-        doubleMoneyOrignialPos = ButtonDoubleMoney.transform.localPosition;
+        doubleMoneyOriginalPos = ButtonDoubleMoney.transform.localPosition;
         ChangeDoubleEarnButtonState();
         ChangeBBSButtonState();
         // The shop unlocks once the highest cat level reaches 6; below that the button is greyed
@@ -271,11 +271,11 @@ public class PageClick : SingletonMono<PageClick>
     /// <summary>
     /// The sprite index follows the flag: 0 when unlocked, 1 when locked.
     /// </summary>
-    public void ChangeShopState(bool unlcok)
+    public void ChangeShopState(bool unlock)
     {
-        ButtonShopScript.enabled = unlcok;
-        ImageButtonShop.raycastTarget = unlcok;
-        ImageButtonShop.sprite = SpriteButtonShop[unlcok ? 0 : 1];
+        ButtonShopScript.enabled = unlock;
+        ImageButtonShop.raycastTarget = unlock;
+        ImageButtonShop.sprite = SpriteButtonShop[unlock ? 0 : 1];
     }
 
     /// <summary>
@@ -287,7 +287,7 @@ public class PageClick : SingletonMono<PageClick>
             return;
         bool show = true;
         ButtonDoubleMoney.SetActive(show);
-        ButtonAlbum.transform.localPosition = show ? albumOriginalPos : doubleMoneyOrignialPos;
+        ButtonAlbum.transform.localPosition = show ? albumOriginalPos : doubleMoneyOriginalPos;
     }
 
     /// <summary>

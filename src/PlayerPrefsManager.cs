@@ -291,7 +291,7 @@ public class PlayerPrefsManager
             PlayerPrefs.Save();
         }
     }
-    public static int UpgradeSpawnLevelVideoTime
+    public static int UpgradeCatLevelVideoTime
     {
         get
         {
@@ -465,9 +465,9 @@ public class PlayerPrefsManager
             // The list is wrapped in a struct because JsonUtility cannot serialize a bare List as
             // the top-level value. The field name must match "StandStateList" in the default
             // literal.
-            StandStateListStruct test = new StandStateListStruct();
-            test.StandStateList = value;
-            PlayerPrefs.SetString(NowStageString() + "StandState", JsonUtility.ToJson(test));
+            StandStateListStruct wrapper = new StandStateListStruct();
+            wrapper.StandStateList = value;
+            PlayerPrefs.SetString(NowStageString() + "StandState", JsonUtility.ToJson(wrapper));
             PlayerPrefs.Save();
         }
     }
@@ -513,9 +513,9 @@ public class PlayerPrefsManager
                 return;
             // The setter wraps the list for JsonUtility. A null value serializes as an empty
             // array, so the next read returns an empty list.
-            BuyTimesStruct test = new BuyTimesStruct();
-            test.BuyTimes = value;
-            PlayerPrefs.SetString(NowStageString() + "BuyTimes", JsonUtility.ToJson(test));
+            BuyTimesStruct wrapper = new BuyTimesStruct();
+            wrapper.BuyTimes = value;
+            PlayerPrefs.SetString(NowStageString() + "BuyTimes", JsonUtility.ToJson(wrapper));
             PlayerPrefs.Save();
         }
     }
@@ -622,9 +622,9 @@ public class PlayerPrefsManager
         {
             if (IsDelete)
                 return;
-            AchievementGetStateListStruct test = new AchievementGetStateListStruct();
-            test.GetStateList = value;
-            PlayerPrefs.SetString(NowStageString() + "AchievementGetState", JsonUtility.ToJson(test));
+            AchievementGetStateListStruct wrapper = new AchievementGetStateListStruct();
+            wrapper.GetStateList = value;
+            PlayerPrefs.SetString(NowStageString() + "AchievementGetState", JsonUtility.ToJson(wrapper));
             PlayerPrefs.Save();
         }
     }

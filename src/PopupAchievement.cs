@@ -194,7 +194,7 @@ public class PopupAchievement : Popup
 
         PlayerPrefsManager.AchievementGetState = tempList;
 
-        Singleton<OrnamentManager>.Instance.RecevieOrnament(award, 1);
+        Singleton<OrnamentManager>.Instance.ReceiveOrnament(award, 1);
 
         // The ad-backed double reward is offered only for ornaments that CanUpgrade reports as
         // upgradable. On success the callback grants one more copy of the same ornament. On
@@ -207,7 +207,7 @@ public class PopupAchievement : Popup
             {
                 if (flag)
                 {
-                    Singleton<OrnamentManager>.Instance.RecevieOrnament(award, 1);
+                    Singleton<OrnamentManager>.Instance.ReceiveOrnament(award, 1);
                 }
             };
             var param = new PopupDoubleReward.Data

@@ -85,9 +85,9 @@ public class PopupDailySign : HPopup
 
     private void _UpdateContent()
     {
-        bool flag = Singleton<HDailySignManager>.Instance.IsReceiveEnable();
+        bool isReceiveEnable = Singleton<HDailySignManager>.Instance.IsReceiveEnable();
         int nextSignDay = Singleton<HDailySignManager>.Instance.GetNextSignDay();
-        if (flag == true)
+        if (isReceiveEnable == true)
         {
             // The sign-in cycle repeats after seven days, so day 8 shows as day 1 of the next
             // cycle.
@@ -122,19 +122,19 @@ public class PopupDailySign : HPopup
             // received, the rest show the plain image.
             for (int j = 0; j < _items.Length; j++)
             {
-                HDailySignData hDailySignData2 = Singleton<HDailySignManager>.Instance.GetByDay(j + 1);
-                _items[j].txtItem.text = hDailySignData2.title;
+                HDailySignData hDailySignData = Singleton<HDailySignManager>.Instance.GetByDay(j + 1);
+                _items[j].txtItem.text = hDailySignData.title;
                 if (j + 1 < nextSignDay)
                 {
-                    _UpdateItemContent(_items[j], true, false, false, true, hDailySignData2.reward);
+                    _UpdateItemContent(_items[j], true, false, false, true, hDailySignData.reward);
                 }
                 else
                 {
-                    _UpdateItemContent(_items[j], false, false, true, false, hDailySignData2.reward);
+                    _UpdateItemContent(_items[j], false, false, true, false, hDailySignData.reward);
                 }
             }
         }
-        _btnReceive.interactable = flag;
+        _btnReceive.interactable = isReceiveEnable;
     }
 
     private void _UpdateItemContent(SignItem item, bool btnEnable, bool btnInteractable, bool imgEnable, bool isReceived, int rewardType)

@@ -42,9 +42,9 @@ public class PopupLDShareImage : Popup
     {
         // Screen diagonal in inches: pixel diagonal divided by dpi, e.g. 1536x2048 at 264 dpi
         // gives about 9.7.
-        var a = Mathf.Sqrt(Screen.width * Screen.width + Screen.height * Screen.height) / Screen.dpi;
+        var inches = Mathf.Sqrt(Screen.width * Screen.width + Screen.height * Screen.height) / Screen.dpi;
         // Seven inches or more counts as a tablet and uses the _I layouts.
-        if (a >= 7.0)
+        if (inches >= 7.0)
         {
             isIpad = true;
         }
@@ -82,7 +82,7 @@ public class PopupLDShareImage : Popup
         MoveInScreen();
     }
 
-    public void ShowShareImageAblum(int id)
+    public void ShowShareImageAlbum(int id)
     {
         HideCurrentImage();
         if (!isIpad)
@@ -110,7 +110,7 @@ public class PopupLDShareImage : Popup
         MoveInScreen();
     }
 
-    public void ShowSHareImageUnlock(int id)
+    public void ShowShareImageUnlock(int id)
     {
         HideCurrentImage();
         if (!isIpad)

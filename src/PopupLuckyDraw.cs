@@ -193,7 +193,7 @@ public class PopupLuckyDraw : Popup
 	{
 		if (_prize == PRIZE_ORNAMENT)
 		{
-			Singleton<OrnamentManager>.Instance.RecevieOrnament(_prizeOrnamentId, 1);
+			Singleton<OrnamentManager>.Instance.ReceiveOrnament(_prizeOrnamentId, 1);
 		}
 		else if (_prize == PRIZE_CAT)
 		{

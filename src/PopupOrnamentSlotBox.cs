@@ -208,7 +208,7 @@ public class PopupOrnamentSlotBox : Popup
 		{
 			for (int i = 0; i < _ornamentIds.Count; i++)
 			{
-				Singleton<OrnamentManager>.Instance.RecevieOrnament(_ornamentIds[i], 1);
+				Singleton<OrnamentManager>.Instance.ReceiveOrnament(_ornamentIds[i], 1);
 			}
 			if (_readyBox != null)
 			{

@@ -63,9 +63,9 @@ public class PopupPhotoBook : Popup
     }
 
 
-    void OnClickEvent(GameObject gameObjectClcik)
+    void OnClickEvent(GameObject gameObjectClick)
     {
-        if (gameObjectClcik.Equals(ButtonNext))
+        if (gameObjectClick.Equals(ButtonNext))
         {
             SingletonMono<MusicManager>.Instance.PlaySound(SoundName.Buttons);
             // The last page index is (max level - 1) / 10. With 35 levels pages 0..3 exist and
@@ -85,7 +85,7 @@ public class PopupPhotoBook : Popup
             }
             SetPageData();
         }
-        else if (gameObjectClcik.Equals(ButtonBack))
+        else if (gameObjectClick.Equals(ButtonBack))
         {
             SingletonMono<MusicManager>.Instance.PlaySound(SoundName.Buttons);
             if (NowPage <= 0)
@@ -103,12 +103,12 @@ public class PopupPhotoBook : Popup
             }
             SetPageData();
         }
-        else if (gameObjectClcik.Equals(CloseButton))
+        else if (gameObjectClick.Equals(CloseButton))
         {
             SingletonMono<MusicManager>.Instance.PlaySound(SoundName.Buttons);
             _ClosePanel();
         }
-        else if (gameObjectClcik.Equals(AchievementButton))
+        else if (gameObjectClick.Equals(AchievementButton))
         {
             SingletonMono<MusicManager>.Instance.PlaySound(SoundName.Buttons);
             _ClosePanel();

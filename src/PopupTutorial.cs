@@ -182,9 +182,9 @@ public class PopupTutorial : Popup
 	{
 		MoveOutScreen ();
 	}
-	private void Step1Click(GameObject gameObjectClcik)
+	private void Step1Click(GameObject gameObjectClick)
 	{
-		if (gameObjectClcik.Equals (ButtonNext)) {
+		if (gameObjectClick.Equals (ButtonNext)) {
 			SingletonMono<MusicManager>.Instance.PlaySound (SoundName.Buttons);
 			// Box1 must exist before Step2Click, which opens it.
 			Box1 = Instantiate (BoxPrefab).GetComponent<Box> ();
@@ -194,9 +194,9 @@ public class PopupTutorial : Popup
 			StartCoroutine (WaitShow (2));
 		}
 	}
-	private void Step2Click(GameObject gameObjectClcik)
+	private void Step2Click(GameObject gameObjectClick)
 	{
-		if (gameObjectClcik.Equals (ImageClickStep2)) {
+		if (gameObjectClick.Equals (ImageClickStep2)) {
 			SingletonMono<MusicManager>.Instance.PlaySound (SoundName.OpenBox);
 			Box1.TutorialCommonDo ();
 			// Box2 is opened by Step3Click and must be created here first.
@@ -207,18 +207,18 @@ public class PopupTutorial : Popup
 			StartCoroutine (WaitShow (3));
 		}
 	}
-	private void Step3Click(GameObject gameObjectClcik)
+	private void Step3Click(GameObject gameObjectClick)
 	{
-		if (gameObjectClcik.Equals (ImageClickStep3)) {
+		if (gameObjectClick.Equals (ImageClickStep3)) {
 			SingletonMono<MusicManager>.Instance.PlaySound (SoundName.OpenBox);
 			Box2.TutorialCommonDo ();
 			MoveOutScreen ();
 			StartCoroutine (WaitShow (4));
 		}
 	}
-	private void Step5Click(GameObject gameObjectClcik)
+	private void Step5Click(GameObject gameObjectClick)
 	{
-		if (gameObjectClcik.Equals (ImageClickStep5)) {
+		if (gameObjectClick.Equals (ImageClickStep5)) {
 			SingletonMono<MusicManager>.Instance.PlaySound (SoundName.TapBox);
 			// Counts the tutorial tap against the spawn timer.
 			SpawnBox.Instance.SpawnTimer--;

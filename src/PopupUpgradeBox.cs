@@ -113,7 +113,7 @@ public class PopupUpgradeBox : Popup
 				PrironorAdController.GetInstance().CheckAndShowVideoAd(AD_BLOCKID_INDEX.AdvanceBox, delegate
 				{
 					_UpgradeBox();
-					gameSystem.StartUpgradeCateLevelTime();
+					gameSystem.StartUpgradeCatLevelTime();
 				});
 			}
 		}

@@ -60,7 +60,7 @@ public class SpawnBox : MonoBehaviour
     /// When a treasure box rolls and ornaments can be upgraded, about one in six becomes an
     /// ornament box (type 3).
     /// </summary>
-    float _ornamentHackProbability = 0.16666667f;
+    float _ornamentBoxProbability = 0.16666667f;
 
     /// <summary>
     /// instance is set in Awake because SpawnBoxUpdateState, built in Start, calls
@@ -217,7 +217,7 @@ public class SpawnBox : MonoBehaviour
         //开宝箱(宝箱猫)
         if (PlayerPrefsManager.MaxLevel >= 5 && Random.Range(0, 100) < 7)
         {
-            if (Singleton<OrnamentManager>.Instance.IsCanUpgradeOrnaments() && Random.Range(0f, 1f) < _ornamentHackProbability)
+            if (Singleton<OrnamentManager>.Instance.IsCanUpgradeOrnaments() && Random.Range(0f, 1f) < _ornamentBoxProbability)
             {
                 boxType = 3;
             }

@@ -48,10 +48,10 @@ public class XClientManager
         data.Add("wssign", md5Value);
 
 
-        string jsonContentDate = JsonMapper.ToJson(data);
+        string jsonContentData = JsonMapper.ToJson(data);
         // The encryption key is the fixed key with xxteaExtKey appended.
-        jsonContentDate = XXTEAUtils.Encrypt(jsonContentDate, _xxteaKey + xxteaExtKey);
-        parameters.Add("params", jsonContentDate);
+        jsonContentData = XXTEAUtils.Encrypt(jsonContentData, _xxteaKey + xxteaExtKey);
+        parameters.Add("params", jsonContentData);
 
 
         string json = JsonMapper.ToJson(parameters);

@@ -7,10 +7,10 @@ namespace Plugins.Utils
 {
     public static class HashTools
     {
-        public static string Md5(string strToEncrypt)
+        public static string Md5(string text)
         {
             var encoding = Encoding.UTF8;
-            var bytes = encoding.GetBytes(strToEncrypt);
+            var bytes = encoding.GetBytes(text);
             return Md5(bytes);
         }
 
