@@ -57,55 +57,55 @@ public class AD_BLOCKID_INDEX
         int param = 0;
         switch (index)
         {
-            case 0:
+            case DoubleCoinOffline:
                 param = DlogID.DoubleCoinOffline;
                 break;
-            case 1:
+            case DoubleCoin:
                 param = DlogID.DoubleCoin;
                 break;
-            case 2:
+            case GiftBox:
                 param = DlogID.GiftBox;
                 break;
-            case 3:
+            case AdvanceBox:
                 param = DlogID.AdvanceBox;
                 break;
-            case 4:
+            case Accelerate:
                 param = DlogID.Accelerate;
                 break;
-            case 5:
+            case CoinDiscount:
                 param = DlogID.CoinDiscount;
                 break;
-            case 6:
+            case ShopBox:
                 param = DlogID.ShopBox;
                 break;
-            case 7:
+            case Lottery:
                 param = DlogID.Lottery;
                 break;
-            case 8:
+            case FloatingReward:
                 param = DlogID.FloatingReward;
                 break;
-            case 9:
+            case SummerBackground:
                 param = DlogID.SummerBackground;
                 break;
-            case 10:
+            case AutoCombine:
                 param = DlogID.AutoCombine;
                 break;
-            case 11:
+            case DoubleTaskReward:
                 param = DlogID.DoubleTaskReward;
                 break;
-            case 12:
+            case DoubleAchievementReward:
                 param = DlogID.DoubleAchievementReward;
                 break;
-            case 13:
+            case Travel:
                 param = DlogID.Travel;
                 break;
-            case 14:
+            case TravelUnlock:
                 param = DlogID.TravelUnlock;
                 break;
-            case 15:
+            case GoldBox:
                 param = DlogID.GoldBox;
                 break;
-            case 16:
+            case DoubleLottery:
                 param = DlogID.DoubleLottery;
                 break;
             default:

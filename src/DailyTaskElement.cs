@@ -75,7 +75,7 @@ public class DailyTaskElement : MonoBehaviour
         SingletonMono<PopupManager>.Instance.ShowHPopup("PopupDoubleReward", new PopupDoubleReward.Data()
         {
             callback = _OnDoubleRewardCallback,
-            adIndex = 11,
+            adIndex = AD_BLOCKID_INDEX.DoubleTaskReward,
             sharePicture = null,
             shareDlogParam = null,
             content = SystemTools.ToUnitString(state.reward) + " x2",

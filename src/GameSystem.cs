@@ -401,7 +401,7 @@ public class GameSystem : SingletonMono<GameSystem>
 
     void MathDoubleMoneyTime()
     {
-        if(PrironorAdController.GetInstance().IsFinishVideoRecently(1))
+        if(PrironorAdController.GetInstance().IsFinishVideoRecently(AD_BLOCKID_INDEX.DoubleCoin))
 		{
 			return;
 		}
@@ -439,7 +439,7 @@ public class GameSystem : SingletonMono<GameSystem>
 
     void MathAutoCombineTime()
     {
-        if(PrironorAdController.GetInstance().IsFinishVideoRecently(10))
+        if(PrironorAdController.GetInstance().IsFinishVideoRecently(AD_BLOCKID_INDEX.AutoCombine))
 		{
 			return;
 		}
@@ -593,7 +593,7 @@ public class GameSystem : SingletonMono<GameSystem>
 
     void MathFreeGiftTime()
     {
-        if(PrironorAdController.GetInstance().IsFinishVideoRecently(2))
+        if(PrironorAdController.GetInstance().IsFinishVideoRecently(AD_BLOCKID_INDEX.GiftBox))
 		{
 			return;
 		}
@@ -643,7 +643,7 @@ public class GameSystem : SingletonMono<GameSystem>
 
     void MathUpgradeCatLevelTime()
     {
-        if(PrironorAdController.GetInstance().IsFinishVideoRecently(3))
+        if(PrironorAdController.GetInstance().IsFinishVideoRecently(AD_BLOCKID_INDEX.AdvanceBox))
 		{
 			return;
 		}
@@ -756,7 +756,7 @@ public class GameSystem : SingletonMono<GameSystem>
 
     void MathUpgradeSpawnTime()
     {
-        if(PrironorAdController.GetInstance().IsFinishVideoRecently(4))
+        if(PrironorAdController.GetInstance().IsFinishVideoRecently(AD_BLOCKID_INDEX.Accelerate))
 		{
 			return;
 		}
@@ -959,7 +959,7 @@ public class GameSystem : SingletonMono<GameSystem>
 
     void MathLuckyDrawVideoTime()
     {
-        if(PrironorAdController.GetInstance().IsFinishVideoRecently(7))
+        if(PrironorAdController.GetInstance().IsFinishVideoRecently(AD_BLOCKID_INDEX.Lottery))
 		{
 			return;
 		}

@@ -193,7 +193,7 @@ public class HApartmentCat : MonoBehaviour
             int now = DateTimeUtil.FromDateTime(System.DateTime.Now);
             // Only a cat checked into furniture can earn, and only once at least 6 DateTimeUtil
             // units have passed since fondleHeartTime.
-            if (now - fs.fondleHeartTime >= 6)
+            if (now - fs.fondleHeartTime >= HApartmentManager.RECEIVE_CAT_HEART_DURATION)
             {
                 HApartmentCatData cd = Singleton<HApartmentManager>.Instance.GetApartmentCatData(_catId);
                 // Integer Random.Range excludes its upper bound, so fondle 10 with fondleExt 3

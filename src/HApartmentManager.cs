@@ -415,7 +415,7 @@ public class HApartmentManager : Singleton<HApartmentManager> {
         for (int i = 0; i < _states.furnitures.Count; i++) {
             if (_states.furnitures[i].catId > 0) {
                 HApartmentCatData catData = Singleton<HApartmentManager>.Instance.GetApartmentCatData(_states.furnitures[i].catId);
-                earn += (float)seconds * (catData.fondle + UnityEngine.Random.Range(-catData.fondleExt, catData.fondleExt)) / 6f;
+                earn += (float)seconds * (catData.fondle + UnityEngine.Random.Range(-catData.fondleExt, catData.fondleExt)) / RECEIVE_CAT_HEART_DURATION;
                 _states.furnitures[i].fondleHeartTime = now;
             }
         }

@@ -103,7 +103,7 @@ public class HApartmentScene : MonoBehaviour
         int displayCount = 0;
         HFurnitureData data = null;
         HFurnitureStateItem state = null;
-        int maxDisplay = 3;
+        int maxDisplay = HApartmentManager.MAX_CAN_BUY_FURNITURE_COUNT;
         // While fewer than two pieces are owned, only one unowned piece gets the true flag;
         // otherwise up to three do, taken in position order.
         if (Singleton<HApartmentManager>.Instance.furnituresState.Count < 2)

@@ -73,7 +73,7 @@ public class HPopupDailyVideo : HPopup
          {
              Singleton<HAdShareStateManager>.Instance.RecordDailyVideoTime();
              _UpdateContent();
-         }, null, 20);
+         }, null, AD_BLOCKID_INDEX.DlogID.DailyVideo);
     }
 
     public void OnClickBtnReceive()

@@ -42,11 +42,11 @@ public class HPopupGoldBox : HPopup
         int count = Singleton<HAdShareStateManager>.Instance.state.countGoldBox;
         // A counter of 3 or more displays as 0 once gold boxes can spawn again, so the tip reads 0
         // of 3 instead of 3.
-        if (count >= 3 && Singleton<HAdShareStateManager>.Instance.IsSpawnGoldBoxEnable())
+        if (count >= HAdShareStateManager.GOLDBOX_DAILY_COUNT && Singleton<HAdShareStateManager>.Instance.IsSpawnGoldBoxEnable())
         {
             count = 0;
         }
-        _txtTip.text = HLocalizationManager.Localize("gold_box_tip", count, 3);
+        _txtTip.text = HLocalizationManager.Localize("gold_box_tip", count, HAdShareStateManager.GOLDBOX_DAILY_COUNT);
         TrackUtil.CustomEvent("golden_case", string.Empty, string.Empty, string.Empty);
     }
 
@@ -54,7 +54,7 @@ public class HPopupGoldBox : HPopup
     {
         SingletonMono<MusicManager>.Instance.PlaySound(SoundName.Buttons);
         // If the ad does not complete, nothing is paid and the popup and box stay in place.
-        PrironorAdController.GetInstance().CheckAndShowVideoAd(15, () =>
+        PrironorAdController.GetInstance().CheckAndShowVideoAd(AD_BLOCKID_INDEX.GoldBox, () =>
          {
              Singleton<HAdShareStateManager>.Instance.ReceiveGoldBox();
              SingletonMono<GameInfo>.Instance.Money += _count;

@@ -401,7 +401,7 @@ public class HPopupTravel : HPopup
 
     public void OnClickBtnVideo()
     {
-        PrironorAdController.GetInstance().CheckAndShowVideoAd(13, delegate () {
+        PrironorAdController.GetInstance().CheckAndShowVideoAd(AD_BLOCKID_INDEX.Travel, delegate () {
             // The buff is applied only from the ad callback; the resulting state update refreshes
             // the countdown.
             Singleton<HTravelManager>.Instance.IncreaseVideoBuff();

@@ -137,7 +137,7 @@ public class HTravelMainItem : MonoBehaviour
             {
                 // Slot 14 is the TravelUnlock index in AD_BLOCKID_INDEX; the unlock and refresh
                 // run only from the ad success callback.
-                PrironorAdController.GetInstance().CheckAndShowVideoAd(14, delegate
+                PrironorAdController.GetInstance().CheckAndShowVideoAd(AD_BLOCKID_INDEX.TravelUnlock, delegate
                 {
                     Singleton<HTravelManager>.Instance.Unlock(_data.id);
                     UpdateContent(_data);

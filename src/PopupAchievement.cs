@@ -213,7 +213,7 @@ public class PopupAchievement : Popup
             var param = new PopupDoubleReward.Data
             {
                 callback = callback,
-                adIndex = 12,
+                adIndex = AD_BLOCKID_INDEX.DoubleAchievementReward,
                 sharePicture = null,
                 shareDlogParam = null,
                 content = ornamentData.name,

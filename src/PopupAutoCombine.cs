@@ -51,7 +51,7 @@ public class PopupAutoCombine : Popup
 		if (gameObjectClick.Equals(ButtonDoIt) && PlayerPrefsManager.AutoCombineTime <= 0)
 		{
 			SingletonMono<MusicManager>.Instance.PlaySound(SoundName.Buttons);
-			PrironorAdController.GetInstance().CheckAndShowVideoAd(10, delegate
+			PrironorAdController.GetInstance().CheckAndShowVideoAd(AD_BLOCKID_INDEX.AutoCombine, delegate
 			{
 				SingletonMono<GameSystem>.Instance.StartAutoCombine();
 				SingletonMono<PopupManager>.Instance.ShowPopupAlertTips(HLocalizationManager.Localize("cat_autocombine_start_tip"), null);

@@ -147,7 +147,7 @@ public class PopupBackEarn : Popup
             {
                 // Only the money is added here because the single amount is presumably already
                 // granted elsewhere; adding Earn once makes the total double.
-                PrironorAdController.GetInstance().CheckAndShowVideoAd(0, () =>
+                PrironorAdController.GetInstance().CheckAndShowVideoAd(AD_BLOCKID_INDEX.DoubleCoinOffline, () =>
                 {
                     SingletonMono<GameInfo>.Instance.Money += Earn;
                     // Hearts were claimed once at open, so adding _heartEarn again brings the

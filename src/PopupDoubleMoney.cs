@@ -57,7 +57,7 @@ public class PopupDoubleMoney : Popup
             SingletonMono<MusicManager>.Instance.PlaySound(SoundName.Buttons);
 
             //播放双倍广告
-            PrironorAdController.GetInstance().CheckAndShowVideoAd(1, () =>
+            PrironorAdController.GetInstance().CheckAndShowVideoAd(AD_BLOCKID_INDEX.DoubleCoin, () =>
             {
                 //关键：播放视频广告成功的回调函数
 

@@ -87,9 +87,9 @@ namespace Game.UI
 
                     float offsetTimeByIndex = show_time / count * i;
                     var sequence =
-                        DOTween.Sequence().PrependInterval(offsetTimeByIndex).Append(image.DOColor(exit, 0.5f))
-                        .Join(fly.transform.DOScale(scaleStart,0.5f).SetEase(Ease.OutBack))
-                        .Join(fly.transform.DOMove(startPos, 0.5f).SetEase(Ease.InOutQuint));
+                        DOTween.Sequence().PrependInterval(offsetTimeByIndex).Append(image.DOColor(exit, SHOW_TIME))
+                        .Join(fly.transform.DOScale(scaleStart, SHOW_TIME).SetEase(Ease.OutBack))
+                        .Join(fly.transform.DOMove(startPos, SHOW_TIME).SetEase(Ease.InOutQuint));
                     Tween moveTween = null;
                     if (curve)
                     {
@@ -111,7 +111,7 @@ namespace Game.UI
                 {
                     // Fires once the first icon arrives, 0.5 s pop-in plus flight time, not after
                     // the last one.
-                    DOTween.Sequence().AppendInterval(0.5f + tween_time).AppendCallback(() =>
+                    DOTween.Sequence().AppendInterval(SHOW_TIME + tween_time).AppendCallback(() =>
                     {
                         firstEnterCallback();
                     }).SetTarget(_idFlyObjects);
@@ -153,8 +153,8 @@ namespace Game.UI
                 float offsetTimeByIndex = show_time;
                 var sequence =
                     DOTween.Sequence().PrependInterval(offsetTimeByIndex)
-                    .Join(fly.transform.DOScale(scaleStart, 0.5f))
-                    .Join(fly.transform.DOMove(startPos, 0.5f).SetEase(Ease.Linear));
+                    .Join(fly.transform.DOScale(scaleStart, SHOW_TIME))
+                    .Join(fly.transform.DOMove(startPos, SHOW_TIME).SetEase(Ease.Linear));
                 Tween moveTween = null;
                 if (curve)
                 {
@@ -173,7 +173,7 @@ namespace Game.UI
 
                 // The callback runs after delay, pop-in and flight, close to when obj is
                 // destroyed.
-                DOTween.Sequence().AppendInterval(offsetTimeByIndex + 0.5f + tween_time).AppendCallback(() =>
+                DOTween.Sequence().AppendInterval(offsetTimeByIndex + SHOW_TIME + tween_time).AppendCallback(() =>
                 {
                     if (callback != null)
                     {
@@ -205,10 +205,10 @@ namespace Game.UI
             public static int GetNumParticles(int count)
             {
                 if (count < MIN_CURRENCY_COUNT) return count;
-                if (count <= 100) return 4;
-                if (count <= 1000) return 7;
-                if (count <= 10000) return 11;
-                return 20;
+                if (count <= 100) return MIN_CURRENCY_COUNT;
+                if (count <= 1000) return MID_CURRENCY_COUNT;
+                if (count <= 10000) return MAX_CURRENCY_COUNT;
+                return GIGA_CURRENCY_COUNT;
             }
 
             public const float WAIT_TIME = 0.1f;
