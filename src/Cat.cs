@@ -28,7 +28,7 @@ public class Cat : MonoBehaviour {
 	private void Start () {
 		// Screen height over width, rounded to 2 places, e.g. 2340/1080 = 2.17; picks the tutorial
 		// drag bounds.
-		Proportion = (float)Math.Round((float)Screen.height / (float)Screen.width, 2);
+		Proportion = (float)Math.Round((float)Screen.height / Screen.width, 2);
 		Singleton<OrnamentManager>.Instance.onOrnamentUpdated += Instance_onOrnamentUpdated;
 	}
 

@@ -157,7 +157,7 @@ public class CatObjectGroup : SingletonMono<CatObjectGroup>
     private void CloneCatStandPrefab(string id)
     {
 		// stand 就是一張背景
-        GameObject newStand = Instantiate(CatStandPrefab[Singleton<PlaceManager>.Instance.Type(id)]) as GameObject;
+        GameObject newStand = Instantiate(CatStandPrefab[Singleton<PlaceManager>.Instance.Type(id)]);
         newStand.name = "CatStand_" + id;
         newStand.transform.SetParent(ThisTransform, false);
         newStand.transform.localPosition = Singleton<PlaceManager>.Instance.SetPosition(id);
@@ -196,7 +196,7 @@ public class CatObjectGroup : SingletonMono<CatObjectGroup>
             }
 			
 			// 產生 建材
-            GameObject box = Instantiate(BoxPrefab) as GameObject;
+            GameObject box = Instantiate(BoxPrefab);
             // The fresh crate sits in the slot at index, while the saved crate and furniture below
             // use the last slot in the list, which is the one just cloned because RecoverState
             // runs straight after each clone.
@@ -207,14 +207,14 @@ public class CatObjectGroup : SingletonMono<CatObjectGroup>
         else if (PlayerPrefsManager.StandState[index].State == 1)
         {
 			// 產生 建材
-            GameObject box = Instantiate(BoxPrefab) as GameObject;
+            GameObject box = Instantiate(BoxPrefab);
             box.GetComponent<Box>().SetBoxData(PlayerPrefsManager.StandState[index].BoxType, PlayerPrefsManager.StandState[index].Level, CatStandList[CatStandList.Count - 1].BoxSit, CatStandList[CatStandList.Count - 1].CatSit);
         }
         // 象間上 有 傢俱 
         else if(PlayerPrefsManager.StandState[index].State == 2)
         {
 			// 產生 傢俱
-            GameObject cat = Instantiate(CatPrefab) as GameObject;
+            GameObject cat = Instantiate(CatPrefab);
             cat.GetComponent<Cat>().SetCatData(PlayerPrefsManager.StandState[index].Level, CatStandList[CatStandList.Count - 1].CatSit, CatStandList[CatStandList.Count - 1].BoxSit);
         }
     }

@@ -167,7 +167,7 @@ public class ColorExt : BaseMeshEffect
                         / (maxX - minX);
                 }
 
-                uiVertex.color = (Color32)Color.Lerp(firstColor, color, uiElementHeight);
+                uiVertex.color = Color.Lerp(firstColor, color, uiElementHeight);
 
                 lineVertexStream[i] = uiVertex;
             }

@@ -9,8 +9,7 @@ public class DateTimeUtil
     public static int FromDateTime(DateTime dt)
     {
         DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
-        TimeSpan toNow = dt.Subtract(startTime);
-        long timeInTicks = toNow.Ticks;
+        long timeInTicks = dt.Subtract(startTime).Ticks;
         // Ticks are 100 ns, so 10,000,000 per second; sub-second parts are truncated.
         timeInTicks /= 10000000;
         // Cast to int, so dates past 2038 overflow.
@@ -22,8 +21,6 @@ public class DateTimeUtil
         DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
         // Long literal keeps the multiplication out of int range, e.g. 2,000,000,000 s.
         long timeInTicks = d * 10000000L;
-        TimeSpan toNow = new TimeSpan(timeInTicks);
-        DateTime targetDt = startTime.Add(toNow);
-        return targetDt;
+        return startTime.Add(new TimeSpan(timeInTicks));
     }
 }

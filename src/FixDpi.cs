@@ -20,7 +20,7 @@ public class FixDpi : MonoBehaviour
     {
         // Rounding to two decimals lifts 2436/1125 = 2.1653 to 2.17, so that screen passes the
         // 2.16 test.
-        var number = (float)(Math.Round((float)Screen.height / (float)Screen.width, 2));
+        var number = (float)(Math.Round((float)Screen.height / Screen.width, 2));
 
         Debug.Log(number);
 

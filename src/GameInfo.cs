@@ -177,13 +177,13 @@ public class GameInfo : SingletonMono<GameInfo>
 
     private void Start()
     {
-        Singleton<HFloatingManager>.Instance.onFloatingDurationUpdated += new System.Action(Instance_onFloatingDurationUpdated);
+        Singleton<HFloatingManager>.Instance.onFloatingDurationUpdated += Instance_onFloatingDurationUpdated;
         StartCoroutine(_UpdateTextMoneyEarnColor());
     }
 
     private void OnDestroy()
     {
-        Singleton<HFloatingManager>.Instance.onFloatingDurationUpdated -= new System.Action(Instance_onFloatingDurationUpdated);
+        Singleton<HFloatingManager>.Instance.onFloatingDurationUpdated -= Instance_onFloatingDurationUpdated;
     }
 
     private void Instance_onFloatingDurationUpdated()

@@ -154,7 +154,6 @@ public class HApartmentHomeUI : MonoBehaviour {
 
             _imgTourCat.sprite = SingletonMono<AllCatSprite>.Instance.GetCatSprite(travelState.catId);
 
-            HTravelData travelData = Singleton<HTravelManager>.Instance.GetTravelData(travelState.travelId);
 
             var currentDateTimeInt = DateTimeUtil.FromDateTime(System.DateTime.Now);
 
@@ -189,7 +188,6 @@ public class HApartmentHomeUI : MonoBehaviour {
 
         if (travelState.travelId > 0) {
 
-            HTravelData travelData = Singleton<HTravelManager>.Instance.GetTravelData(travelState.travelId);
 
             var currentDateTimeInt = DateTimeUtil.FromDateTime(System.DateTime.Now);
 

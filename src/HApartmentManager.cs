@@ -187,26 +187,22 @@ public class HApartmentManager : Singleton<HApartmentManager> {
         TextAsset ta;
         ta = Resources.Load("Table/ApartmentCatData") as TextAsset;
         if (ta != null) {
-            HAllApartmentCatData aData = JsonUtility.FromJson<HAllApartmentCatData>(ta.text);
-            _apartmentCats = aData.all;
+            _apartmentCats = JsonUtility.FromJson<HAllApartmentCatData>(ta.text).all;
         }
 
         ta = Resources.Load("Table/ApartmentCatPSData") as TextAsset;
         if (ta != null) {
-            HAllApartmentCatPSData aData = JsonUtility.FromJson<HAllApartmentCatPSData>(ta.text);
-            _apartmentCatPSs = aData.all;
+            _apartmentCatPSs = JsonUtility.FromJson<HAllApartmentCatPSData>(ta.text).all;
         }
 
         ta = Resources.Load("Table/FurnitureData") as TextAsset;
         if (ta != null) {
-            HAllFurnitureData aData = JsonUtility.FromJson<HAllFurnitureData>(ta.text);
-            _furnitures = aData.all;
+            _furnitures = JsonUtility.FromJson<HAllFurnitureData>(ta.text).all;
         }
 
         ta = Resources.Load("Table/FurniturePSData") as TextAsset;
         if (ta != null) {
-            HAllFurniturePSData aData = JsonUtility.FromJson<HAllFurniturePSData>(ta.text);
-            _furniturePSs = aData.all;
+            _furniturePSs = JsonUtility.FromJson<HAllFurniturePSData>(ta.text).all;
         }
 
         string jsonString = PlayerPrefsManager.Apartment;
@@ -419,8 +415,7 @@ public class HApartmentManager : Singleton<HApartmentManager> {
                 _states.furnitures[i].fondleHeartTime = now;
             }
         }
-        float k = 0.025f;
-        earn *= k;
+        earn *= 0.025f;
         // A negative total lowers heart by the truncated amount.
         IncreaseHeart((int)earn);
         return (int)earn;

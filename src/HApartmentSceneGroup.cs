@@ -42,9 +42,7 @@ public class HApartmentSceneGroup : MonoBehaviour
 
 	private void _UpdateContent()
 	{
-		int index = 0;
-
-		_scene = Instantiate<HApartmentScene>(_group[index], _fitter.transform);
+		_scene = Instantiate<HApartmentScene>(_group[0], _fitter.transform);
 		// This ratio is set right after spawning; the spawned scene's own Start runs later and may
 		// replace it with a scaled ratio.
 		_fitter.aspectRatio = 1483f / 1920;

@@ -189,8 +189,7 @@ public class HCanvasShare : MonoBehaviour
         }
         yield return null;
 
-        byte[] bytes = screenShot.EncodeToPNG();
-        System.IO.File.WriteAllBytes(path, bytes);
+        System.IO.File.WriteAllBytes(path, screenShot.EncodeToPNG());
         Destroy(screenShot);
         yield return null;
         StartCoroutine(_WaitScreenShot(type, path));

@@ -40,8 +40,7 @@ public class HLocalizationManager : Singleton<HLocalizationManager>
 	/// </summary>
 	public string Get(string key, params object[] args)
 	{
-		var str = Get(key);
-		return string.Format(str, args);
+		return string.Format(Get(key), args);
 	}
 
 	public static string Localize(string key)

@@ -89,7 +89,7 @@ public class HPopupTravel : HPopup
         _txtProgress.text = HLocalizationManager.Localize("travel_main_progress", progress, maxProgress);
         // A travel with no stories gives maxProgress 0, making this a float division by zero
         // rather than an exception.
-        _slider.value = (float)progress / (float)maxProgress;
+        _slider.value = (float)progress / maxProgress;
         _imgPhoto.sprite = SingletonMono<AllOtherSprite>.Instance.GetTravelSprite(data.photo);
         _imgName.sprite = SingletonMono<AllOtherSprite>.Instance.GetTravelSprite(data.imgName);
         _imgName.SetNativeSize();
@@ -178,7 +178,7 @@ public class HPopupTravel : HPopup
             _txtContent.enabled = true;
             _imgNewStory.enabled = false;
             _txtCountdown.text = SystemTools.TimeStringNoHour(remain);
-            _sliderCountdown.value = (float)remain / (float)maxTime;
+            _sliderCountdown.value = (float)remain / maxTime;
             _txtCountdown.enabled = true;
             _sliderCountdown.gameObject.SetActive(true);
             _btnHome.SetActive(false);
@@ -300,8 +300,7 @@ public class HPopupTravel : HPopup
             // Only as many ornaments as there are image slots are drawn.
             for (int i = 0; i < Mathf.Min(ornaments.Count, _imgAvatarOrnaments.Length); ++i)
             {
-                var tmpData = Singleton<OrnamentManager>.Instance.GetOrnament(ornaments[i]);
-                _UpdateOrnamentItem(tmpData, _imgAvatarOrnaments[i]);
+                _UpdateOrnamentItem(Singleton<OrnamentManager>.Instance.GetOrnament(ornaments[i]), _imgAvatarOrnaments[i]);
             }
         }
     }
@@ -339,7 +338,6 @@ public class HPopupTravel : HPopup
         if (_time < 1) return;
         _time--;
         var states = Singleton<HTravelManager>.Instance.states;
-        var data = Singleton<HTravelManager>.Instance.GetTravelData(states.travelId);
 
         var currentTime = DateTimeUtil.FromDateTime(System.DateTime.Now);
         var maxTime = Singleton<HTravelManager>.Instance.GetTravelDuration();
@@ -353,7 +351,7 @@ public class HPopupTravel : HPopup
         else
         {
             _txtCountdown.text = SystemTools.TimeStringNoHour(remain);
-            _sliderCountdown.value = (float)remain / (float)maxTime;
+            _sliderCountdown.value = (float)remain / maxTime;
         }
     }
 

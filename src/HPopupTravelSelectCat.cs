@@ -49,7 +49,7 @@ public class HPopupTravelSelectCat : HPopup
         var progress = Singleton<HTravelManager>.Instance.GetCompleteTravelStoryCount(_data.id);
         var maxProgress = Singleton<HTravelManager>.Instance.GetTravelStory(_data.id).Count;
         _txtProgress.text = HLocalizationManager.Localize("travel_main_progress", progress, maxProgress);
-        _slider.value = (float)progress / (float)maxProgress;
+        _slider.value = (float)progress / maxProgress;
         _imgPhoto.sprite = SingletonMono<AllOtherSprite>.Instance.GetTravelSprite(_data.photo);
         _imgName.sprite = SingletonMono<AllOtherSprite>.Instance.GetTravelSprite(_data.imgName);
         _imgName.SetNativeSize();

@@ -35,8 +35,7 @@ public class HTravelSelectCatItem : MonoBehaviour
             // Ornaments beyond the available image slots are dropped.
             for (int i = 0; i < Mathf.Min(lst.Count, _imgCatOrnaments.Length); i++)
             {
-                var orna = Singleton<OrnamentManager>.Instance.GetOrnament(lst[i]);
-                _UpdateOrnamentItem(orna, _imgCatOrnaments[i]);
+                _UpdateOrnamentItem(Singleton<OrnamentManager>.Instance.GetOrnament(lst[i]), _imgCatOrnaments[i]);
             }
         }
 

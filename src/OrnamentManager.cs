@@ -96,8 +96,7 @@ public class OrnamentManager : Singleton<OrnamentManager>
 		var table = Resources.Load("Table/OrnamentData") as TextAsset;
 		if (table != null)
 		{
-			var all = JsonUtility.FromJson<AllOrnamentData>(table.text).all;
-			foreach (var item in all)
+			foreach (var item in JsonUtility.FromJson<AllOrnamentData>(table.text).all)
 			{
 				_ornamentIds.Add(item.id);
 				_ornaments.Add(item.id, item);
@@ -141,8 +140,7 @@ public class OrnamentManager : Singleton<OrnamentManager>
 			ownOrnament = new OwnedOrnament() { id = id, totalCount = count };
 			_ownList.all.Add(ownOrnament);
 		}
-		var jstr = JsonUtility.ToJson(_ownList);
-		PlayerPrefsManager.Ornament = jstr;
+		PlayerPrefsManager.Ornament = JsonUtility.ToJson(_ownList);
 		if (onOrnamentUpdated != null)
 		{
 			onOrnamentUpdated();
@@ -246,8 +244,7 @@ public class OrnamentManager : Singleton<OrnamentManager>
 		var owned = GetOwnedOrnament(id);
 		if (owned != null)
 		{
-			var data = GetOrnament(id);
-			return owned.GetLevel() * data.ratio;
+			return owned.GetLevel() * GetOrnament(id).ratio;
 		}
 		return 0;
 	}

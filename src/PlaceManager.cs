@@ -18,7 +18,7 @@ public class PlaceManager : Singleton<PlaceManager>
 
     public PlaceManager()
     {
-        Proportion = (float)System.Math.Round((float)Screen.height / (float)Screen.width,2);
+        Proportion = (float)System.Math.Round((float)Screen.height / Screen.width,2);
         var asset = Resources.Load("Table/PlaceData") as TextAsset;
         if (asset != null)
         {
@@ -35,11 +35,11 @@ public class PlaceManager : Singleton<PlaceManager>
                 {
                     // x = -7.26 + 3.58 × column. Example: column 2 gives 0.1. y = 0.84 plus the
                     // stacked height of the supports below.
-                    Vector2Array[AllPlaceData.PlaceData[i].SetX, AllPlaceData.PlaceData[i].SetY] = Vector2.right * -7.26f + Vector2.right * (float)AllPlaceData.PlaceData[i].SetX * 3.58f + Vector2.up * 0.84f + Vector2.up * AddHeight(AllPlaceData.PlaceData[i].UnderID);
+                    Vector2Array[AllPlaceData.PlaceData[i].SetX, AllPlaceData.PlaceData[i].SetY] = Vector2.right * -7.26f + Vector2.right * AllPlaceData.PlaceData[i].SetX * 3.58f + Vector2.up * 0.84f + Vector2.up * AddHeight(AllPlaceData.PlaceData[i].UnderID);
                 }
                 else
                 {
-                    Vector2Array[AllPlaceData.PlaceData[i].SetXX, AllPlaceData.PlaceData[i].SetYX] = Vector2.right * -7.26f + Vector2.right * (float)AllPlaceData.PlaceData[i].SetXX * 3.58f + Vector2.up * 0.84f + Vector2.up * AddHeight(AllPlaceData.PlaceData[i].UnderIDX);
+                    Vector2Array[AllPlaceData.PlaceData[i].SetXX, AllPlaceData.PlaceData[i].SetYX] = Vector2.right * -7.26f + Vector2.right * AllPlaceData.PlaceData[i].SetXX * 3.58f + Vector2.up * 0.84f + Vector2.up * AddHeight(AllPlaceData.PlaceData[i].UnderIDX);
                 }
             }
         }

@@ -203,16 +203,15 @@ public class PopupAchievement : Popup
         {
             // 광고로 중복 보상 습득시키는 팝업 노출
             OrnamentData ornamentData = Singleton<OrnamentManager>.Instance.GetOrnament(award);
-            System.Action<bool> callback = flag =>
-            {
-                if (flag)
-                {
-                    Singleton<OrnamentManager>.Instance.ReceiveOrnament(award, 1);
-                }
-            };
             var param = new PopupDoubleReward.Data
             {
-                callback = callback,
+                callback = flag =>
+                {
+                    if (flag)
+                    {
+                        Singleton<OrnamentManager>.Instance.ReceiveOrnament(award, 1);
+                    }
+                },
                 adIndex = AD_BLOCKID_INDEX.DoubleAchievementReward,
                 sharePicture = null,
                 shareDlogParam = null,

@@ -43,12 +43,12 @@ public class PopupDailySign : HPopup
         }
         _btnReceive.onClick.AddListener(_OnClickBtnReceive);
         _btnClose.onClick.AddListener(_OnClickBtnClose);
-        Singleton<HDailySignManager>.Instance.onStateUpdated += new System.Action(Instance_onStateUpdated);
+        Singleton<HDailySignManager>.Instance.onStateUpdated += Instance_onStateUpdated;
     }
 
     private void OnDestroy()
     {
-        Singleton<HDailySignManager>.Instance.onStateUpdated -= new System.Action(Instance_onStateUpdated);
+        Singleton<HDailySignManager>.Instance.onStateUpdated -= Instance_onStateUpdated;
     }
 
     private void _OnClickBtnClose()

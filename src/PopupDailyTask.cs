@@ -9,12 +9,12 @@ public class PopupDailyTask : HPopup
 
     private void Start()
     {
-        Singleton<HDailyTaskManager>.Instance.onStateUpdated += new System.Action(Instance_onStateUpdated);
+        Singleton<HDailyTaskManager>.Instance.onStateUpdated += Instance_onStateUpdated;
     }
 
     private void OnDestroy()
     {
-        Singleton<HDailyTaskManager>.Instance.onStateUpdated -= new System.Action(Instance_onStateUpdated);
+        Singleton<HDailyTaskManager>.Instance.onStateUpdated -= Instance_onStateUpdated;
     }
 
     private void Instance_onStateUpdated()

@@ -79,7 +79,7 @@ public class PopupOrnamentInfo : Popup
 		else
 		{
 			int count = ownedOrnament.GetCount();
-			_slider.value = (float)count / (float)OrnamentManager.LevelCountMap[level];
+			_slider.value = (float)count / OrnamentManager.LevelCountMap[level];
 			_txtProgress.text = HLocalizationManager.Localize("ornament_level_progress", count, OrnamentManager.LevelCountMap[level]);
 		}
 	}

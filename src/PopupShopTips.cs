@@ -18,7 +18,7 @@ public class PopupShopTips : Popup
         MoveInScreen();
 
         // Height over width rounded to two places, e.g. 1920x1080 gives 1.78.
-        var fRatio = (float)System.Math.Round((float)Screen.height / (float)Screen.width, 2);
+        var fRatio = (float)System.Math.Round((float)Screen.height / Screen.width, 2);
         Debug.Log(fRatio);
 
         // Copying world position rather than anchoredPosition puts the hint exactly over the real

@@ -60,7 +60,7 @@ public class PopupTutorial : Popup
 		AddClickEvent (ImageClickStep5, Step5Click);
 		// Height over width rounded to two places, e.g. 2340/1080 gives 2.17. Below 2 the standard
 		// sprites and offsets are used, at 2 or above the X variants.
-		Proportion = (float)Math.Round((float)Screen.height/(float)Screen.width,2);
+		Proportion = (float)Math.Round((float)Screen.height/Screen.width,2);
 	}
 	//-------------------------------------Public function----------------------------
 	public void ShowTutorialStep1()

@@ -29,7 +29,7 @@ public class PrironorSplahImage : MonoBehaviour
 
         // The height-to-width ratio is rounded to two decimals so it can be compared exactly with
         // fixed values.
-        float ratio = (float)Math.Round((float)Screen.height / (float)Screen.width,2);
+        float ratio = (float)Math.Round((float)Screen.height / Screen.width,2);
 
         Debug.Log(ratio);
 

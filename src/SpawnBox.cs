@@ -233,7 +233,7 @@ public class SpawnBox : MonoBehaviour
             boxType = 4;
             Singleton<HAdShareStateManager>.Instance.SpawnGoldBox();
         }
-        GameObject boxObj = Object.Instantiate(BoxPrefab) as GameObject;
+        GameObject boxObj = Object.Instantiate(BoxPrefab);
         boxObj.GetComponent<Box>().SetBoxData(boxType, catLevel, CatObjectGroup.Instance.CatStandList[hereEmptyIndex].BoxSit, CatObjectGroup.Instance.CatStandList[hereEmptyIndex].CatSit);
 
         CatObjectGroup.Instance.SaveGroupState();
@@ -271,7 +271,7 @@ public class SpawnBox : MonoBehaviour
             {
                 catLevel = 1;
             }
-            GameObject boxObj = Object.Instantiate(BoxPrefab) as GameObject;
+            GameObject boxObj = Object.Instantiate(BoxPrefab);
             boxObj.GetComponent<Box>().SetBoxData(boxTypes[i], catLevel, CatObjectGroup.Instance.CatStandList[emptySitList[i]].BoxSit, CatObjectGroup.Instance.CatStandList[emptySitList[i]].CatSit);
         }
         CatObjectGroup.Instance.SaveGroupState();

@@ -24,7 +24,6 @@ public class TextSpacing : BaseMeshEffect
         }
         List<UIVertex> verts = new List<UIVertex>();
         vh.GetUIVertexStream(verts);
-        int indexCount = vh.currentIndexCount;
         // Each line's vertex range assumes six stream vertices per character plus one for the
         // newline; only the last line has no trailing newline.
         string[] lineStr = text.text.Split('\n');

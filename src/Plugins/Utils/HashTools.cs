@@ -9,15 +9,12 @@ namespace Plugins.Utils
     {
         public static string Md5(string text)
         {
-            var encoding = Encoding.UTF8;
-            var bytes = encoding.GetBytes(text);
-            return Md5(bytes);
+            return Md5(Encoding.UTF8.GetBytes(text));
         }
 
         public static string Md5File(string fileName)
         {
-            var bytes = File.ReadAllBytes(fileName);
-            return Md5(bytes);
+            return Md5(File.ReadAllBytes(fileName));
         }
 
         /// <summary>
