@@ -224,9 +224,9 @@ public class GameInfo : SingletonMono<GameInfo>
     {
         // The earn text is recomputed every frame: the double-money bonus gives 2x, then the
         // floating coin multiplier is applied on top.
-        int num = (PlayerPrefsManager.DoubleMoneyTime > 0) ? 2 : 1;
-        num *= Singleton<HFloatingManager>.Instance.GetDurationCoinMultiply();
-        TextMoneyEarn.text = SystemTools.ToUnitString(moneyearn * num);
+        int multiplier = (PlayerPrefsManager.DoubleMoneyTime > 0) ? 2 : 1;
+        multiplier *= Singleton<HFloatingManager>.Instance.GetDurationCoinMultiply();
+        TextMoneyEarn.text = SystemTools.ToUnitString(moneyearn * multiplier);
     }
 
     public void DoFlyExp(int addExp, Vector3 spawnPos)

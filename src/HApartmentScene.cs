@@ -34,7 +34,7 @@ public class HApartmentScene : MonoBehaviour
         _trans = transform;
         // Sorting makes array order follow data position, and that order decides which unowned
         // pieces get the true flag in _UpdateContent.
-        Array.Sort<HApartmentFurniture>(_furnitures, new Comparison<HApartmentFurniture>(_SortFurniture));
+        Array.Sort(_furnitures, _SortFurniture);
         _UpdateContent();
         Singleton<HApartmentManager>.Instance.onStateUpdated += Instance_onStateUpdated;
         SingletonMono<HCatSceneManager>.Instance.onModeChanged += Instance_onModeChanged;

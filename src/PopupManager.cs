@@ -446,12 +446,12 @@ public class PopupManager : SingletonMono<PopupManager>
     /// </summary>
     void OnApplicationPause(bool pause)
 	{
-        var v = "home";
+        var pages = "home";
         for (var a = 0; a < PopupList.Count; a++) {
             if (PopupList[a] == null) { continue; }
             if (!PopupList[a].IsShow) { continue; }
-            v = v + "," + PopupList[a].name;
+            pages = pages + "," + PopupList[a].name;
         }
-		TrackUtil.OnApplicationPause(pause, v);
+		TrackUtil.OnApplicationPause(pause, pages);
     }
 }

@@ -23,9 +23,9 @@ public class PopupRateUs : Popup
         {
             SingletonMono<MusicManager>.Instance.PlaySound(SoundName.Buttons);
             PlayerPrefsManager.IsRateUs = true;
-            var v = "YOUR_APP_ID";
+            var appId = "YOUR_APP_ID";
             #if UNITY_ANDROID
-            Application.OpenURL("market://details?id=" + v);
+            Application.OpenURL("market://details?id=" + appId);
             #endif
             MoveOutScreen();
         }
