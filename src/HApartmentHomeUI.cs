@@ -154,7 +154,6 @@ public class HApartmentHomeUI : MonoBehaviour {
 
             _imgTourCat.sprite = SingletonMono<AllCatSprite>.Instance.GetCatSprite(travelState.catId);
 
-
             var currentDateTimeInt = DateTimeUtil.FromDateTime(System.DateTime.Now);
 
             var travelDuration = Singleton<HTravelManager>.Instance.GetTravelDuration();
@@ -187,7 +186,6 @@ public class HApartmentHomeUI : MonoBehaviour {
         var travelState = Singleton<HTravelManager>.Instance.states;
 
         if (travelState.travelId > 0) {
-
 
             var currentDateTimeInt = DateTimeUtil.FromDateTime(System.DateTime.Now);
 
